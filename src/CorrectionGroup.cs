@@ -1,9 +1,8 @@
 #region Using Directives
 using System;
 using Agilent.Cdf.Api.UI;
-using Agilent.CYVOTOR.Explorer.Applications.Common.GpsaInstrumentStateToSCPILib;
 using Agilent.CYVOTOR.Explorer.Applications.Common;
-using Agilent.CYVOTOR.Explorer.Applications.Common.GPSA_CorrectionFactors;
+using static Agilent.CYVOTOR.Explorer.Applications.Common.GPSA_CorrectionFactors;
 #endregion
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

@@ -1,6 +1,5 @@
 using System;
 
-using Agilent.CYVOTOR.Utilities;
 
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA

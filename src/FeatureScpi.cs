@@ -1,24 +1,16 @@
 using System;
 using System.Collections.Generic;
 using Agilent.Cdf.Api;
-using Agilent.Cdf.Api.ApplicationFramework;
 using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.Scpi;
 using Agilent.Cdf.Api.UI.UIAdapters;
-using Agilent.CYVOTOR.Common;
-using Agilent.CYVOTOR.Common.Collections;
-using Agilent.CYVOTOR.Common.Collections.Generic;
-using Agilent.CYVOTOR.Common.Enumerations;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
 using Agilent.CYVOTOR.Explorer.Applications.Common;
 using Agilent.CYVOTOR.Interfaces;
-using Agilent.CYVOTOR.Interfaces.GainCompression;
-using Agilent.CYVOTOR.Utilities;
 using MarkerScpi=Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers.Scpi;
 using LimitLineScpi=Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines.Scpi;
-using Agilent.CYVOTOR.Explorer.SpecAn;
 
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA

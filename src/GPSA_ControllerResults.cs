@@ -5,7 +5,6 @@ using System.Linq;
 
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
 using Agilent.CYVOTOR.Explorer.Utility;
-using Interfaces;
 #endregion
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA

@@ -1,14 +1,12 @@
 using System;
 using FILiteNameSpace;
-using Interfaces;
+using Agilent.CYVOTOR.Interfaces;
 using Agilent.Cdf.Api;
-using Agilent.Cdf.Api.ApplicationFramework;
 using System.Windows.Forms;
 using Agilent.CYVOTOR.Explorer.Utility;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Common;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
     public class GPSA_FeatureController : CYVOTORBackgroundWorker<FeatureConArg, GPSA_ControllerResults>,

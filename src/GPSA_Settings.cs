@@ -1,9 +1,6 @@
 #region
 using System;
-using Agilent.Cdf.Api.Measurement;
 using Agilent.Cdf.Api.UI;
-using Agilent.CYVOTOR.ApplicationComponents.SpecAn;
-using Agilent.CYVOTOR.Explorer.Interfaces;
 #endregion
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

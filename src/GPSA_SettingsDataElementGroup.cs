@@ -1,10 +1,7 @@
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
     using System;
-    using Agilent.Cdf.Api.Configuration;
     using Agilent.Cdf.Api.UI;
     using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
-    using Agilent.CYVOTOR.Explorer.Measurements;
-    using Agilent.CYVOTOR.Explorer.Measurements.SpectrumAnalysis;
     using Agilent.CYVOTOR.Explorer.Utility;
     using FILiteNameSpace;
 

@@ -4,27 +4,23 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
+using Agilent.CYVOTOR.Interfaces;
 
 using Agilent.Cdf.Api;
-using Agilent.Cdf.Api.ApplicationFramework;
 using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.Gui;
 
 using FILiteNameSpace;
-using Interfaces;
 
 using Agilent.CYVOTOR.Explorer.GUI;
 
 using Agilent.CYVOTOR.Explorer.Applications.Common;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.App;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Common;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Display;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.FileManagement;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.ZoneConvert;
 
 using Agilent.CYVOTOR.Explorer.Gui.LLGraphics;
 using Agilent.CYVOTOR.Explorer.Gui.LLGraphics.Annotations;

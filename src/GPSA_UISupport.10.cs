@@ -6,23 +6,15 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using Agilent.CYVOTOR.Explorer.Applications.Common;
+using static Agilent.CYVOTOR.Explorer.Applications.Common.GPSA_CorrectionFactors;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Utility;
-using Agilent.CYVOTOR.Explorer.Applications.Common.GPSA_CorrectionFactors;
 using Agilent.CYVOTOR.Explorer.Gui.LLGraphics;
 using Agilent.CYVOTOR.Explorer.Utility;
 using Agilent.CYVOTOR.Interfaces;
 using Agilent.Cdf.Api;
 using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.UIAdapters;
-using Agilent.CYVOTOR.Interfaces.UserInterface;
-using Agilent.CYVOTOR.Interfaces.UserInterface.AddIn;
-using Agilent.CYVOTOR.Interfaces.UserInterface.Generator;
-using Agilent.CYVOTOR.Interfaces.UserInterface.BC1;
-using Agilent.CYVOTOR.Interfaces.UserInterface.DualBC4;
-using Agilent.CYVOTOR.Interfaces.UserInterface.ScpiIo;
-using Agilent.CYVOTOR.Interfaces.UserInterface.SpectrumAnalyzer;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {
@@ -396,7 +388,6 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             return myReturnList;
         }
         #endregion
-        public enum CorrFileType { CABLES, ANTENNA, }
 
         /// <summary>
         /// In RecallState, we call RepostAllResults.  This function for some reason requests a synchronous

@@ -1,21 +1,10 @@
 using System;
+using Agilent.CYVOTOR.Interfaces;
 using Agilent.Cdf.Api;
 using System.Collections;
 using Agilent.Cdf.Api.UI;
-using Agilent.Cdf.Api.Enums;
 using System.Collections.Generic;
-using Agilent.CYVOTOR.UI.Graphics;
-using Agilent.CYVOTOR.Explorer.Interfaces;
-using Agilent.CYVOTOR.Utilities.Utility.IO;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.AMPM;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Utilities;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.CommonControls;
-using Agilent.CYVOTOR.Explorer.Applications.FieldAnalyzer.GraphControl.SA;
-using Agilent.CYVOTOR.Explorer.Applications.GPSA.GraphControl.StatusApplet;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Traces;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Common;
-using Agilent.CYVOTOR.Explorer.Applications.FieldAnalyzer.GraphControl.Applet;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

@@ -1,19 +1,15 @@
 using System;
+using Agilent.CYVOTOR.Interfaces;
 using System.Windows.Forms;
 using System.IO;
 
 using Agilent.Cdf.Api;
 using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.UIAdapters;
-using Agilent.Cdf.Base.Spectrum;
-using Agilent.CYVOTOR.Explorer.Applications.GPSA.GPSA_Snapshot;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.ACP;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.FileManagement;
 using Agilent.CYVOTOR.Explorer.Utility;
-using Agilent.CYVOTOR.Explorer.Interfaces;
-using Agilent.SA.Library.SpecAn;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {
@@ -1082,9 +1078,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 					m_pendingStart = true;
 				}
 			}
-			// xr is invoked after the lock is released whether or not a sweep started.
-			if (xr != null)
-				xr();
+			// BeginSingleEvent is raised after the lock is released whether or not a sweep started.
+			if (BeginSingleEvent != null)
+				BeginSingleEvent();
 
 		} // SingleDeviceAction
 

@@ -1,29 +1,12 @@
 using System;
 using System.ComponentModel;
 using System.Threading;
-using Agilent.CYVOTOR.Explorer.Interfaces;
+using Agilent.CYVOTOR.Interfaces;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.RbwVbw;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.BaseClasses;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.CommonSettings;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Common;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Hwprofile;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.FullSpan;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.RefLevel;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.SaRecPlay;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.SessionDelay;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Auxiliary;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.TraceControl;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.RadioStds;
 using Agilent.CYVOTOR.Explorer.Utility;
 using Agilent.Cdf.Api;
-using Agilent.Cdf.Api.ErrorSupport;
-using Agilent.Cdf.Api.Imaging.Marshaling;
 using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.UIAdapters;
-using Agilent.Cdf.Api.Debug;
-using Agilent.Cdf.Api.Statechart;
-using Agilent.Cdf.Api.Measurement;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {
@@ -53,11 +36,11 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 			}
 		    }
 
-		  if (null != xr)
-		    xr();
+		  if (null != BeginSingleEvent)
+		    BeginSingleEvent();
 
-		  if (null != xs)
-		    xs();
+		  if (null != RestartRequestEvent)
+		    RestartRequestEvent();
 		}		
 
 		private void StartOverlappedOperation(SessionId session)
@@ -177,8 +160,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 									   alwaysResetTraces,
 									   UseSPMInHardware);
 
-		      if (null != xt)
-				xt(false); 
+		      if (null != WorkerIdleStateTransition)
+				WorkerIdleStateTransition(false); 
 
 		      // From the completion handler the previous run may not yet report not busy, so this
 		      // path retries instead of calling RunWorkerAsync directly.
@@ -506,8 +489,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 				  m_NotBusyBool = true;
 			  }
 
-				if (null != xt)
-					xt(true);
+				if (null != WorkerIdleStateTransition)
+					WorkerIdleStateTransition(true);
 		      }
 		  }
 		}
@@ -677,8 +660,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 			{
 				RunWorker(null, session, false);	  
 
-				if (!s.ContinuousSweep && null != xr)
-				  xr();
+				if (!s.ContinuousSweep && null != BeginSingleEvent)
+				  BeginSingleEvent();
 			}
 		    }
 		}

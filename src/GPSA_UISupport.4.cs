@@ -2,27 +2,16 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using Agilent.Cdf.Api;
-using Agilent.CommandExpress.ApplicationSupport;
-using Agilent.CommandExpress.ApplicationSupport.Scpi;
-using Agilent.CommandExpress.User;
-using Agilent.CommandExpress.Native.Storage;
-using Agilent.CommandExpress;
 using Agilent.CYVOTOR.Explorer.Utility;
-using Agilent.CYVOTOR.Explorer.RunEnv;
 using Agilent.CYVOTOR.Explorer.GUI;
 using Agilent.CYVOTOR.Explorer.Applications.Common;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.FileManagement;
-using Agilent.CYVOTOR.Explorer.SA_Acquire_FW_API;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Acquire;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Display;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines;
-using Agilent.CYVOTOR.Explorer.Applications.SA;
-using Agilent.Metrology;
-using Agilent.CYVOTOR.Explorer.SpecAn;
-using Interfaces;
+using Agilent.CYVOTOR.Interfaces;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

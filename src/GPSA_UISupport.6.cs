@@ -3,18 +3,12 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 using System;
 using System.Xml.XPath;
 
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Common;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.TraceMath;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.Utility;
 using Agilent.CYVOTOR.Interfaces;
-using Agilent.CYVOTOR.Interfaces.TraceMath;
 using Agilent.Cdf.Api;
-using Agilent.Cdf.Api.Tracing;
 using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.UIAdapters;
-using Agilent.Cdf.Api.UI.Graphics;
-using Agilent.Cdf.Api.UI.AdapterTypes;
 
 using GPSA_Constants = global::Agilent.CYVOTOR.Explorer.Applications.GPSA.Constants;
 

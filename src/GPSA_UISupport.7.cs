@@ -1,25 +1,19 @@
 using System;
+using Agilent.CYVOTOR.Interfaces;
 using System.Diagnostics;
+using Agilent.Cdf.Api;
 
-using SoftKeyStuff;
 using Agilent.CYVOTOR.Explorer.Utility;
-using Agilent.CYVOTOR.Explorer.Interfaces;
-using Agilent.CYVOTOR.Explorer.Interfaces.ApplicationFramework;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.TuneAndListen;
-using Agilent.CYVOTOR.Explorer.Customer.UI;
 
 using Acc = Agilent.Cdf.Api.UI.AccuracyFactory;
 using Unit = Agilent.CYVOTOR.Explorer.Utility.FlexiYUnitEnum;
-using TM = Agilent.CYVOTOR.Explorer.Applications.TuneAndListen_Common.TuneAndListen_Common_Settings.TnLeTransducerMode;
-using TT = Agilent.CYVOTOR.Explorer.Applications.TuneAndListen_Common.TuneAndListen_Common_Settings.TuneAndListenType;
 
 using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.UIAdapters;
 
-using Names  = Agilent.CYVOTOR.Explorer.Applications.GPSA.DataElementNames;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

@@ -7,13 +7,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
     using Agilent.Cdf.Api;
     using Agilent.Cdf.Api.UI;
     using Agilent.Cdf.Api.UI.UIAdapters;
-    using Agilent.Cdf.FI;
-    using Agilent.Cdf.FI.Support;
-    using Agilent.Cdf.LogCenter;
-    using Agilent.Cdf.Util;
-    using Agilent.CYVOTOR.Explorer.InterfacesEnum;
     using Agilent.CYVOTOR.Explorer.Utility;
-    using Agilent.CYVOTOR.Explorer.Widgets.ControlBar;
     using Point = System.Drawing.Point;
 
     public partial class GPSA_UISupport : Interfaces.ExplorerUISupport, Interfaces.IApplication

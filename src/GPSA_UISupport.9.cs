@@ -2,27 +2,14 @@ using System.Windows.Forms;
 
 using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.UIAdapters;
-using Agilent.CYVOTOR.Interfaces.Algorithm;
 
-using Agilent.CYVOTOR.Explorer.Common.Settings;
-using Agilent.CYVOTOR.Explorer.Common.Utilities;
-using Agilent.CYVOTOR.Explorer.Common.Settings.UI;
 
 using Agilent.CYVOTOR.Interfaces;
-using Agilent.CYVOTOR.Interfaces.Signal;
 
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.Idn;
 
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.UiValidators;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.WinFormUIAdapters.UISupport;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.UserInterface.UserControls;
-using Agilent.CYVOTOR.Explorer.LicenseUI_Support;
-using Agilent.CYVOTOR.Explorer.Applications.GPSA.PluginEnvironment;
 
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.UserInterface.UserControls.Selection;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents;
-using Agilent.CYVOTOR.Explorer.Applications.TimeTrace.PluginEnvironment;
 
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
@@ -39,7 +26,6 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// CreateChannelMeasOps.
         /// </summary>
         private GPSA_UISupport.ScpiAcpOffsetActionDelegate ScpiAcpDoAbortDelegate;
-        public MarkerUISupport MarkerSupport { get { return (MarkerUISupport)App.AppMarkerSupport; } }
 
         // make some UI adapters for recorder specific UI elements
         public Agilent.Cdf.Api.UI.IntDataElement PlaybackStatePositionEntryElement;
@@ -47,8 +33,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         public Agilent.Cdf.Api.UI.DoubleDataElement RecorderDoubleIO = null;
 
         /// <summary>
-        /// Builds the marker command actions; MarkerSupport must already be set on App, since the
-        /// cast reads App.AppMarkerSupport.
+        /// Builds the marker command actions; MarkerSupport must already be set.
         /// </summary>
         private void CreateMarkerOps()
         {

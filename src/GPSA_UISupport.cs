@@ -4,16 +4,12 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Agilent.Cdf.Api;
 using Agilent.Cdf.Api.UI;
-using Agilent.Cdf.Api.ApplicationFramework;
 using Agilent.CYVOTOR.Explorer.Utility;
-using Interfaces;
+using Agilent.CYVOTOR.Interfaces;
 using Agilent.CYVOTOR.Explorer.Applications.Common;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.ACPR;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.OBW;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines;
-using Agilent.CYVOTOR.Explorer.ApplicationComponents.CHPower;
 
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
@@ -145,8 +141,6 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         private List<SessionId> m_PendingOpsList;
         private bool m_UserHasModifiedTnLDemodFreq;
 
-        public delegate void SupportActionDelegate(SessionId session);
-        public delegate void SupportBoolActionDelegate(bool b, SessionId session);
 
         /// <summary>
         /// Request UI workers to begin work on the next needed SA update.
@@ -169,10 +163,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// </summary>
         public event EventHandler BackdoorIncrUpdateEvent;
 
-        SettingsActionDelegate DoAbortDelegate;
         SettingsActionDelegate DoAbortWithoutRestartDelegate;
-        public delegate void SettingsActionDelegate(GpsaSettingsSnapshot newSettings, SessionId session);
-        ScpiAcpOffsetActionDelegate ScpiAcpDoAbortDelegate;
         IoDoublePlusActionDelegate IoDoublePlusDoAbortDelegate;
 
         bool m_pendingStart = false;
@@ -193,9 +184,6 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         SessionId m_postponedSession = null;
         
         public Agilent.CYVOTOR.Explorer.Utility.FlexiYDataElement FlexiTriggerLevelIO;
-        public IntDataElement PlaybackStatePositionEntryElement;        
-        public IntDataElement PlaybackTracePositionEntryElement;
-        public DoubleDataElement RecorderDoubleIO;
 
         private SARecordPlayback SaRecorder 
         { 

@@ -1,5 +1,4 @@
 using System;
-using Interfaces;
 using FILiteNameSpace;
 using Agilent.CYVOTOR.Explorer.Utility;
 using System.Windows.Forms;

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using Agilent.Cdf.Api;
 using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.Gui;
-using Agilent.CommonUtilities.FrequencyManager;
 using Agilent.CYVOTOR.Explorer.Softkey;
 using Agilent.CYVOTOR.Explorer.GUI.ActiveEntry;
-using Agilent.EPM.Instruments.Private;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

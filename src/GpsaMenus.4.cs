@@ -2,26 +2,11 @@ using System;
 using System.Collections.Generic;
 using Agilent.Cdf.Api;
 using Agilent.Cdf.Api.UI;
-using Agilent.Cdf.Api.UI.FilterUISupport;
 using Agilent.Cdf.Api.UI.Gui;
 using Agilent.Cdf.Api.UI.UIAdapters;
-using Agilent.Cdf.Util.SchemaProcessor;
-using Agilent.CYVOTOR.Explorer.Applications.Base;
 using Agilent.CYVOTOR.Explorer.GUI.ActiveEntry;
-using Agilent.CYVOTOR.Explorer.GUI.DataView;
-using Agilent.CYVOTOR.Explorer.GUI.State;
 using Agilent.CYVOTOR.Explorer.Softkey;
-using Agilent.CYVOTOR.Explorer.OwnerDraw;
 using Agilent.CYVOTOR.Explorer.Utility;
-using Agilent.Eesof.UIControls;
-using Agilent.Oscope.MTE.PluginApi.LoadLibrary3App;
-using Agilent.Oscope.MTE.PluginApi.LoadLibrary3App.SoftKeyMenu;
-using Agilent.TM.AodsApi.UI;
-using LLGraphics;
-using Agilent.CYVOTOR.Explorer.OwnerDraw.DrawTypes;
-using Agilent.CYVOTOR.Explorer.OwnerDraw.EventArgsTypes;
-using Agilent.CYVOTOR.Explorer.Applications.Base.Markers;
-using Agilent.Cdf.Api.UI.Auxiliary;
 using System.Drawing.Drawing2D;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA

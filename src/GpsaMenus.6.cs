@@ -2,14 +2,10 @@
   using System.Collections.Generic;
   using System.Windows.Forms;
   using Agilent.CYVOTOR.Explorer.Softkey;
-  using Agilent.Cdf.Api.UI.Bases;
   using Agilent.Cdf.Api.UI.UIAdapters;
   using Agilent.Cdf.Api.UI.Gui;
-  using Agilent.Cdf.Api.UI.Trace;
-  using SoftkeyLib;
   using Agilent.Cdf.Api;
   using Agilent.Cdf.Api.UI;
-  using CustomExceptionHandling;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

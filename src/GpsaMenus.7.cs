@@ -5,8 +5,6 @@ using Agilent.Cdf.Api.UI.Gui;
 using Agilent.Cdf.Api.UI.UIAdapters;
 using Agilent.CYVOTOR.Explorer.GUI.ActiveEntry;
 using Agilent.CYVOTOR.Explorer.Softkey;
-using Agilent.CYVOTOR.Explorer.Utility.CDFHelp;
-using Agilent.CYVOTOR.Interfaces.Instrument;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

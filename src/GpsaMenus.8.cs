@@ -1,6 +1,5 @@
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {
-  using Interfaces;
   using System;
 
   /// <summary>

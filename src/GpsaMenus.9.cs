@@ -4,31 +4,16 @@ using System.Drawing.Design;
 using System.Diagnostics;
 using System.Windows.Forms;
 
-using Interfaces;
+using Agilent.CYVOTOR.Interfaces;
 #if ALE_NET
-using Agilent.Uxd.Automation;
 #endif
 using Agilent.Cdf.Api;
-using Agilent.CYVOTOR.Utilities;
-using Agilent.CYVOTOR.Common.SpectrumAnalyzer;
-using MiscCommonDefinitions = Agilent.CYVOTOR.Common.MiscCommonDefinitions;
-using Agilent.CYVOTOR.Common.Data.MemberTypesCommon;
-using Agilent.CYVOTOR.Common;
-using Agilent.CYVOTOR.Utilities.Support;
 
 
-using Agilent.CYVOTOR.Explorer.Xml;
-using Agilent.CYVOTOR.Explorer.UCL;
-using Agilent.CYVOTOR.Explorer.Devices;
 using Agilent.CYVOTOR.Explorer.Softkey;
-using Agilent.CYVOTOR.Explorer.Softkey.ApplicationApi;
-using Agilent.CYVOTOR.Explorer.Measurements.ApplicationApi;
-using Agilent.CYVOTOR.Explorer.Data.ApplicationApi;
 using Agilent.CYVOTOR.Explorer.Applications.GPSA;
-using Agilent.CYVOTOR.Explorer.Applications.GPSA.Data.MemberTypes;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
-using SpectEvent = Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer.SpectrumEvent;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

@@ -5,8 +5,6 @@ using Agilent.Cdf.Api.UI;
 using Agilent.Cdf.Api.UI.Gui;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
-using Agilent.CYVOTOR.Explorer.Applications.GPSACommon;
-using Agilent.CYVOTOR.Explorer.Displays;
 using Agilent.CYVOTOR.Explorer.Softkey;
 using Agilent.CYVOTOR.Explorer.Utility;
 
@@ -33,7 +31,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         private int m_diagMenuModificationCode;
 
-        private SpectrumAnalyzer.ACPMeasureTypeEnum m_currentdisplayMeasRefType;
+        private Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer.ACPMeasureTypeEnum m_currentdisplayMeasRefType;
         public GpsaMenus.CallbackKeyPressDelegate LimitLineKeyPressDelegate { get; set; }
         public GpsaMenus.CallbackKeyPressDelegate SessionListActivityDelegate { get; set; }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Agilent.Cdf.Api.UI;
-using Agilent.CYVOTOR.Persistence;
-using Agilent.CYVOTOR.Utility;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using Agilent.Cdf.Api.UI;
 using Agilent.CYVOTOR.Explorer.Applications.GPSA;
-using Agilent.CYVOTOR.Persistence;
-using Agilent.CYVOTOR.Interfaces.Constants;
-using Agilent.CYVOTOR.Utility;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {

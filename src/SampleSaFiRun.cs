@@ -1,9 +1,7 @@
 #region Using directives
 
-using Agilent.CYVOTOR.Utilities;
 using Agilent.CYVOTOR.Interfaces;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
-using FILiteNameSpace = Agilent.CYVOTOR.Fi.FiClient;
 using Agilent.Cdf.Api;
 
 #endregion
