@@ -603,7 +603,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             YAxisUnit units = ss.TraceControl.PresentationAmplitudeUnit;
             double newVal = 0;
 
-            if (ss.TraceControl.OutputAmplitudeScale == AmplitudeScale.Log)
+            if (ss.TraceControl.OutputAmplitudeScale == AmplitudeScaleType.Log)
             {
 
                 // Log scale: one step is percentPerStep percent of the 10-division span. At 10
