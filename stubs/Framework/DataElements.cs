@@ -1,4 +1,5 @@
 // Stand-in for the instrument framework: DataElements (the host program's part that this plug-in calls).
+using System;
 
 namespace Agilent.CYVOTOR.Explorer.Utility
 {
@@ -19,8 +20,6 @@ namespace Agilent.Cdf.Api.Persistence
         public string Name { get; set; }
     }
 }
-using System;
-
 namespace Agilent.Cdf.Api.UI
 {
     public static class AccuracyFactory
