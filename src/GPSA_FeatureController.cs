@@ -850,7 +850,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                 // Ind. Source Mode and other sweep extras
                 if (settings.SourceControl.IndepSourceEnable) {
                     if (settings.SourceControl.IndepSourceMode ==
-								IndependentSourceMode.CwTrackingSweep) {
+								IndependentSourceMode.IndepCW) {
                         fispec.IndepSourceMode = FISpec.SaIndependentSourceModeEnum.INDEP_TRACK;
                     }
                     if (settings.SourceControl.IndepSourceMode ==
@@ -903,20 +903,20 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                 bool adjustModeActive = (AdjustmentModeEnum.DISABLED != settings.DiagControl.AdjustmentMode);
                 // When left to default, each compensation is on unless an adjustment mode is
                 // active.
-                fispec.SaGainCompOn = (CompensationControlMode.UseAdjustModeDefault == settings.DiagControl.SaGainCompensation) ?
+                fispec.SaGainCompOn = (CompensationControlMode.Auto == settings.DiagControl.SaGainCompensation) ?
                     !(adjustModeActive) :
                     (CompensationControlMode.On == settings.DiagControl.SaGainCompensation);
-                fispec.SaRfCompOn = (CompensationControlMode.UseAdjustModeDefault == settings.DiagControl.SaRfCompensation) ?
+                fispec.SaRfCompOn = (CompensationControlMode.Auto == settings.DiagControl.SaRfCompensation) ?
                     !(adjustModeActive) :
                     (CompensationControlMode.On == settings.DiagControl.SaRfCompensation);
-                fispec.SaIfCompOn = (CompensationControlMode.UseAdjustModeDefault == settings.DiagControl.SaIfCompensation) ?
+                fispec.SaIfCompOn = (CompensationControlMode.Auto == settings.DiagControl.SaIfCompensation) ?
                     !(adjustModeActive) :
                     (CompensationControlMode.On == settings.DiagControl.SaIfCompensation);
-                fispec.SaTempCompOn = (CompensationControlMode.UseAdjustModeDefault == settings.DiagControl.SaTempCompensation) ?
+                fispec.SaTempCompOn = (CompensationControlMode.Auto == settings.DiagControl.SaTempCompensation) ?
                     !(adjustModeActive) :
                     (CompensationControlMode.On == settings.DiagControl.SaTempCompensation);
 
-                fispec.SaDiagNarrowVcoRezMode = (VCOResolutionMode.UseAdjustModeDefault == settings.DiagControl.VCOResMode) ?
+                fispec.SaDiagNarrowVcoRezMode = (VCOResolutionMode.Auto == settings.DiagControl.VCOResMode) ?
                         (adjustModeActive && AdjustmentModeEnum.VCO_PEG != settings.DiagControl.AdjustmentMode) ||
                         (FISpec.SaIndependentSourceModeEnum.FRONT_DECOUPLED == fispec.IndepSourceMode) :
                         (VCOResolutionMode.FiveK == settings.DiagControl.VCOResMode);

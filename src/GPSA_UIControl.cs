@@ -1224,7 +1224,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // All the spectrogram items are happening regardless of the grid spectrogram state matching with
             // settings spectrogram state so that we do not miss any setting request.
             //
-            if (SaInterferenceMeasSelect.Off != spec.Snapshot.InterferenceMeasSelect)
+            if (SaInterferenceMeasSelect.None != spec.Snapshot.InterferenceMeasSelect)
             {
                 theGrid.SpectrogramWaterfallAngle = spec.Snapshot.SpectrogramControl.WaterfallAngle;
                 theGrid.SpectrogramRedPowerLevel = spec.Snapshot.SpectrogramControl.RedPowerLevel;
@@ -1254,7 +1254,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 spectroSimToDo = true;
                 bool needReDefine = false;
 
-                if (SaInterferenceMeasSelect.Off != spec.Snapshot.InterferenceMeasSelect)
+                if (SaInterferenceMeasSelect.None != spec.Snapshot.InterferenceMeasSelect)
                 {
                     needReDefine = SetupSpectrogramDisplay(spec.Snapshot, theGrid);
                     theGrid.ShowPowerMeasResults(false, null, null);
@@ -1333,7 +1333,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     theGrid.SetGridScreenType(TraceWindowSizeAndPosition.FULL_SCREEN, true, true);
                 }
             }
-            else if ((SaInterferenceMeasSelect.Off != spec.Snapshot.InterferenceMeasSelect) &&
+            else if ((SaInterferenceMeasSelect.None != spec.Snapshot.InterferenceMeasSelect) &&
                      (spec.NumberOfPoints() != theGrid.TracePoints))
             {
                 spectroSimToDo = true;
@@ -1558,7 +1558,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             string averageString = powerAvg ? m_strPAvg : m_strLgAv;
             // A "#" prefix marks a manually chosen setting, here when averaging is not Off.
             // Auto-selected settings show no prefix.
-            string dressedAveString = (AverageTypeEnum.Off == spec.Snapshot.AverageType) ? averageString : m_strPOUNDSIGN + averageString;
+            string dressedAveString = (AverageTypeEnum.Auto == spec.Snapshot.AverageType) ? averageString : m_strPOUNDSIGN + averageString;
             left.WriteAnnotation(LeftPanelAnnotationItem.Avg, dressedAveString);
 
             bool fftSweep = (spec.Derived.SweepType == SASweepType.FFT);
@@ -1829,7 +1829,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // Show external trigger but hide video trigger has been the standard approach for the SA and GPSA.
             detectorStr = m_strEMPTY;
-            if (spec.TriggersAllowed() && spec.Snapshot.TriggerControl.TriggerType != TriggerTypeEnum.None)
+            if (spec.TriggersAllowed() && spec.Snapshot.TriggerControl.TriggerType != TriggerTypeEnum.Freerun)
             {
                 detectorStr = (spec.Snapshot.TriggerControl.TriggerType == TriggerTypeEnum.External) ? m_strExtT : m_strVidT;
             }
@@ -2032,7 +2032,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // The spectrogram scan rate follows the sweep time cached in the annotation block.
             // That value is refreshed only when a watched result value changes.
-            if (SaInterferenceMeasSelect.Off != spec.Snapshot.InterferenceMeasSelect)
+            if (SaInterferenceMeasSelect.None != spec.Snapshot.InterferenceMeasSelect)
             {
                 m_SAGraph.SpectrogramScanLineUpdateRate = m_SpectrogramScanTime;
             }

@@ -96,10 +96,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
       #region change mode-absent-from-instrument instrument state to the not-in-mode applicable states
       if (!Constants.OptionInterferenceAnalyzer)
-        if (s.SavedSettings.InterferenceMeasSelect != SaInterferenceMeasSelect.Normal) {
+        if (s.SavedSettings.InterferenceMeasSelect != SaInterferenceMeasSelect.None) {
           session.Publish(StatusSeverity.Error,GlobalError.MeasExtensionOptionNotInstalled,GlobalError.MeasExtensionRestrictedModeModified,"SA has de-activated the unlicensed Interference measurement");
           GPSA_Settings sw=s.Super.Settings;
-          sw.InterferenceMeasSelect = s.SavedSettings.InterferenceMeasSelect = SaInterferenceMeasSelect.Normal;
+          sw.InterferenceMeasSelect = s.SavedSettings.InterferenceMeasSelect = SaInterferenceMeasSelect.None;
         }
       if (!Constants.OptionPreAmpForSA)
         if (s.SavedSettings.PreampOnState) {

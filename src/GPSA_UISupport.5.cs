@@ -929,7 +929,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 {
                     DerivedCoupling.SweepType = SASweepType.Step;
                 }
-                else if (DerivedCoupling.SweepType == SASweepType.Undefined)
+                else if (DerivedCoupling.SweepType == SASweepType.Auto)
                 {
                     if ((s.DiagControl.AdjustmentMode == AdjustmentModeEnum.FACTORY) ||
                         (s.DiagControl.AdjustmentMode == AdjustmentModeEnum.TGOUT_HARMONIC))

@@ -189,7 +189,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		// Fast coupling needs continuous, unpaused, free-run sweeping that is not slow and has no
 		// pending dirty status. If any of these fails, FastFreqChange uses the normal change
 		// operations instead.
-		var retval = ctrl.ContinuousSweep && !ctrl.MeasurementPaused && ss.TriggerType == TriggerTypeEnum.TriggerTypeFreeRun && !m_controller.isSlowSweep() && !dirtyStatusForRun(false);
+		var retval = ctrl.ContinuousSweep && !ctrl.MeasurementPaused && ss.TriggerType == TriggerTypeEnum.Freerun && !m_controller.isSlowSweep() && !dirtyStatusForRun(false);
 		return retval;
 	}
 	

@@ -36,6 +36,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         public const int MAX_DWELL_COUNT = 5000;
         public const int MAX_ALLOWABLE_RECORDED_TRACES = 1000000;
 
+        public const double MegaHertz = 1.0e+6;
         public const double SA_FREQ_OVERRANGE = 1.0e+8;
         public const double NOM_MIN_BUMP_NONZSPAN_SPAN = 100000.0;
         public const double MIN_FREQ_CONTROL_RESOLUTION = 1.0;  // used to be Resolution (150 Hz zspan)

@@ -110,7 +110,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 }
                 // Must stay before m_currMenuDerivedMeasState is updated; otherwise the change
                 // test is always false and the setup menu never opens on a measurement change.
-                if (m_currMenuDerivedMeasState != spec.Derived.MeasSelect && spec.Derived.MeasSelect != SaDerivedMeasSelect.Main)
+                if (m_currMenuDerivedMeasState != spec.Derived.MeasSelect && spec.Derived.MeasSelect != SaDerivedMeasSelect.None)
                 {
                     //if meas has changed and isn't main, activate the setup menu
                     OnMeasEntryActivateMeasSetupMenu();

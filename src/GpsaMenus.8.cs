@@ -338,7 +338,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         Softkey.SoftkeyMenuDefinition freqMoreMenu = 
           MyMenus[GpsaMenus.GpsaMenuDef.MoreFreq];
 
-        if (SaRadioChannelStandard.Opt050_None == newStandard)
+        if (SaRadioChannelStandard.None == newStandard)
         {
           // A diagnostic modification code above zero selects the normal frequency keys in place
           // of the fast variants.

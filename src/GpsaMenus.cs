@@ -178,7 +178,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 // The center, start and stop keys are replaced only when the channel standard or
                 // the tune entry unit is Frequency; otherwise slots 0 to 2 keep whatever keys were
                 // there.
-                if (SaRadioChannelStandard.Frequency == m_currentRadioStandard
+                if (SaRadioChannelStandard.None == m_currentRadioStandard
                     || SaRadioCenterTuneEntryUnit.Frequency == m_currentRadioCenterTuneEntryUnit)
                 {
                     MyMenus[GpsaMenuDef.Freq].SetKeyDefinition(0, MyKeys[GpsaSoftKeys.CenterFreq]);
@@ -191,7 +191,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             }
             else
             {
-                if (SaRadioChannelStandard.Frequency == m_currentRadioStandard
+                if (SaRadioChannelStandard.None == m_currentRadioStandard
                     || SaRadioCenterTuneEntryUnit.Frequency == m_currentRadioCenterTuneEntryUnit)
                 {
                     MyMenus[GpsaMenuDef.Freq].SetKeyDefinition(0, MyKeys[GpsaSoftKeys.CenterFreq_Fast]);
@@ -239,8 +239,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 if (HardkeyMenuDefs.ContainsKey(key))
                 {
                     GpsaMenuDef menu = HardkeyMenuDefs[key];
-                    // A hardkey mapped to NoMenuOnClick is treated like an unmapped key.
-                    if (menu != GpsaMenuDef.NoMenuOnClick)
+                    // A hardkey mapped to NONE is treated like an unmapped key.
+                    if (menu != GpsaMenuDef.NONE)
                     {
                         mnu = MyMenus[menu];
                     }

@@ -117,7 +117,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             DiagSimMode d = Snapshot.DiagControl.SimulationMode;
             // Timing output is wanted for every simulation mode except disabled and gated-step.
-            return d != DiagSimMode.DisableSimulation && d != DiagSimMode.EnableGatedStep;
+            return d != DiagSimMode.Off && d != DiagSimMode.EnableGatedStep;
         }
 
         public bool TnLDemodPhaseActive()
