@@ -1,4 +1,5 @@
 using System;
+using Agilent.CYVOTOR.Explorer.Applications.Common;
 using FILiteNameSpace;
 using Agilent.CYVOTOR.Interfaces;
 using Agilent.Cdf.Api;

@@ -1863,7 +1863,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             }
             else if (spec.Snapshot.SourceControl.IndepSourceEnable)
             {
-                detectorStr = (spec.Snapshot.SourceControl.IndepSourceMode == SourceMode.Tracking) ? "Srcw" : "Src";
+                detectorStr = (spec.Snapshot.SourceControl.IndepSourceMode == IndependentSourceMode.StimRespTrackingSweep) ? "Srcw" : "Src";
             }
             left.WriteAnnotation(LeftPanelAnnotationItem.SourceOn, detectorStr);
 

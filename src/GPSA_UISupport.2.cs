@@ -249,7 +249,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		/*--------------------------------------------------------------------------------------*/
 		public void EnableNamedSession(string existingSessionName, out int trcRecordsAvail, out int staRecordsAvail, SessionId id)
 		{
-			SettingsGroupUIAdapter.Group grp = SetGroup;
+			GPSA_SettingsDataElementGroup grp = SetGroup;
 			// RecorderEnableSessionCoupling runs inside Execute and records its result in
 			// m_mostRecentEnableSessionCouplingSuccess. That flag is read just below.
 			RecorderEnableSessionOp.Execute(id, new DataElement[] { grp.RecPlayControl.SessionName }, existingSessionName); 

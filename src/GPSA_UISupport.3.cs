@@ -1,4 +1,5 @@
 using System;
+using Agilent.CYVOTOR.Explorer.Applications.Common;
 using System.ComponentModel;
 using System.Threading;
 using Agilent.CYVOTOR.Interfaces;

@@ -1,6 +1,7 @@
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {
 using System;
+using Agilent.CYVOTOR.Explorer.Applications.Common;
 using System.Xml.XPath;
 
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;

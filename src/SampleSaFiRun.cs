@@ -52,10 +52,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // Video filtering is on for zero span or when the constrained bandwidth is at least
             // 100 kHz.
             bool myVideoFilter = zeroSpan || (myConstrRbw >= 1e+5D);
-            double myRes;                                  
-            FILiteNameSpace.FISpec.DifFilterShapeEnum myShape;
-            double myVid;
-            SharedSA.DeriveFinalBwState(myConstrRbw, myVideoFilter, IFBandwidthSelection.ViaVideoPanel, AdjustmentModeEnum.Internal, out myRes, out myShape, out myVid);
+            double myRes = 0;
+            FILiteNameSpace.FISpec.DifFilterShapeEnum myShape = FILiteNameSpace.FISpec.DifFilterShapeEnum.IF_GAUSS_250K_CHANNEL;
+            double myVid = 0;
+            SharedSA.DeriveFinalBwState(myConstrRbw, myVideoFilter, IFBandwidthSelection.ViaVideoPanel, AdjustmentModeEnum.Internal, ref myRes, ref myShape, ref myVid);
 
             FILiteNameSpace.FISpec mySpec = new FILiteNameSpace.FISpec(FILiteNameSpace.FISpec.AnalyzerCategory.SA);
             mySpec.StartFreq = startFreq;       // Sample SA sweep start and stop frequencies

@@ -1,9 +1,18 @@
-// Stand-in for the instrument framework: Softkeys (the host program's part that this plug-in calls).
+// Stand-in for the instrument framework: Softkeys (the host program's softkey definitions, softkey panel and entry windows).
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Windows.Forms;
+using Agilent.Cdf.Api;
+using Agilent.Cdf.Api.UI;
+using Agilent.Cdf.Api.UI.UIAdapters;
+using Agilent.CYVOTOR.Explorer.GUI.ActiveEntry;
+using Agilent.CYVOTOR.Explorer.Utility;
 
 namespace Agilent.CYVOTOR.Explorer.GUI.ActiveEntry
 {
-    public delegate void StepKeyDelegate();
-    public delegate void RPGAcceleratorDelegate();
+    public delegate double StepKeyDelegate(double currentValue, int step, object userObj);
+    public delegate double RPGAcceleratorDelegate(int rpgTicks, double currentValue, double ticksPerSecond, object userObj, SessionId session);
 }
 namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics.Annotations.LeftPanel
 {
@@ -13,77 +22,999 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics.Annotations.LeftPanel
 }
 namespace Agilent.CYVOTOR.Explorer.Softkey
 {
-    public class AutoManualValueKeyDefinition : SoftkeyDefinition
+    public delegate void SoftkeyMenuActivationDelegate(bool activate, SoftkeyMenuDefinition menu, bool userKeyPress, object userObj);
+    public delegate void SoftkeyCallbackDelegate(int skIndex, string keyLabel);
+    public delegate void ActiveEntryCloseDelegate();
+    public delegate void UnitEnumUpdaterDelegate(DoubleDataElement value, EnumDataElement unit);
+    public delegate List<CdfListElementGroup> CdfListRefreshDelegate(SessionId session);
+
+    /// <summary>One softkey: a label, an enabled state and what a press does.</summary>
+    public class SoftkeyDefinition : IDisposable
     {
+        public SoftkeyDefinition() : this("") { }
+        public SoftkeyDefinition(string label)
+        {
+            Label = label;
+            ButtonEnabled = true;
+        }
+
+        public string Label { get; set; }
+        public bool ButtonEnabled { get; set; }
+        public bool ShowValueOnKey { get; set; }
+        public event EventHandler KeyPressEvent;
+
+        /// <summary>Value text shown under the label, or null.</summary>
+        public virtual string ValueText { get { return null; } }
+        /// <summary>True when this key is the selected one of a list.</summary>
+        public virtual bool Selected { get { return false; } }
+        /// <summary>True for keys that take the entry box's value after a press.</summary>
+        public virtual bool TakesEntry { get { return false; } }
+
+        /// <summary>Presses the key (skIndex is its slot in the shown menu).</summary>
+        public void KeyPress(int skIndex)
+        {
+            SoftkeyMenu2 panel = SoftkeyMenu2.Active;
+            if (panel != null && !TakesEntry) panel.CloseActiveEntry();
+            OnKeyPress(skIndex, panel);
+            KeyPressEvent?.Invoke(this, EventArgs.Empty);
+            panel?.RefreshKeys();
+        }
+
+        protected virtual void OnKeyPress(int skIndex, SoftkeyMenu2 panel) { }
+
+        /// <summary>Takes an entered value (entry keys only).</summary>
+        public virtual void EnterValue(string text)
+        {
+            throw new InvalidOperationException("Key '" + Label + "' takes no value.");
+        }
+
+        public virtual void Dispose()
+        {
+            KeyPressEvent = null;
+        }
+
+        internal static void Apply(GroupCommandUIAction op, SessionId session, DataElement element, object value)
+        {
+            if (op != null) op.Execute(session, new DataElement[] { element }, value);
+            else element.ObjectValue = value;
+        }
     }
-    public class CDFActiveEntryKeyDefinition : SoftkeyDefinition
+
+    /// <summary>A key that sets one value of a list (used for enum and value-list submenus).</summary>
+    public class ChoiceKeyDefinition : SoftkeyDefinition
     {
+        private readonly DataElement m_element;
+        private readonly SessionId m_session;
+        private readonly GroupCommandUIAction m_op;
+
+        public ChoiceKeyDefinition(string label, object value, DataElement element, SessionId session, GroupCommandUIAction op)
+            : base(label)
+        {
+            Value = value;
+            m_element = element;
+            m_session = session;
+            m_op = op;
+        }
+
+        public object Value { get; private set; }
+        /// <summary>Go back to the menu that opened this list after a press.</summary>
+        public bool ReturnAfterPress { get; set; }
+        public override bool Selected { get { return Equals(m_element.ObjectValue, Value); } }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            SoftkeyMenuDefinition shown = panel?.CurrentMenu;
+            Apply(m_op, m_session, m_element, Value);
+            // back to the menu that opened the list, unless the op already showed another menu
+            if (ReturnAfterPress && panel != null && panel.CurrentMenu == shown) panel.GoBack();
+        }
+
+        internal static SoftkeyMenuDefinition ListMenu(SoftkeyDefinition[] keys)
+        {
+            SoftkeyMenuDefinition menu = new SoftkeyMenuDefinition();
+            for (int i = 0; i < keys.Length; i++) menu.SetKeyDefinition(i, keys[i]);
+            return menu;
+        }
+
+        internal static SoftkeyDefinition[] ForValues(Array values, DataElement element, SessionId session, GroupCommandUIAction op)
+        {
+            SoftkeyDefinition[] keys = new SoftkeyDefinition[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                object v = values.GetValue(i);
+                keys[i] = new ChoiceKeyDefinition(Convert.ToString(v, CultureInfo.InvariantCulture), v, element, session, op) { ReturnAfterPress = true };
+            }
+            return keys;
+        }
+
+        internal static Array EnumValues(DataElement element)
+        {
+            Type t = element.ObjectValue != null ? element.ObjectValue.GetType() : element.ValueType;
+            return t.IsEnum ? Enum.GetValues(t) : new object[0];
+        }
     }
-    public class DoubleValKeyDefinition : CDFActiveEntryKeyDefinition
+
+    public class OneOfNKeyDefinition : ChoiceKeyDefinition
     {
+        public OneOfNKeyDefinition(Enum value, EnumDataElement element, SessionId session, GroupCommandUIAction op, GroupQueryUIAction query)
+            : base(value.ToString(), value, element, session, op)
+        {
+        }
     }
-    public class EnumKeyDefinition : SoftkeyDefinition
+
+    public class SoftkeyMenuDefinition : IDisposable
     {
+        public const int KeyCount = 6;
+
+        public SoftkeyMenuDefinition()
+        {
+            KeyDefs = new SoftkeyDefinition[KeyCount];
+        }
+
+        public SoftkeyDefinition[] KeyDefs { get; private set; }
+        public object MenuActivationUserObject { get; set; }
+        public event SoftkeyMenuActivationDelegate SoftkeyMenuActivation;
+
+        public void SetKeyDefinition(int index, SoftkeyDefinition key)
+        {
+            if (index >= KeyDefs.Length)
+            {
+                SoftkeyDefinition[] grown = new SoftkeyDefinition[index + 1];
+                Array.Copy(KeyDefs, grown, KeyDefs.Length);
+                KeyDefs = grown;
+            }
+            KeyDefs[index] = key;
+        }
+
+        internal void RaiseActivation(bool activate, bool userKeyPress)
+        {
+            SoftkeyMenuActivation?.Invoke(activate, this, userKeyPress, MenuActivationUserObject);
+        }
+
+        public void Dispose()
+        {
+            SoftkeyMenuActivation = null;
+        }
     }
-    public class SoftkeyDefinition
-    {
-    }
-    public class SoftkeyMenuDefinition
-    {
-    }
+
     public class SubMenuKeyDefinition : SoftkeyDefinition
     {
+        public SubMenuKeyDefinition(string label, SoftkeyMenuDefinition menu)
+            : this(label, menu, TypeButton.ButtonType.Normal) { }
+        public SubMenuKeyDefinition(string label, SoftkeyMenuDefinition menu, TypeButton.ButtonType buttonType)
+            : base(label)
+        {
+            Menu = menu;
+            ButtonType = buttonType;
+        }
+
+        public SoftkeyMenuDefinition Menu { get; private set; }
+        public TypeButton.ButtonType ButtonType { get; private set; }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            panel?.ShowSubMenu(Menu);
+        }
     }
-    public class ActionKeyDefinition : SoftkeyDefinition
-    {
-    }
+
     public class BackMenuKeyDefinition : SoftkeyDefinition
     {
+        public BackMenuKeyDefinition() : base("Back") { }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            panel?.GoBack();
+        }
     }
+
+    public class UnusedKeyDefinition : SoftkeyDefinition
+    {
+        public UnusedKeyDefinition() : base("")
+        {
+            ButtonEnabled = false;
+        }
+    }
+
+    public class ActionKeyDefinition : SoftkeyDefinition
+    {
+        private readonly SessionId m_session;
+        private readonly GroupCommandUIAction m_op;
+
+        public ActionKeyDefinition(string label, SessionId session, GroupCommandUIAction op)
+            : this(label, session, op, TypeButton.ButtonType.Normal) { }
+        public ActionKeyDefinition(string label, SessionId session, GroupCommandUIAction op, TypeButton.ButtonType buttonType)
+            : base(label)
+        {
+            m_session = session;
+            m_op = op;
+            ButtonType = buttonType;
+        }
+
+        public TypeButton.ButtonType ButtonType { get; private set; }
+        public bool EnableTimedHighlight { get; set; }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            m_op?.Execute(m_session);
+        }
+    }
+
+    public class CallbackKeyDefinition : SoftkeyDefinition
+    {
+        private readonly SoftkeyCallbackDelegate m_callback;
+
+        public CallbackKeyDefinition(string label, SoftkeyCallbackDelegate callback) : base(label)
+        {
+            m_callback = callback;
+        }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            m_callback?.Invoke(skIndex, Label);
+        }
+    }
+
     public class BoolKeyDefinition : SoftkeyDefinition
     {
         public enum BoolVals { OffOn, OnOff, TrueFalse }
+
+        private readonly BooleanDataElement m_element;
+        private readonly SessionId m_session;
+        private readonly GroupCommandUIAction m_op;
+
+        public BoolKeyDefinition(string label, BoolVals vals, BooleanDataElement element, SessionId session, GroupCommandUIAction op)
+            : this(label, vals, element, session, op, null) { }
+        public BoolKeyDefinition(string label, BoolVals vals, BooleanDataElement element, SessionId session, GroupCommandUIAction op, GroupQueryUIAction query)
+            : base(label)
+        {
+            Vals = vals;
+            m_element = element;
+            m_session = session;
+            m_op = op;
+        }
+
+        public BoolVals Vals { get; private set; }
+        private bool Current { get { return m_element.ObjectValue is bool && (bool)m_element.ObjectValue; } }
+
+        public override string ValueText
+        {
+            get
+            {
+                if (Vals == BoolVals.TrueFalse) return Current ? "True" : "False";
+                return Current ? "On" : "Off";
+            }
+        }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            Apply(m_op, m_session, m_element, !Current);
+        }
     }
-    public class CallbackKeyDefinition
+
+    /// <summary>Steps an enum value to the next one on each press.</summary>
+    public class EnumKeyDefinition : SoftkeyDefinition
     {
+        private readonly EnumDataElement m_element;
+        private readonly SessionId m_session;
+        private readonly GroupCommandUIAction m_op;
+
+        public EnumKeyDefinition(string label, EnumDataElement element, SessionId session, GroupCommandUIAction op)
+            : this(label, element, session, op, null) { }
+        public EnumKeyDefinition(string label, EnumDataElement element, SessionId session, GroupCommandUIAction op, GroupQueryUIAction query)
+            : base(label)
+        {
+            m_element = element;
+            m_session = session;
+            m_op = op;
+        }
+
+        public override string ValueText { get { return Convert.ToString(m_element.ObjectValue, CultureInfo.InvariantCulture); } }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            Array values = ChoiceKeyDefinition.EnumValues(m_element);
+            if (values.Length == 0) return;
+            int i = Array.IndexOf(values, m_element.ObjectValue);
+            Apply(m_op, m_session, m_element, values.GetValue((i + 1) % values.Length));
+        }
     }
-    public class CDFElementGroupKeyDefinition : SoftkeyDefinition
+
+    /// <summary>Steps an int value through a fixed list on each press.</summary>
+    public class EnumIntKeyDefinition : SoftkeyDefinition
     {
+        private readonly IntDataElement m_element;
+        private readonly int[] m_values;
+        private readonly SessionId m_session;
+        private readonly GroupCommandUIAction m_op;
+
+        public EnumIntKeyDefinition(string label, IntDataElement element, int[] values, SessionId session, GroupCommandUIAction op, GroupQueryUIAction query)
+            : base(label)
+        {
+            m_element = element;
+            m_values = values;
+            m_session = session;
+            m_op = op;
+        }
+
+        public override string ValueText { get { return Convert.ToString(m_element.ObjectValue, CultureInfo.InvariantCulture); } }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            if (m_values == null || m_values.Length == 0) return;
+            int i = Array.IndexOf(m_values, Convert.ToInt32(m_element.ObjectValue, CultureInfo.InvariantCulture));
+            Apply(m_op, m_session, m_element, m_values[(i + 1) % m_values.Length]);
+        }
     }
-    public class DoubleWithEnumOnArrayValKeyDefinition : CDFActiveEntryKeyDefinition
-    {
-    }
-    public class EnumIntKeyDefinition
-    {
-    }
+
+    /// <summary>Opens a menu of the enum's values; a value key sets it and goes back.</summary>
     public class EnumSubMenuKeyDefinition : SoftkeyDefinition
     {
+        private readonly EnumDataElement m_element;
+        private readonly SessionId m_session;
+        private readonly GroupCommandUIAction m_op;
+        private SoftkeyDefinition[] m_keys;
+
+        public EnumSubMenuKeyDefinition(string label, EnumDataElement element, SessionId session)
+            : this(label, element, session, null, null) { }
+        public EnumSubMenuKeyDefinition(string label, EnumDataElement element, SessionId session, GroupCommandUIAction op, GroupQueryUIAction query)
+            : base(label)
+        {
+            m_element = element;
+            m_session = session;
+            m_op = op;
+        }
+
+        public override string ValueText { get { return Convert.ToString(m_element.ObjectValue, CultureInfo.InvariantCulture); } }
+
+        public SoftkeyDefinition[] GetEnumKeyDefs()
+        {
+            if (m_keys == null) m_keys = ChoiceKeyDefinition.ForValues(ChoiceKeyDefinition.EnumValues(m_element), m_element, m_session, m_op);
+            return m_keys;
+        }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            panel?.ShowSubMenu(ChoiceKeyDefinition.ListMenu(GetEnumKeyDefs()));
+        }
     }
-    public class FixedValueSubMenuKeyDefinition
+
+    /// <summary>Opens a menu of fixed int values; a value key sets it and goes back.</summary>
+    public class FixedValueSubMenuKeyDefinition : SoftkeyDefinition
     {
+        private readonly IntDataElement m_element;
+        private readonly SoftkeyDefinition[] m_keys;
+
+        public FixedValueSubMenuKeyDefinition(string label, int[] values, IntDataElement element, SessionId session, GroupCommandUIAction op)
+            : base(label)
+        {
+            m_element = element;
+            m_keys = ChoiceKeyDefinition.ForValues(values, element, session, op);
+        }
+
+        public override string ValueText { get { return Convert.ToString(m_element.ObjectValue, CultureInfo.InvariantCulture); } }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            panel?.ShowSubMenu(ChoiceKeyDefinition.ListMenu(m_keys));
+        }
     }
-    public class OneOfNKeyDefinition
-    {
-    }
+
+    /// <summary>Opens the list of the enum's values (all, or those given as ints) as a menu.</summary>
     public class PickListKeyDefinition : SoftkeyDefinition
     {
+        private readonly EnumDataElement m_element;
+        private readonly int[] m_values;
+        private readonly SessionId m_session;
+        private readonly GroupCommandUIAction m_op;
+
+        public PickListKeyDefinition(string label, EnumDataElement element, SessionId session, Control parent, GroupCommandUIAction op, GroupQueryUIAction query)
+            : this(label, null, element, session, parent, op) { }
+        public PickListKeyDefinition(string label, int[] values, EnumDataElement element, SessionId session, Control parent, GroupCommandUIAction op)
+            : base(label)
+        {
+            m_values = values;
+            m_element = element;
+            m_session = session;
+            Parent = parent;
+            m_op = op;
+        }
+
+        public Control Parent { get; private set; }
+        public override string ValueText { get { return Convert.ToString(m_element.ObjectValue, CultureInfo.InvariantCulture); } }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            Array values = ChoiceKeyDefinition.EnumValues(m_element);
+            if (m_values != null && values.Length > 0)
+            {
+                Type t = values.GetValue(0).GetType();
+                Array picked = Array.CreateInstance(t, m_values.Length);
+                for (int i = 0; i < m_values.Length; i++) picked.SetValue(Enum.ToObject(t, m_values[i]), i);
+                values = picked;
+            }
+            panel?.ShowSubMenu(ChoiceKeyDefinition.ListMenu(ChoiceKeyDefinition.ForValues(values, m_element, m_session, m_op)));
+        }
     }
-    public class SoftkeyMenu2
+
+    /// <summary>A key whose press makes it the active entry: the entry box's value goes to its element through its op.</summary>
+    public class CDFActiveEntryKeyDefinition : SoftkeyDefinition
     {
+        protected CDFActiveEntryKeyDefinition(string label, DataElement element, SessionId session, GroupCommandUIAction op, GroupQueryUIAction query)
+            : base(label)
+        {
+            Element = element;
+            Session = session;
+            Op = op;
+            Query = query;
+        }
+
+        public DataElement Element { get; protected set; }
+        public SessionId Session { get; private set; }
+        public GroupCommandUIAction Op { get; private set; }
+        /// <summary>Fills the element with the current value (for entry elements that are not settings).</summary>
+        public GroupQueryUIAction Query { get; private set; }
+
+        public bool IntegerStyleFormatting { get; set; }
+        public EnumDataElement UnitEnumElement { get; set; }
+        public StepKeyDelegate StepDelegate { get; set; }
+        public RPGAcceleratorDelegate RPGAccelerator { get; set; }
+        public object RPGAcceleratorUserVal { get; set; }
+        public ActiveEntryCloseDelegate ActiveEntryClose { get; set; }
+
+        public override bool TakesEntry { get { return true; } }
+
+        public override string ValueText
+        {
+            get
+            {
+                object v = Element.ObjectValue;
+                string text = IntegerStyleFormatting && v is double
+                    ? ((double)v).ToString("F0", CultureInfo.InvariantCulture)
+                    : Element is FrequencyDataElement && v is double ? Engineering((double)v, "Hz")
+                    : Element is TimeDataElement && v is double ? Engineering((double)v, "s")
+                    : Element.FormatValue();
+                if (UnitEnumElement != null) text += " " + UnitEnumElement.FormatValue();
+                return text;
+            }
+        }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            Query?.Execute(Session);
+            panel?.SetActiveEntry(this);
+        }
+
+        public override void EnterValue(string text)
+        {
+            SetEntry(ParseEntry(text));
+        }
+
+        /// <summary>Sets the element to an entered number through the key's op, then re-reads it.</summary>
+        protected void SetEntry(double value)
+        {
+            Apply(Op, Session, Element, ConvertEntry(value, Element));
+            Query?.Execute(Session);
+        }
+
+        internal void OnEntryClosed()
+        {
+            ActiveEntryClose?.Invoke();
+        }
+
+        private static string Engineering(double v, string unit)
+        {
+            string[] prefixes = { "n", "u", "m", "", "k", "M", "G" };
+            int p = 3;
+            double a = Math.Abs(v);
+            while (p < prefixes.Length - 1 && a >= 1000) { a /= 1000; v /= 1000; p++; }
+            while (p > 0 && a != 0 && a < 1) { a *= 1000; v *= 1000; p--; }
+            return v.ToString("0.######", CultureInfo.InvariantCulture) + " " + prefixes[p] + unit;
+        }
+
+        /// <summary>Reads "12.5", "100 MHz", "1.5GHz", "10 ms", "-20 dBm".</summary>
+        public static double ParseEntry(string text)
+        {
+            string s = (text ?? "").Trim();
+            int end = s.Length;
+            while (end > 0 && char.IsLetter(s[end - 1])) end--;
+            string unit = s.Substring(end).Trim();
+            double value;
+            if (!double.TryParse(s.Substring(0, end).Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+                throw new FormatException("Not a number: '" + text + "'");
+            return value * UnitFactor(unit, text);
+        }
+
+        private static double UnitFactor(string unit, string text)
+        {
+            switch (unit.ToLowerInvariant())
+            {
+                case "": case "hz": case "s": case "sec": case "db": case "dbm": case "v": case "w": case "pct": return 1;
+                case "ghz": return 1e9;
+                case "mhz": return 1e6;
+                case "khz": case "k": return 1e3;
+                case "ms": return 1e-3;
+                case "us": return 1e-6;
+                case "ns": return 1e-9;
+                case "min": return 60;
+            }
+            if (unit == "G") return 1e9;
+            if (unit == "M") return 1e6;
+            if (unit == "m") return 1e-3;
+            throw new FormatException("Unknown unit in '" + text + "'");
+        }
+
+        internal static object ConvertEntry(double value, DataElement element)
+        {
+            Type t = element.ObjectValue != null ? element.ObjectValue.GetType() : element.ValueType;
+            if (t == typeof(int)) return (int)Math.Round(value);
+            if (t == typeof(long)) return (long)Math.Round(value);
+            if (t == typeof(float)) return (float)value;
+            return value;
+        }
     }
-    public class UnusedKeyDefinition : SoftkeyDefinition
+
+    public class DoubleValKeyDefinition : CDFActiveEntryKeyDefinition
     {
+        public DoubleValKeyDefinition(string label, DataElement element, SessionId session, GroupCommandUIAction op,
+            GroupQueryUIAction query = null, INumericStepProvider stepProvider = null)
+            : base(label, element, session, op, query)
+        {
+        }
+        public DoubleValKeyDefinition(string label, DataElement element, List<CdfListElementGroup> relatedElements, SessionId session,
+            GroupCommandUIAction op, GroupQueryUIAction query, INumericStepProvider stepProvider = null)
+            : base(label, element, session, op, query)
+        {
+            RelatedElements = relatedElements;
+        }
+        public DoubleValKeyDefinition(string label, DataElement element, int minimum, int maximum, SessionId session,
+            GroupCommandUIAction op, GroupQueryUIAction query)
+            : base(label, element, session, op, query)
+        {
+            Minimum = minimum;
+            Maximum = maximum;
+        }
+
+        public List<CdfListElementGroup> RelatedElements { get; private set; }
+        public int? Minimum { get; private set; }
+        public int? Maximum { get; private set; }
+
+        public override void EnterValue(string text)
+        {
+            double v = ParseEntry(text);
+            if (Minimum.HasValue) v = Math.Max(Minimum.Value, Math.Min(Maximum.Value, v));
+            SetEntry(v);
+        }
+    }
+
+    /// <summary>A value with an auto/manual state: a press while active toggles auto, an entered value sets manual.</summary>
+    public class AutoManualValueKeyDefinition : CDFActiveEntryKeyDefinition
+    {
+        private readonly BooleanDataElement m_autoElement;
+        private readonly GroupCommandUIAction m_autoOp;
+
+        public AutoManualValueKeyDefinition(string label, DataElement element, SessionId session, GroupCommandUIAction op, GroupQueryUIAction query,
+            BooleanDataElement autoElement, GroupCommandUIAction autoOp, GroupQueryUIAction autoQuery, INumericStepProvider stepProvider = null)
+            : base(label, element, session, op, query)
+        {
+            m_autoElement = autoElement;
+            m_autoOp = autoOp;
+            AnnotAutoString = "Auto";
+            AnnotManualString = "Man";
+        }
+
+        public string AnnotAutoString { get; set; }
+        public string AnnotManualString { get; set; }
+        /// <summary>The boolean element is true for manual (e.g. "delay on") instead of auto.</summary>
+        public bool InvertedAutoControl { get; set; }
+        public UnitEnumUpdaterDelegate JustInTimeUnitEnumUpdater { get; set; }
+
+        public bool IsAuto
+        {
+            get
+            {
+                bool b = m_autoElement.ObjectValue is bool && (bool)m_autoElement.ObjectValue;
+                return InvertedAutoControl ? !b : b;
+            }
+        }
+
+        public override string ValueText
+        {
+            get { return IsAuto ? AnnotAutoString : AnnotManualString + " " + base.ValueText; }
+        }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            if (panel != null && panel.ActiveEntryKey == this) SetAuto(!IsAuto);
+            if (JustInTimeUnitEnumUpdater != null && Element is DoubleDataElement && UnitEnumElement != null)
+                JustInTimeUnitEnumUpdater((DoubleDataElement)Element, UnitEnumElement);
+            base.OnKeyPress(skIndex, panel);
+        }
+
+        public override void EnterValue(string text)
+        {
+            double value = ParseEntry(text);
+            if (IsAuto) SetAuto(false);
+            SetEntry(value);
+        }
+
+        private void SetAuto(bool auto)
+        {
+            Apply(m_autoOp, Session, m_autoElement, InvertedAutoControl ? !auto : auto);
+        }
+    }
+
+    /// <summary>One of several values of an array selected by an enum state: a press selects the state, an entry sets that value.</summary>
+    public class DoubleWithEnumOnArrayValKeyDefinition : CDFActiveEntryKeyDefinition
+    {
+        private readonly Enum m_state;
+        private readonly EnumDataElement m_stateElement;
+        private readonly GroupCommandUIAction m_stateOp;
+
+        public DoubleWithEnumOnArrayValKeyDefinition(Enum state, EnumDataElement stateElement, GroupCommandUIAction stateOp,
+            IntDataElement index, string label, DoubleDataElement[] values, SessionId session, GroupCommandUIAction op,
+            GroupQueryUIAction query, INumericStepProvider stepProvider, string unitLabel)
+            : base(label, null, session, op, query)
+        {
+            m_state = state;
+            m_stateElement = stateElement;
+            m_stateOp = stateOp;
+            Values = (DoubleDataElement[])values.Clone();
+            Index = index;
+            UnitLabel = unitLabel;
+            int i = Convert.ToInt32(index.ObjectValue, CultureInfo.InvariantCulture) - 1;
+            Element = Values[Math.Max(0, Math.Min(Values.Length - 1, i))];
+        }
+
+        public DoubleDataElement[] Values { get; private set; }
+        public IntDataElement Index { get; private set; }
+        public string UnitLabel { get; private set; }
+        public object[] RPGAcceleratorUserVals { get; set; }
+        public override bool Selected { get { return Equals(m_stateElement.ObjectValue, m_state); } }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            Apply(m_stateOp, Session, m_stateElement, m_state);
+            base.OnKeyPress(skIndex, panel);
+        }
+    }
+
+    /// <summary>Opens a table editor (the host's IArrayEditEntryHandler) on a list of element rows.</summary>
+    public class CDFElementGroupKeyDefinition : SoftkeyDefinition
+    {
+        private readonly SessionId m_session;
+        private readonly IArrayEditEntryHandler m_handler;
+        private readonly CdfListRefreshDelegate m_refresh;
+
+        public CDFElementGroupKeyDefinition(string label, List<CdfListElementGroup> rows, SessionId session, IArrayEditEntryHandler handler,
+            bool readOnly, CdfListRefreshDelegate refresh, bool newTable, string itemName)
+            : base(label)
+        {
+            Rows = rows;
+            m_session = session;
+            m_handler = handler;
+            ReadOnly = readOnly;
+            m_refresh = refresh;
+            NewTable = newTable;
+            ItemName = itemName;
+        }
+
+        public List<CdfListElementGroup> Rows { get; private set; }
+        public bool ReadOnly { get; private set; }
+        public bool NewTable { get; private set; }
+        public string ItemName { get; private set; }
+
+        protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
+        {
+            if (m_refresh != null) Rows = m_refresh(m_session);
+            m_handler?.EditList(Label, Rows, m_session, NewTable, ItemName);
+        }
+    }
+
+    /// <summary>
+    /// The host's softkey panel: a column of buttons for the current menu, and an entry box with Enter
+    /// for the active entry key. PressKey and EnterValue drive it without a mouse.
+    /// </summary>
+    public class SoftkeyMenu2 : UserControl
+    {
+        private readonly Label m_title;
+        private readonly FlowLayoutPanel m_keyPanel;
+        private readonly TextBox m_entry;
+        private readonly Button m_enter;
+        private readonly Label m_message;
+        private readonly Timer m_refreshTimer;
+        private readonly List<Button> m_buttons = new List<Button>();
+        private readonly Stack<SoftkeyMenuDefinition> m_history = new Stack<SoftkeyMenuDefinition>();
+
+        /// <summary>The panel the keys report to (the last one created).</summary>
+        public static SoftkeyMenu2 Active { get; private set; }
+
+        public SoftkeyMenu2()
+        {
+            Width = 170;
+            m_title = new Label { Dock = DockStyle.Top, Height = 36, TextAlign = System.Drawing.ContentAlignment.MiddleCenter };
+            m_keyPanel = new FlowLayoutPanel { Dock = DockStyle.Fill, FlowDirection = FlowDirection.TopDown, WrapContents = false, AutoScroll = true };
+            Panel entryPanel = new Panel { Dock = DockStyle.Bottom, Height = 64 };
+            m_entry = new TextBox { Left = 4, Top = 4, Width = 104 };
+            m_enter = new Button { Left = 112, Top = 2, Width = 54, Height = 24, Text = "Enter" };
+            m_message = new Label { Left = 4, Top = 30, Width = 162, Height = 32 };
+            m_enter.Click += (s, e) => OnEnterClicked();
+            m_entry.KeyDown += (s, e) => { if (e.KeyCode == Keys.Enter) { OnEnterClicked(); e.SuppressKeyPress = true; } };
+            entryPanel.Controls.Add(m_entry);
+            entryPanel.Controls.Add(m_enter);
+            entryPanel.Controls.Add(m_message);
+            Controls.Add(m_keyPanel);
+            Controls.Add(entryPanel);
+            Controls.Add(m_title);
+            m_refreshTimer = new Timer { Interval = 500 };
+            m_refreshTimer.Tick += (s, e) => RefreshKeys();
+            m_refreshTimer.Start();
+            Active = this;
+        }
+
+        public SoftkeyMenuDefinition CurrentMenu { get; private set; }
+        public CDFActiveEntryKeyDefinition ActiveEntryKey { get; private set; }
+
+        /// <summary>Shows a menu as a top-level menu (clears the Back history).</summary>
+        public void SetKeyMenu(SoftkeyMenuDefinition menu)
+        {
+            SetKeyMenu(menu, false, true);
+        }
+
+        /// <summary>Shows a menu; a null menu leaves the shown one.</summary>
+        public void SetKeyMenu(SoftkeyMenuDefinition menu, bool userKeyPress, bool clearHistory)
+        {
+            if (menu == null) return;
+            if (clearHistory) m_history.Clear();
+            Show(menu, userKeyPress);
+        }
+
+        /// <summary>Presses key N (0-based) of the current menu; false if there is no enabled key there.</summary>
+        public bool PressKey(int index)
+        {
+            SoftkeyDefinition key = KeyAt(index);
+            if (key == null || !key.ButtonEnabled) return false;
+            key.KeyPress(index);
+            return true;
+        }
+
+        /// <summary>Enters a value (units like MHz, ms, dBm allowed) for the active entry key; false if no key takes a value.</summary>
+        public bool EnterValue(string text)
+        {
+            if (ActiveEntryKey == null) return false;
+            ActiveEntryKey.EnterValue(text);
+            RefreshKeys();
+            return true;
+        }
+
+        /// <summary>The label and value shown on key N of the current menu ("" for an empty slot).</summary>
+        public string KeyCaption(int index)
+        {
+            SoftkeyDefinition key = KeyAt(index);
+            if (key == null) return "";
+            string label = (key.Label ?? "").Replace("_2lineTitle", "");
+            string value = key.ValueText;
+            if (key is CDFActiveEntryKeyDefinition && !key.ShowValueOnKey && !(key is AutoManualValueKeyDefinition)) value = null;
+            return value == null ? label : label + "\n" + value;
+        }
+
+        public int KeyCount { get { return CurrentMenu == null ? 0 : CurrentMenu.KeyDefs.Length; } }
+
+        public SoftkeyDefinition KeyAt(int index)
+        {
+            if (CurrentMenu == null || index < 0 || index >= CurrentMenu.KeyDefs.Length) return null;
+            return CurrentMenu.KeyDefs[index];
+        }
+
+        internal void ShowSubMenu(SoftkeyMenuDefinition menu)
+        {
+            if (menu == null) return;
+            if (CurrentMenu != null) m_history.Push(CurrentMenu);
+            Show(menu, true);
+        }
+
+        internal void GoBack()
+        {
+            if (m_history.Count > 0) Show(m_history.Pop(), true);
+        }
+
+        internal void SetActiveEntry(CDFActiveEntryKeyDefinition key)
+        {
+            if (ActiveEntryKey != key) CloseActiveEntry();
+            ActiveEntryKey = key;
+            m_message.Text = "";
+            RefreshKeys();
+        }
+
+        internal void CloseActiveEntry()
+        {
+            CDFActiveEntryKeyDefinition key = ActiveEntryKey;
+            ActiveEntryKey = null;
+            key?.OnEntryClosed();
+        }
+
+        private void Show(SoftkeyMenuDefinition menu, bool userKeyPress)
+        {
+            SoftkeyMenuDefinition old = CurrentMenu;
+            CloseActiveEntry();
+            CurrentMenu = menu;
+            RefreshKeys();
+            if (old != null && old != menu) old.RaiseActivation(false, userKeyPress);
+            menu.RaiseActivation(true, userKeyPress);
+        }
+
+        private void OnEnterClicked()
+        {
+            try
+            {
+                if (!EnterValue(m_entry.Text)) m_message.Text = "No active entry";
+                else m_entry.Text = "";
+            }
+            catch (FormatException ex)
+            {
+                m_message.Text = ex.Message;
+            }
+        }
+
+        /// <summary>Redraws the key captions from the current values.</summary>
+        public void RefreshKeys()
+        {
+            if (IsHandleCreated && InvokeRequired)
+            {
+                BeginInvoke(new MethodInvoker(RefreshKeys));
+                return;
+            }
+            int n = KeyCount;
+            while (m_buttons.Count < n)
+            {
+                int index = m_buttons.Count;
+                Button b = new Button { Width = KeyWidth, Height = 52 };
+                b.Click += (s, e) => PressKeyFromButton(index);
+                m_buttons.Add(b);
+                m_keyPanel.Controls.Add(b);
+            }
+            for (int i = 0; i < m_buttons.Count; i++)
+            {
+                Button b = m_buttons[i];
+                SoftkeyDefinition key = KeyAt(i);
+                b.Visible = i < n;
+                b.Text = KeyCaption(i);
+                b.Enabled = key != null && key.ButtonEnabled;
+                bool highlight = key != null && (key.Selected || key == ActiveEntryKey);
+                b.BackColor = highlight ? System.Drawing.Color.LightSteelBlue : System.Drawing.SystemColors.Control;
+            }
+            m_title.Text = ActiveEntryKey == null ? "" : (ActiveEntryKey.Label ?? "").Replace("_2lineTitle", "") + ": " + ActiveEntryKey.ValueText;
+        }
+
+        private int KeyWidth { get { return Math.Max(60, m_keyPanel.ClientSize.Width - 8); } }
+
+        protected override void OnResize(EventArgs e)
+        {
+            base.OnResize(e);
+            if (m_keyPanel == null) return;
+            foreach (Button b in m_buttons) b.Width = KeyWidth;
+            m_enter.Left = Width - m_enter.Width - 4;
+            m_entry.Width = Math.Max(40, m_enter.Left - 8);
+            m_message.Width = Width - 8;
+        }
+
+        private void PressKeyFromButton(int index)
+        {
+            try
+            {
+                PressKey(index);
+            }
+            catch (Exception ex)
+            {
+                m_message.Text = ex.Message;
+            }
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                m_refreshTimer.Dispose();
+                if (Active == this) Active = null;
+            }
+            base.Dispose(disposing);
+        }
     }
 }
 namespace Agilent.CYVOTOR.Explorer.Utility
 {
-    public class AlphaEditWindowControl
+    public delegate bool ConfirmationKeyDelegate(string name, string extension);
+
+    /// <summary>A small dialog to edit a file or folder name; ConfirmationKey vetoes a name (returns true when it is taken).</summary>
+    public class AlphaEditWindowControl : Form
     {
+        private readonly Label m_prompt;
+        private readonly TextBox m_text;
+        private readonly Label m_message;
+        private string m_extension = "";
+
+        public AlphaEditWindowControl()
+        {
+            Width = 420;
+            Height = 170;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            m_prompt = new Label { Left = 8, Top = 8, Width = 390, Height = 20 };
+            m_text = new TextBox { Left = 8, Top = 32, Width = 390 };
+            m_message = new Label { Left = 8, Top = 58, Width = 390, Height = 20 };
+            Button done = new Button { Left = 238, Top = 88, Width = 76, Text = "Done" };
+            Button cancel = new Button { Left = 322, Top = 88, Width = 76, Text = "Cancel", DialogResult = DialogResult.Cancel };
+            done.Click += (s, e) => OnDone();
+            Controls.AddRange(new Control[] { m_prompt, m_text, m_message, done, cancel });
+            AcceptButton = done;
+            CancelButton = cancel;
+        }
+
+        public event ConfirmationKeyDelegate ConfirmationKey;
+        public bool ShowDeviceIcon { get; set; }
+        public bool ShowFolderIcon { get; set; }
+        public SessionId Session { get; private set; }
+        public string FullPath { get; private set; }
+        public string NoDialogFullPath { get; private set; }
+        public string VetoFile { get; private set; }
+        public string[] VetoList { get; private set; }
+        public string HelpText { get; private set; }
+
+        /// <summary>The name entered (without extension).</summary>
+        public string FileName { get { return m_text.Text.Trim(); } }
+
+        public void Initialize(string title, SessionId session, string prompt, string fullPath, string noDialogFullPath,
+            string extension, string initialText, string vetoFile, string[] vetoList, string helpText)
+        {
+            Text = title;
+            Session = session;
+            m_prompt.Text = prompt;
+            FullPath = fullPath;
+            NoDialogFullPath = noDialogFullPath;
+            m_extension = extension ?? "";
+            m_text.Text = initialText ?? "";
+            VetoFile = vetoFile;
+            VetoList = vetoList;
+            HelpText = helpText;
+        }
+
+        /// <summary>Accepts the name unless it is empty, vetoed or reported as taken by ConfirmationKey.</summary>
+        public bool Confirm()
+        {
+            string name = FileName;
+            bool taken = name.Length == 0
+                || (!string.IsNullOrEmpty(VetoFile) && string.Equals(name, VetoFile, StringComparison.OrdinalIgnoreCase))
+                || (VetoList != null && Array.IndexOf(VetoList, name) >= 0)
+                || (ConfirmationKey != null && ConfirmationKey(name, m_extension));
+            m_message.Text = taken ? "'" + name + "' cannot be used." : "";
+            return !taken;
+        }
+
+        private void OnDone()
+        {
+            if (Confirm()) DialogResult = DialogResult.OK;
+        }
+
+        /// <summary>Sets the text as if typed (for the host and tests).</summary>
+        public void SetText(string text)
+        {
+            m_text.Text = text ?? "";
+        }
     }
-    public interface IArrayEditEntryHandler { }
+
+    /// <summary>The host's table editor for a list of element rows (correction tables).</summary>
+    public interface IArrayEditEntryHandler
+    {
+        void EditList(string title, List<Agilent.Cdf.Api.UI.CdfListElementGroup> rows, SessionId session, bool newTable, string itemName);
+    }
 }
 namespace Agilent.Cdf.Api.UI
 {
-    public enum SessionListActivity { GenericManager, RegisterArmMenu }
-    public enum TypeButton {  }
+    public static class SessionListActivity
+    {
+        public const int RegisterArmMenu = 1;
+        public const int GenericManager = 2;
+    }
+    public static class TypeButton
+    {
+        public enum ButtonType { Normal, Normal2Line13Char, Normal2Line40Char, RecorderPlay, RecorderRecord, RecorderStop }
+    }
 }
