@@ -357,7 +357,7 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
             }
 
             // Graticule annotations: top row and two rows below the graticule.
-            g.DrawString(string.Format("Ref {0:0.00} {1}   {2:0.00}/div{3}", ReferenceLevel, PresentationUnit, ScalePerDivision, DirtyAsterisk ? "  *" : ""),
+            g.DrawString(string.Format("Ref {0:0.00} {1}   {2:0.00}/div{3}", ReferenceLevel, UnitsHelper.getYUnitString(PresentationUnit), ScalePerDivision, DirtyAsterisk ? "  *" : ""),
                 font, text, grat.Left, 4);
             g.DrawString(Join(GraticuleAnnotationItem.Att, GraticuleAnnotationItem.ExtGain, GraticuleAnnotationItem.SpecialMeasLabel,
                 GraticuleAnnotationItem.TrigLevOrMeasMethod), font, text, grat.Left + 260, 4);

@@ -63,8 +63,6 @@ namespace Agilent.Cdf.Api.UI
     /// </summary>
     public class ApplicationScpiEngine
     {
-        public ApplicationScpiEngine() : this(new SessionId()) { }
-
         public ApplicationScpiEngine(SessionId session)
         {
             Session = session;
@@ -76,7 +74,7 @@ namespace Agilent.Cdf.Api.UI
         public static ApplicationScpiEngine Current { get; private set; }
 
         /// <summary>Session passed to the command and query actions.</summary>
-        public SessionId Session { get; set; }
+        public SessionId Session { get; private set; }
 
         public ScpiNode Root { get; private set; }
 
@@ -100,6 +98,12 @@ namespace Agilent.Cdf.Api.UI
                 catch (ScpiException ex)
                 {
                     output.Add(ex.Code.ToString(CultureInfo.InvariantCulture) + ",\"" + ex.Message + "\"");
+                    break;
+                }
+                catch (Exception ex)
+                {
+                    while (ex is System.Reflection.TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
+                    output.Add("-200,\"Execution error; " + ex.GetType().Name + ": " + ex.Message.Replace("\"", "'") + "\"");
                     break;
                 }
                 first = false;
@@ -167,7 +171,7 @@ namespace Agilent.Cdf.Api.UI
 
         public ApplicationScpiEngine Engine { get; set; }
 
-        /// <summary>Raised when the block data format changes; only ASCII transfer is done here.</summary>
+        /// <summary>Raised when the block data format changes (never here: only ASCII transfer).</summary>
         public event EventHandler FormatDataChanged;
 
         public virtual void AddFeatureScpiToEngine() { }
@@ -199,15 +203,10 @@ namespace Agilent.Cdf.Api.UI
             return Engine.Root.AddAnchor(path);
         }
 
-        /// <summary>Applies the current data format (ASCII) to the given list parameters.</summary>
+        /// <summary>Applies the current block data format to the list parameters; this engine has
+        /// only ASCII transfer, which they always use, so there is nothing to change.</summary>
         public void ModifyListParameters(IEnumerable<ListParameter> listParameters)
         {
-            foreach (ListParameter p in listParameters) p.AsciiFormat = true;
-        }
-
-        protected void OnFormatDataChanged()
-        {
-            FormatDataChanged?.Invoke(this, EventArgs.Empty);
         }
     }
 
@@ -220,21 +219,22 @@ namespace Agilent.Cdf.Api.UI
         {
             m_list = element;
             ItemParameter = itemParameter;
-            AsciiFormat = true;
         }
 
         public ListDataElement DataElement { get { return m_list; } }
         public ScpiNumericParameter ItemParameter { get; private set; }
         /// <summary>When set, an empty list answers NAN rather than nothing.</summary>
         public bool EmptyListResponseEnabled { get; set; }
-        public bool AsciiFormat { get; set; }
 
         internal override bool TakesRest { get { return true; } }
 
         internal ListValue ParseList(IList<string> items)
         {
             var values = new double[items.Count];
-            for (int i = 0; i < items.Count; i++) values[i] = ScpiText.ParseNumber(items[i]);
+            for (int i = 0; i < items.Count; i++)
+                values[i] = ItemParameter != null
+                    ? Convert.ToDouble(ItemParameter.Parse(items[i].Trim()), CultureInfo.InvariantCulture)
+                    : ScpiText.ParseNumber(items[i]);
             return new ListValue(values);
         }
 
@@ -267,8 +267,6 @@ namespace Agilent.Cdf.Api.UI
         public ListValue(double value) { m_values = new[] { value }; }
         public ListValue(double[] values) { m_values = values ?? new double[0]; }
 
-        public int Count { get { return m_values.Length; } }
-
         public Array ToArray() { return (double[])m_values.Clone(); }
     }
 
@@ -295,8 +293,8 @@ namespace Agilent.Cdf.Api.UI.Scpi
             Action = action;
         }
 
-        public ScpiParameter[] Parameters { get; private set; }
-        public CommandUIAction Action { get; private set; }
+        internal ScpiParameter[] Parameters { get; private set; }
+        internal CommandUIAction Action { get; private set; }
         /// <summary>Set for AddSimpleCommandQueryNode nodes: the action is a group op that takes the values itself.</summary>
         internal bool IsGroupOp { get; set; }
         /// <summary>Used instead of Action by helper-built nodes.</summary>
@@ -316,7 +314,7 @@ namespace Agilent.Cdf.Api.UI.Scpi
         private readonly List<ScpiNode> m_children = new List<ScpiNode>();
         private readonly string[] m_forms;
 
-        public ScpiNode(string keyword, bool optional)
+        internal ScpiNode(string keyword, bool optional)
         {
             Keyword = keyword;
             Optional = optional;
@@ -324,10 +322,10 @@ namespace Agilent.Cdf.Api.UI.Scpi
             CustomerVisible = true;
         }
 
-        public string Keyword { get; private set; }
-        public bool Optional { get; private set; }
-        public ScpiNode Parent { get; private set; }
-        public IList<ScpiNode> Children { get { return m_children; } }
+        internal string Keyword { get; private set; }
+        internal bool Optional { get; private set; }
+        internal ScpiNode Parent { get; private set; }
+        internal IList<ScpiNode> Children { get { return m_children; } }
         public ScpiCommand Command { get; set; }
         public ScpiQuery Query { get; set; }
         /// <summary>Hidden nodes still work; they are only left out of command lists.</summary>
@@ -515,7 +513,6 @@ namespace Agilent.Cdf.Api.UI.Scpi
             if (v is Enum) return ScpiText.FormatEnum((Enum)v);
             if (v is string) return "\"" + ((string)v).Replace("\"", "\"\"") + "\"";
             if (v is ListValue) return new ListParameter(null, null).FormatList((ListValue)v);
-            if (v is double || v is float) return Element.FormatValue();
             return Element.FormatValue();
         }
     }
@@ -530,9 +527,9 @@ namespace Agilent.Cdf.Api.UI.Scpi
             Outputs = outputs ?? new ScpiParameter[0];
         }
 
-        public ScpiParameter[] Inputs { get; private set; }
-        public QueryUIAction Action { get; private set; }
-        public ScpiParameter[] Outputs { get; private set; }
+        internal ScpiParameter[] Inputs { get; private set; }
+        internal QueryUIAction Action { get; private set; }
+        internal ScpiParameter[] Outputs { get; private set; }
         /// <summary>Used instead of Action by helper-built nodes.</summary>
         internal Func<ScpiContext, string> Handler { get; set; }
 
@@ -630,38 +627,27 @@ namespace Agilent.Cdf.Api.UI.Scpi
     {
         /// <summary>
         /// Group ops get the values and apply them only if the coupling accepts; other actions
-        /// run after the parameter elements are set. Exceptions become -200 errors.
+        /// run after the parameter elements are set. A refused change gives -221, an exception -200.
         /// </summary>
         public static void RunCommand(CommandUIAction action, bool groupOp, SessionId session, ScpiParameter[] parms, object[] values)
         {
-            try
+            var group = action as GroupCommandUIAction;
+            if (groupOp && group != null && group.Group != null && values.Length > 0)
             {
-                var group = action as GroupCommandUIAction;
-                if (groupOp && group != null && group.Group != null && values.Length > 0)
-                {
-                    var elements = new DataElement[values.Length];
-                    for (int i = 0; i < values.Length; i++) elements[i] = parms[i].Element;
-                    group.Execute(session, elements, values.Length == 1 ? values[0] : values);
-                    return;
-                }
-                SetElements(parms, values);
-                if (action != null) action.Execute(session);
+                var elements = new DataElement[values.Length];
+                for (int i = 0; i < values.Length; i++) elements[i] = parms[i].Element;
+                if (!group.Execute(session, elements, values.Length == 1 ? values[0] : values))
+                    throw new ScpiException(-221, "Settings conflict");
+                return;
             }
-            catch (ScpiException) { throw; }
-            catch (Exception ex)
-            {
-                throw new ScpiException(-200, "Execution error; " + ex.GetType().Name + ": " + ex.Message);
-            }
+            SetElements(parms, values);
+            if (action != null && !action.Execute(session))
+                throw new ScpiException(-221, "Settings conflict");
         }
 
         public static void RunQuery(QueryUIAction action, SessionId session)
         {
-            if (action == null || action.IsEmpty) return;
-            try { action.Execute(session); }
-            catch (Exception ex)
-            {
-                throw new ScpiException(-200, "Execution error; " + ex.GetType().Name + ": " + ex.Message);
-            }
+            if (action != null && !action.IsEmpty) action.Execute(session);
         }
 
         public static void SetElements(ScpiParameter[] parms, object[] values)

@@ -166,6 +166,7 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.FileManagement
             m_list.Items.Clear();
             foreach (FileListClass f in m_files)
                 m_list.Items.Add(f.FileName + "    " + f.Date.ToString("u"));
+            if (m_files.Count > 0) m_list.SelectedIndex = 0;
         }
 
         private string Current { get { return m_list.SelectedIndex >= 0 ? m_files[m_list.SelectedIndex].FileName : ""; } }

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Agilent.CYVOTOR.Explorer.Applications.GPSA;
+using GpsaHost;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Gpsa.Tests
+{
+    /// <summary>
+    /// Starts the SA through the host's start behind the licence check: the test sets the licensed
+    /// state itself after creating the controller, then feeds SCPI lines and reads the output lines.
+    /// </summary>
+    static class SaRun
+    {
+        public static List<string> Lines(params string[] scpi)
+        {
+            Host.RegisterCapabilities();
+            var controller = new GPSA_FeatureController();
+            Constants.LicensedMaxFreqRange = 6.0e9;
+            Constants.OptionPreAmpForSA = true;
+            Constants.OptionInterferenceAnalyzer = true;
+            var output = new StringWriter();
+            int rc = Host.Run(controller, new StringReader(string.Join("\n", scpi) + "\n"), output);
+            Assert.Equal(0, rc);
+            return output.ToString().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        }
+
+        public static double Number(string line)
+        {
+            return double.Parse(line, System.Globalization.CultureInfo.InvariantCulture);
+        }
+    }
+}
