@@ -54,7 +54,7 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         public void cycle()
         {
             if (++m_count < m_cyclesPerReport) return;
-            Console.WriteLine("{0}: {1:F1} ms/cycle", m_name, m_watch.Elapsed.TotalMilliseconds / m_count);
+            Console.Error.WriteLine("{0}: {1:F1} ms/cycle", m_name, m_watch.Elapsed.TotalMilliseconds / m_count);
             m_count = 0;
             m_watch.Restart();
         }
@@ -101,7 +101,8 @@ namespace Agilent.CYVOTOR.Explorer.Utility
             m_spec.ResBw = SharedSA.LimitSelectSaResBw(zeroSpan, zeroSpan ? 2.0e6 : span / 150);
             m_spec.VidBw = m_spec.ResBw;
             m_spec.MeasurementType = zeroSpan ? FISpec.MeasurementTypeEnum.ZERO_SPAN : FISpec.MeasurementTypeEnum.SWEEP;
-            double[] sweep = ReceiverModel.ComputeSweep(m_spec, FILite.Instance.Tones, FILite.Instance.Noise);
+            double[] sweep;
+            lock (FILite.Instance.Noise) sweep = ReceiverModel.ComputeSweep(m_spec, FILite.Instance.Tones, FILite.Instance.Noise);
             Array.Copy(sweep, buckets, Math.Min(sweep.Length, buckets.Length));
         }
     }
@@ -244,8 +245,14 @@ namespace Agilent.Cdf.Api
                 m_statusInform?.Invoke(SaFiStatusInform.TRIGGERED, cargo);
             }
             int total = results.BucketCount;
-            // Data-ready every CountDataReadyRate buckets, but at most MaxDataReadyPerSweep times a sweep.
+            // Data is ready after CountDataReadyRate buckets, but not sooner than MinMsDataReadyRate (of sweep
+            // time) after the previous report, nor more than MaxDataReadyPerSweep times a sweep; and at its end.
             int chunk = Math.Max(Math.Max(spec.CountDataReadyRate, 1), (total + MaxDataReadyPerSweep - 1) / MaxDataReadyPerSweep);
+            if (spec.MinMsDataReadyRate > 0)
+            {
+                double sweepMs = results.MeasuredSweepTime * 1000.0;
+                chunk = sweepMs <= 0 ? total : Math.Max(chunk, (int)Math.Min(total, Math.Ceiling(spec.MinMsDataReadyRate * total / sweepMs)));
+            }
             chunk = Math.Max(1, Math.Min(chunk, total));
             // The sweep is paced over its (capped) sweep time, so partial traces can be seen.
             double paceMs = Math.Min(Math.Max(results.MeasuredSweepTime * 1000.0, 10.0), 100.0);

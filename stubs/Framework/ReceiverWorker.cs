@@ -74,6 +74,7 @@ namespace Agilent.CYVOTOR.Explorer.Utility
             catch (Exception ex)
             {
                 error = ex;
+                Console.Error.WriteLine("SA worker: DoWork failed: " + ex);
             }
             var done = new RunWorkerCompletedEventArgs(error == null ? e.Result : null, error, e.Cancel);
             Raise(() =>

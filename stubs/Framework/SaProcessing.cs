@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Agilent.Cdf.Api;
+using Agilent.Cdf.Api.UI;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers;
 using Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer;
@@ -11,7 +12,31 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer
 {
     public enum ACPMeasureTypeEnum { Absolute, TotalPower, TotalPowerRef }
     public enum ACPRefTypeEnum { Integrated }
-    public enum TraceState { Active, AVERAGE, Average, BLANK, Blank, BlankSpectrum, CLEAR_WRITE, Live, MAX_HOLD, MaxHold, MIN_HOLD, MinHold, Remember, TRACE_AVERAGE, TRACE_BLANK, UpdateThenView, VIEW, Views, Write, Writing }
+    /// <summary>Trace modes. The framework's several names for one mode are aliases (same value); 0 = write, 5 = blank.</summary>
+    public enum TraceState
+    {
+        [ScpiName("WRITe")] Write = 0,
+        [ScpiName("WRITe")] CLEAR_WRITE = Write,
+        [ScpiName("WRITe")] Active = Write,
+        [ScpiName("WRITe")] Live = Write,
+        [ScpiName("WRITe")] Writing = Write,
+        [ScpiName("MAXHold")] MaxHold = 1,
+        [ScpiName("MAXHold")] MAX_HOLD = MaxHold,
+        [ScpiName("MINHold")] MinHold = 2,
+        [ScpiName("MINHold")] MIN_HOLD = MinHold,
+        [ScpiName("AVERage")] Average = 3,
+        [ScpiName("AVERage")] AVERAGE = Average,
+        [ScpiName("AVERage")] TRACE_AVERAGE = Average,
+        [ScpiName("VIEW")] Views = 4,
+        [ScpiName("VIEW")] VIEW = Views,
+        [ScpiName("VIEW")] Remember = Views,
+        [ScpiName("BLANk")] Blank = 5,
+        [ScpiName("BLANk")] BLANK = Blank,
+        [ScpiName("BLANk")] BlankSpectrum = Blank,
+        [ScpiName("BLANk")] TRACE_BLANK = Blank,
+        /// <summary>Keeps what it has (a trace that was updating and is now to be viewed).</summary>
+        UpdateThenView = 6,
+    }
 
     /// <summary>One trace: its data over StartX..StopX, the amplitude unit, and how far the current sweep has filled it.</summary>
     public class TraceVec : ICloneable
@@ -64,7 +89,23 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer
 namespace Agilent.CYVOTOR.Explorer.Utility
 {
     public enum FlexiYUnitEnum { dB, dBm, DBM, LINLOG, RelDB }
-    public enum YAxisUnit { ABSOLUTE_DBM, dBG, dBm, DBM, dBpT, dBuA_m, dBuV_m, FieldStrengthInVPerM, NoLogscalePercent, PowerInWatts, Undefined, Volt, Watt }
+    /// <summary>Amplitude units; the framework's several names for dBm and for watts are aliases (same value).</summary>
+    public enum YAxisUnit
+    {
+        [ScpiName("DBM")] dBm = 0,
+        [ScpiName("DBM")] DBM = dBm,
+        [ScpiName("DBM")] ABSOLUTE_DBM = dBm,
+        [ScpiName("W")] Watt = 1,
+        [ScpiName("W")] PowerInWatts = Watt,
+        [ScpiName("V")] Volt = 2,
+        [ScpiName("DBUVM")] dBuV_m = 3,
+        [ScpiName("DBUAM")] dBuA_m = 4,
+        [ScpiName("DBPT")] dBpT = 5,
+        [ScpiName("DBG")] dBG = 6,
+        [ScpiName("VM")] FieldStrengthInVPerM = 7,
+        [ScpiName("PCT")] NoLogscalePercent = 8,
+        Undefined = 9,
+    }
     public enum FlexiXUnitEnum { MakerFlexiXUnitFreq, MakerFlexiXUnitTime }
     public enum Measurement { AVERAGE, BLANK, CLRWR, MAXHOLD, MINHOLD, VIEW }
     public enum Units { POWER }
@@ -275,17 +316,13 @@ namespace Agilent.CYVOTOR.Explorer.Utility
                     double x = m_raw[i] + m_corr[i];
                     switch (st)
                     {
-                        case TraceState.MAX_HOLD:
                         case TraceState.MaxHold:
                             d[i] = first_sweep ? x : Math.Max(d[i], x);
                             break;
-                        case TraceState.MIN_HOLD:
                         case TraceState.MinHold:
                             d[i] = first_sweep ? x : Math.Min(d[i], x);
                             break;
-                        case TraceState.AVERAGE:
                         case TraceState.Average:
-                        case TraceState.TRACE_AVERAGE:
                             if (first_sweep) d[i] = x;
                             else if (m_cfgPowerAvg)
                             {
@@ -294,17 +331,10 @@ namespace Agilent.CYVOTOR.Explorer.Utility
                             }
                             else d[i] += (x - d[i]) / avgCount;
                             break;
-                        case TraceState.VIEW:
-                        case TraceState.Views:
-                        case TraceState.Remember:
-                        case TraceState.UpdateThenView:
-                        case TraceState.BLANK:
-                        case TraceState.Blank:
-                        case TraceState.BlankSpectrum:
-                        case TraceState.TRACE_BLANK:
+                        case TraceState.Write:
+                            d[i] = x;
                             break;
                         default:
-                            d[i] = x;
                             break;
                     }
                 }
@@ -315,14 +345,7 @@ namespace Agilent.CYVOTOR.Explorer.Utility
 
         static bool IsUpdating(TraceState st)
         {
-            switch (st)
-            {
-                case TraceState.VIEW: case TraceState.Views: case TraceState.Remember: case TraceState.UpdateThenView:
-                case TraceState.BLANK: case TraceState.Blank: case TraceState.BlankSpectrum: case TraceState.TRACE_BLANK:
-                    return false;
-                default:
-                    return true;
-            }
+            return st == TraceState.Write || st == TraceState.MaxHold || st == TraceState.MinHold || st == TraceState.Average;
         }
 
         public void IncrementTraceCounter() { m_traceCounter++; }

@@ -22,11 +22,21 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         public int ObwMinOccupiedBucket { get; internal set; }
         public int ObwMaxOccupiedBucket { get; internal set; }
 
-        public int AcpTotalNumChannels { get; internal set; }
-        public int AcpMainChannelPos { get; internal set; }
-        public double[] AcpChannelPowers { get; internal set; } = new double[0];
-        public double[] AcpChannelPSDs { get; internal set; } = new double[0];
-        public double[] AcpChannelACPRs { get; internal set; } = new double[0];
+        // Before the first ACP computation: main channel plus 3 offsets each side, all without a value.
+        const int DefaultAcpOffsets = 3;
+
+        public int AcpTotalNumChannels { get; internal set; } = 2 * DefaultAcpOffsets + 1;
+        public int AcpMainChannelPos { get; internal set; } = DefaultAcpOffsets;
+        public double[] AcpChannelPowers { get; internal set; } = NoValues();
+        public double[] AcpChannelPSDs { get; internal set; } = NoValues();
+        public double[] AcpChannelACPRs { get; internal set; } = NoValues();
+
+        static double[] NoValues()
+        {
+            var a = new double[2 * DefaultAcpOffsets + 1];
+            for (int i = 0; i < a.Length; i++) a[i] = AcpOffsetOff;
+            return a;
+        }
     }
 
     /// <summary>Channel power, occupied bandwidth and adjacent channel power from a trace in dBm.</summary>
@@ -93,7 +103,10 @@ namespace Agilent.CYVOTOR.Explorer.Utility
             CPResults.ChpChannelPSD = power - 10 * Math.Log10(Math.Max(integrationBw, 1.0));
         }
 
-        /// <summary>The narrowest centred band holding the given percentage of the trace's power.</summary>
+        /// <summary>
+        /// The band holding the given percentage of the trace's power, with equal shares left out below and
+        /// above; each point's power is taken as spread evenly over its bin.
+        /// </summary>
         public void ProcessOccupiedBW(TraceVec trace, double powerPercentage, double span, double equivalentNoiseBw)
         {
             if (trace == null || trace.dataLength() == 0) return;
@@ -102,18 +115,25 @@ namespace Agilent.CYVOTOR.Explorer.Utility
             double total = 0;
             foreach (double v in p) total += v;
             double outside = total * (1 - powerPercentage / 100.0) / 2;
-            int lo = 0, hi = p.Length - 1;
-            double acc = 0;
-            while (lo < hi && acc + p[lo] <= outside) acc += p[lo++];
-            acc = 0;
-            while (hi > lo && acc + p[hi] <= outside) acc += p[hi--];
-            double inBand = 0;
-            for (int i = lo; i <= hi; i++) inBand += p[i];
+            double lo = Position(p, outside), hi = Position(p, total - outside);
             double scale = equivalentNoiseBw > 0 ? bin / equivalentNoiseBw : 1.0;
-            CPResults.ObwMinOccupiedBucket = lo;
-            CPResults.ObwMaxOccupiedBucket = hi;
+            CPResults.ObwMinOccupiedBucket = Math.Max(0, Math.Min(p.Length - 1, (int)Math.Round(lo)));
+            CPResults.ObwMaxOccupiedBucket = Math.Max(0, Math.Min(p.Length - 1, (int)Math.Round(hi)));
             CPResults.ObwOccupiedBw = (hi - lo) * bin;
-            CPResults.ObwOccupiedPower = Db(inBand * scale);
+            CPResults.ObwOccupiedPower = Db((total - 2 * outside) * scale);
+        }
+
+        /// <summary>Fractional point index where the running power sum reaches target (point i covers i-0.5..i+0.5).</summary>
+        static double Position(double[] p, double target)
+        {
+            double acc = 0;
+            for (int i = 0; i < p.Length; i++)
+            {
+                if (acc + p[i] >= target && p[i] > 0)
+                    return i - 0.5 + (target - acc) / p[i];
+                acc += p[i];
+            }
+            return p.Length - 0.5;
         }
 
         /// <summary>Main channel at the trace centre plus a lower and an upper channel per offset.</summary>

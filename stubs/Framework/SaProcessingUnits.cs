@@ -18,7 +18,7 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         const double DbPtPerDbuAm = 1.9841;        // 20*log10(mu0 * 1e6)
         const double DbGaussBelowPt = 160.0;       // 1 G = 1e8 pT
 
-        static bool IsDbm(YAxisUnit u) { return u == YAxisUnit.dBm || u == YAxisUnit.DBM || u == YAxisUnit.ABSOLUTE_DBM; }
+        static bool IsDbm(YAxisUnit u) { return u == YAxisUnit.dBm; }
 
         /// <summary>The value in dBm (power units) or dBuV/m (field units); false for units without a scale.</summary>
         static bool ToBase(double v, YAxisUnit u, out double b, out bool field)
@@ -26,8 +26,8 @@ namespace Agilent.CYVOTOR.Explorer.Utility
             field = false;
             switch (u)
             {
-                case YAxisUnit.dBm: case YAxisUnit.DBM: case YAxisUnit.ABSOLUTE_DBM: b = v; return true;
-                case YAxisUnit.Watt: case YAxisUnit.PowerInWatts: b = 10 * Math.Log10(Math.Max(v, 1e-30)) + 30; return true;
+                case YAxisUnit.dBm: b = v; return true;
+                case YAxisUnit.Watt: b = 10 * Math.Log10(Math.Max(v, 1e-30)) + 30; return true;
                 case YAxisUnit.Volt: b = 10 * Math.Log10(Math.Max(v * v / 50.0, 1e-30)) + 30; return true;
             }
             field = true;
@@ -47,8 +47,8 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         {
             switch (u)
             {
-                case YAxisUnit.dBm: case YAxisUnit.DBM: case YAxisUnit.ABSOLUTE_DBM: return b;
-                case YAxisUnit.Watt: case YAxisUnit.PowerInWatts: return Math.Pow(10, (b - 30) / 10);
+                case YAxisUnit.dBm: return b;
+                case YAxisUnit.Watt: return Math.Pow(10, (b - 30) / 10);
                 case YAxisUnit.Volt: return Math.Sqrt(Math.Pow(10, (b - 30) / 10) * 50.0);
                 case YAxisUnit.dBuV_m: return b;
                 case YAxisUnit.dBuA_m: return b - DbOhmFreeSpace;
@@ -67,12 +67,12 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         /// <summary>Converts value from one unit to another; unchanged when either unit has no scale.</summary>
         public static double CheckConvert(double value, YAxisUnit fromUnit, YAxisUnit toUnit)
         {
-            if (fromUnit == toUnit || (IsDbm(fromUnit) && IsDbm(toUnit))) return value;
+            if (fromUnit == toUnit) return value;
             double b;
             bool fromField;
             if (!ToBase(value, fromUnit, out b, out fromField)) return value;
             bool toField = IsField(toUnit);
-            if (!toField && !IsDbm(toUnit) && toUnit != YAxisUnit.Watt && toUnit != YAxisUnit.PowerInWatts && toUnit != YAxisUnit.Volt)
+            if (!toField && toUnit != YAxisUnit.dBm && toUnit != YAxisUnit.Watt && toUnit != YAxisUnit.Volt)
                 return value;
             if (fromField && !toField) b -= DbuvPerDbm;
             if (!fromField && toField) b += DbuvPerDbm;
@@ -92,7 +92,7 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         {
             switch (unit)
             {
-                case YAxisUnit.dBm: case YAxisUnit.DBM: case YAxisUnit.ABSOLUTE_DBM:
+                case YAxisUnit.dBm:
                 case YAxisUnit.dBuV_m: case YAxisUnit.dBuA_m: case YAxisUnit.dBpT: case YAxisUnit.dBG:
                     return true;
                 default:
@@ -103,15 +103,15 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         /// <summary>True for linear units, whose values are shown with an SI prefix.</summary>
         public static bool ScalableUnit(YAxisUnit unit)
         {
-            return unit == YAxisUnit.Watt || unit == YAxisUnit.PowerInWatts || unit == YAxisUnit.Volt || unit == YAxisUnit.FieldStrengthInVPerM;
+            return unit == YAxisUnit.Watt || unit == YAxisUnit.Volt || unit == YAxisUnit.FieldStrengthInVPerM;
         }
 
         public static string getYUnitString(YAxisUnit unit)
         {
             switch (unit)
             {
-                case YAxisUnit.dBm: case YAxisUnit.DBM: case YAxisUnit.ABSOLUTE_DBM: return "dBm";
-                case YAxisUnit.Watt: case YAxisUnit.PowerInWatts: return "W";
+                case YAxisUnit.dBm: return "dBm";
+                case YAxisUnit.Watt: return "W";
                 case YAxisUnit.Volt: return "V";
                 case YAxisUnit.FieldStrengthInVPerM: return "V/m";
                 case YAxisUnit.dBuV_m: return "dBuV/m";
@@ -236,7 +236,7 @@ namespace Agilent.Cdf.Api
 
         public static YAxisUnit[] AllowableScalarAmplUnits()
         {
-            return new[] { YAxisUnit.dBm, YAxisUnit.PowerInWatts, YAxisUnit.Volt };
+            return new[] { YAxisUnit.dBm, YAxisUnit.Watt, YAxisUnit.Volt };
         }
 
         public static YAxisUnit[] AllowableFieldStrengthScalarAmplUnits()

@@ -197,7 +197,7 @@ namespace Agilent.Cdf.Api.UI
             return Engine.Root.AddPath(path, new ScpiCommand(new ScpiParameter[0], commandOp), null);
         }
 
-        /// <summary>Creates the nodes of path up to (not including) its last keyword and returns the last one created.</summary>
+        /// <summary>Finds or creates the nodes of path except its last keyword, and returns the node of the keyword before the last.</summary>
         public ScpiNode FindOrCreateAnchor(string path)
         {
             return Engine.Root.AddAnchor(path);
@@ -302,7 +302,7 @@ namespace Agilent.Cdf.Api.UI.Scpi
 
         internal void Run(ScpiContext ctx, List<string> args)
         {
-            object[] values = ScpiParameter.ParseAll(Parameters, args, true);
+            object[] values = ScpiParameter.ParseAll(Parameters, args, IsGroupOp);
             if (Handler != null) { Handler(ctx, values); return; }
             ScpiOps.RunCommand(Action, IsGroupOp, ctx.Session, Parameters, values);
         }
@@ -442,7 +442,8 @@ namespace Agilent.Cdf.Api.UI.Scpi
             return new ScpiParameter(element);
         }
 
-        /// <summary>Parses args for the parameters; missing -> -109, extra -> -108, bad -> -224.</summary>
+        /// <summary>Parses args for the parameters; missing -> -109 (trailing ones may be left out if
+        /// allowFewer), extra -> -108, bad -> -224.</summary>
         internal static object[] ParseAll(ScpiParameter[] parms, List<string> args, bool allowFewer)
         {
             if (parms.Length == 0)
@@ -577,13 +578,18 @@ namespace Agilent.Cdf.Api.UI.Scpi
             }
         }
 
+        /// <summary>Writes each suffix element: the suffix given at one of its nodes, else 1.</summary>
         public void ApplySuffixes()
         {
+            var values = new Dictionary<DataElement, int>();
             foreach (var kv in Suffixes)
             {
                 DataElement target = (object)kv.Key.NumericSuffix as DataElement;
-                if (target != null) ScpiOps.SetValue(target, kv.Value > 0 ? kv.Value : 1);
+                if (target == null) continue;
+                if (kv.Value > 0) values[target] = kv.Value;
+                else if (!values.ContainsKey(target)) values[target] = 1;
             }
+            foreach (var kv in values) ScpiOps.SetValue(kv.Key, kv.Value);
         }
 
         public static ScpiMatch Find(ScpiNode start, string[] tokens, bool query)

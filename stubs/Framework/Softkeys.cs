@@ -543,7 +543,7 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
             string[] prefixes = { "n", "u", "m", "", "k", "M", "G" };
             int p = 3;
             double a = Math.Abs(v);
-            while (p < prefixes.Length - 1 && a >= 1000) { a /= 1000; v /= 1000; p++; }
+            while (unit == "Hz" && p < prefixes.Length - 1 && a >= 1000) { a /= 1000; v /= 1000; p++; }
             while (p > 0 && a != 0 && a < 1) { a *= 1000; v *= 1000; p--; }
             return v.ToString("0.######", CultureInfo.InvariantCulture) + " " + prefixes[p] + unit;
         }
@@ -663,8 +663,7 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
         protected override void OnKeyPress(int skIndex, SoftkeyMenu2 panel)
         {
             if (panel != null && panel.ActiveEntryKey == this) SetAuto(!IsAuto);
-            if (JustInTimeUnitEnumUpdater != null && Element is DoubleDataElement && UnitEnumElement != null)
-                JustInTimeUnitEnumUpdater((DoubleDataElement)Element, UnitEnumElement);
+            UpdateUnit();
             base.OnKeyPress(skIndex, panel);
         }
 
@@ -673,6 +672,13 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
             double value = ParseEntry(text);
             if (IsAuto) SetAuto(false);
             SetEntry(value);
+            UpdateUnit();
+        }
+
+        private void UpdateUnit()
+        {
+            if (JustInTimeUnitEnumUpdater != null && Element is DoubleDataElement && UnitEnumElement != null)
+                JustInTimeUnitEnumUpdater((DoubleDataElement)Element, UnitEnumElement);
         }
 
         private void SetAuto(bool auto)
