@@ -96,6 +96,15 @@ namespace GpsaHost
                                 while ((line = scpiIn.ReadLine()) != null)
                                 {
                                     string l = line;
+                                    string common = l.Trim().ToUpperInvariant();
+                                    if (common == "*WAI" || common == "*OPC?")
+                                    {
+                                        // Wait, off the UI thread, until the sweeps the SA started have completed.
+                                        for (int waited = 0; session.PendingOperations > 0 && waited < 60000; waited += 20)
+                                            Thread.Sleep(20);
+                                        if (common == "*OPC?") output.WriteLine("1");
+                                        continue;
+                                    }
                                     form.Invoke((Action)(() => HandleLine(l, engine, app, explorer, session, output)));
                                 }
                                 form.BeginInvoke((Action)form.Close);
