@@ -395,10 +395,10 @@ namespace FILiteNameSpace
         /// <summary>The CW tones at the receiver input. Null means: read them from DefaultTonesFile.</summary>
         public static IList<ReceiverTone> InputTones { get; set; }
 
-        /// <summary>receiver_tones.txt next to this assembly; lines "frequency_Hz level_dBm", '#' starts a comment.</summary>
+        /// <summary>receiver_tones.txt in the program's folder; lines "frequency_Hz level_dBm", '#' starts a comment.</summary>
         public static string DefaultTonesFile
         {
-            get { return System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(FILite).Assembly.Location), "receiver_tones.txt"); }
+            get { return System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "receiver_tones.txt"); }
         }
 
         internal IList<ReceiverTone> Tones
