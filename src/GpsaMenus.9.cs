@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using Agilent.CYVOTOR.Interfaces;
 #if ALE_NET
+using Agilent.Uxd.Automation;
 #endif
 using Agilent.Cdf.Api;
 
