@@ -535,7 +535,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         switch (traceControlSubsetCopy.CorrectionFileStorageDevice) {
           case FileSystemStorageDevice.instrInternalNand:
           default:
-            subDirMediaSpec = "\\UserData\\" + activeLocation;
+            subDirMediaSpec = (type == CorrFileType.ANTENNA) ? antennaFilesPath : cableFilesPath;
             break;
           case FileSystemStorageDevice.instrExternalNand:
             fileSystemAccessor = "\\Storage Card";
@@ -553,7 +553,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
           session.Publish(StatusSeverity.Info, ScpiStatusNumber.MissingMedia);
           return false;
         }
-        // Internal storage has no device prefix, so its path starts at "\\UserData".
+        // Internal storage has no device prefix: its folder is the one recall reads, under the host's user storage path.
         string subfolder = fileSystemAccessor + subDirMediaSpec;
         // Remote saves accept only a bare file name, adding ".csv" if needed, and create the
         // folder on demand. A name with a path leaves saveFile empty, so nothing is written and an

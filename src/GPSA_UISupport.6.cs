@@ -812,7 +812,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		AverageTypeEnum oldavgtype = DerivedCoupling.AverageType;
 		if (NotFrozenForPlayback (s)) {
 			DerivedCoupling.AverageType = s.AverageType;
-			if (s.AverageType == AverageTypeEnum.PowerAvg) {
+			if (s.AverageType == AverageTypeEnum.Auto) {
 				// avg type power can be forced by other things, but it strong arms the selection
 				if (DerivedCoupling.Detector == DetectionMode.Average) {
 					DerivedCoupling.AverageType = AverageTypeEnum.PowerAvg;

@@ -87,6 +87,13 @@ namespace Agilent.Cdf.Api.UI
             return ValueConvert.To(value, ValueType);
         }
 
+        /// <summary>Normalize without the element's limits: what a group op's coupling is given of an
+        /// entered value, so that the SA's own range rules (pull back and report) see it.</summary>
+        public virtual object NormalizeUnlimited(object value)
+        {
+            return Normalize(value);
+        }
+
         /// <summary>The value as a SCPI query answers it.</summary>
         public virtual string FormatValue()
         {
@@ -317,6 +324,12 @@ namespace Agilent.Cdf.Api.UI
             v = Limit(v);
             return Accuracy != null ? Accuracy.Round(v) : v;
         }
+
+        public override object NormalizeUnlimited(object value)
+        {
+            double v = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+            return Accuracy != null && !double.IsNaN(v) ? Accuracy.Round(v) : v;
+        }
     }
 
     public class FrequencyDataElement : DoubleDataElement
@@ -384,6 +397,12 @@ namespace Agilent.Cdf.Api.UI
         public override object Normalize(object value)
         {
             double v = Limit(Math.Round(Convert.ToDouble(value, CultureInfo.InvariantCulture), MidpointRounding.AwayFromZero));
+            return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, v));
+        }
+
+        public override object NormalizeUnlimited(object value)
+        {
+            double v = Math.Round(Convert.ToDouble(value, CultureInfo.InvariantCulture), MidpointRounding.AwayFromZero);
             return (int)Math.Max(int.MinValue, Math.Min(int.MaxValue, v));
         }
 

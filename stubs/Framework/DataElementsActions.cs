@@ -110,11 +110,11 @@ namespace Agilent.Cdf.Api.UI.UIAdapters
         }
 
         /// <summary>Runs as if <paramref name="elements"/> held <paramref name="value"/> (one element), or the
-        /// items of an array <paramref name="value"/> one per element. The elements change only if the coupling accepts.</summary>
+        /// items of an array <paramref name="value"/> (or a plain object[]) one per element. The elements change only if the coupling accepts.</summary>
         public bool Execute(SessionId session, DataElement[] elements, object value)
         {
             var overrides = new Dictionary<DataElement, object>();
-            Array values = elements.Length > 1 ? value as Array : null;
+            Array values = elements.Length > 1 || value?.GetType() == typeof(object[]) ? value as Array : null;
             for (int i = 0; i < elements.Length; i++)
             {
                 object v = values != null && i < values.Length ? values.GetValue(i) : value;

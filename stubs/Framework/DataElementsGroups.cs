@@ -168,7 +168,7 @@ namespace Agilent.Cdf.Api.UI
         }
 
         /// <summary>A new snapshot holding the current values, except that elements found in
-        /// <paramref name="overrides"/> give the value stored there (normalized by the element).</summary>
+        /// <paramref name="overrides"/> give the value stored there (normalized by the element, but not limited: the coupling applies its own range rules and writing back limits it).</summary>
         public object GetData(IDictionary<DataElement, object> overrides)
         {
             if (SnapshotType == null) return null;
@@ -189,7 +189,7 @@ namespace Agilent.Cdf.Api.UI
             if (member is DataElement e)
             {
                 object o;
-                value = overrides != null && overrides.TryGetValue(e, out o) ? e.Normalize(o) : e.ObjectValue;
+                value = overrides != null && overrides.TryGetValue(e, out o) ? e.NormalizeUnlimited(o) : e.ObjectValue;
                 value = ValueConvert.To(value, type);
                 return true;
             }

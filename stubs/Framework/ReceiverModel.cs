@@ -24,12 +24,18 @@ namespace FILiteNameSpace
         static bool IsZeroSpan(FISpec s)
         {
             return s.MeasurementType == FISpec.MeasurementTypeEnum.ZERO_SPAN || s.MeasurementType == FISpec.MeasurementTypeEnum.ZSP
-                   || s.StopFreq <= s.StartFreq;
+                   || s.MeasurementType == FISpec.MeasurementTypeEnum.TNL || s.StopFreq <= s.StartFreq;
+        }
+
+        // Where a zero-span run listens: a Tune & Listen run (TNL) at its tune frequency, others at the center.
+        static double TunedFrequency(FISpec s)
+        {
+            return s.MeasurementType == FISpec.MeasurementTypeEnum.TNL ? s.SaTnLTuneFrequency : s.CenterFreq;
         }
 
         public static double BucketFrequency(FISpec s, int i)
         {
-            if (IsZeroSpan(s)) return s.CenterFreq;
+            if (IsZeroSpan(s)) return TunedFrequency(s);
             if (s.NumPoints < 2) return s.CenterFreq;
             return s.StartFreq + i * s.SpanFreq / (s.NumPoints - 1);
         }
@@ -127,7 +133,7 @@ namespace FILiteNameSpace
             double bw = zeroSpan ? 0 : (n > 1 ? s.SpanFreq / (n - 1) : s.SpanFreq);
             int subSamples = zeroSpan ? 1 : Math.Min(MaxSubSamples, Math.Max(1, (int)Math.Ceiling(bw / (rbw / 2))));
             int videoAvg = Math.Min(MaxVideoAverages, Math.Max(1, s.SaDwellAverageCount));
-            double zeroSpanTone = zeroSpan ? TonePower(s, tones, s.CenterFreq, 0, rbw) : 0;
+            double zeroSpanTone = zeroSpan ? TonePower(s, tones, TunedFrequency(s), 0, rbw) : 0;
 
             for (int i = 0; i < n; i++)
             {

@@ -138,7 +138,11 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
         internal static Array EnumValues(DataElement element)
         {
             Type t = element.ObjectValue != null ? element.ObjectValue.GetType() : element.ValueType;
-            return t.IsEnum ? Enum.GetValues(t) : new object[0];
+            if (!t.IsEnum) return new object[0];
+            // One key per value: enum names that alias the same value share it.
+            var distinct = new List<object>();
+            foreach (object v in Enum.GetValues(t)) if (!distinct.Contains(v)) distinct.Add(v);
+            return distinct.ToArray();
         }
     }
 

@@ -313,15 +313,16 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.FileManagement
         }
 
         /// <summary>
-        /// The file to save a correction table to: <paramref name="subfolder"/> on the device plus the
-        /// current name (or "Untitled") with <paramref name="extension"/>; <paramref name="chosenName"/>
+        /// The file to save a correction table to: <paramref name="subfolder"/> (the full folder, the
+        /// device's prefix included, as the caller reads its list from) plus the current name (or
+        /// "Untitled") with <paramref name="extension"/>; <paramref name="chosenName"/>
         /// receives the bare file name. The folder is created if needed.
         /// </summary>
         public string GetCableFileToSave(FileSystemStorageDevice device, SessionId session, string extension,
             string currentFile, string subfolder, ref string chosenName)
         {
             string name = string.IsNullOrEmpty(currentFile) ? "Untitled" : Path.GetFileNameWithoutExtension(currentFile);
-            string dir = DevicePathName(device, subfolder);
+            string dir = subfolder;
             Directory.CreateDirectory(StoragePath.Native(dir));
             chosenName = name + extension;
             return dir + "\\" + chosenName;
@@ -339,7 +340,8 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         }
     }
 
-    public enum FileSystemStorageDevice { Device, instrExternalNand, instrInternalNand, instrLAN, Internal, InternalData, Invalid, LocalFileSystem, PHYSICAL_STORAGE_DEVICE }
+    /// <summary>Storage devices; Internal is the framework's other name of the internal memory (instrInternalNand).</summary>
+    public enum FileSystemStorageDevice { Device, instrExternalNand, instrInternalNand, instrLAN, InternalData, Invalid, LocalFileSystem, PHYSICAL_STORAGE_DEVICE, Internal = instrInternalNand }
 
     /// <summary>Writes/reads one fixed-size record of T.</summary>
     public interface IRecordPlaybackItemSerializer<T>

@@ -177,6 +177,25 @@ namespace GpsaHost
                 {
                     app.Recall(arg, session);
                 }
+                // Front-panel simulation: press a hardkey or softkey N (1-based), enter a value, list the menu.
+                else if (IsHostCommand(line, new[] { "HOST", "HOST", "KEY", "KEY" }, out arg))
+                {
+                    explorer.OnHardkeyPress((Hardkey)Enum.Parse(typeof(Hardkey), arg, true));
+                }
+                else if (IsHostCommand(line, new[] { "HOST", "HOST", "SOFT", "SOFT" }, out arg))
+                {
+                    if (!s_softkeys.PressKey(int.Parse(arg) - 1)) output.WriteLine("ERROR: " + line + ": no enabled softkey");
+                }
+                else if (IsHostCommand(line, new[] { "HOST", "HOST", "ENTRY", "ENTR" }, out arg))
+                {
+                    if (!s_softkeys.EnterValue(arg)) output.WriteLine("ERROR: " + line + ": no active entry");
+                }
+                else if (line.TrimStart(':').ToUpperInvariant() == "HOST:MENU?")
+                {
+                    var captions = new List<string>();
+                    for (int i = 0; i < s_softkeys.KeyCount; i++) captions.Add(s_softkeys.KeyCaption(i).Replace("\n", "="));
+                    output.WriteLine(string.Join("|", captions));
+                }
                 else
                 {
                     foreach (string answer in engine.Execute(line)) output.WriteLine(answer);
