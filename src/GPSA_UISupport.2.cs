@@ -1099,9 +1099,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		{
 			lock (this)
 			{
-				SetWorkerIntention(FeatureConArg.Action.DefaultMeasCycle);
 				if (ControllerIsAvailableNotBusy)
 				{
+					SetWorkerIntention(FeatureConArg.Action.DefaultMeasCycle);
 					StartOverlappedOperation(session);
 					RunWorker(null, session, false);	// spec passed into SyncNextConfigOverlap
 				}

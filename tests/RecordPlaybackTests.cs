@@ -7,16 +7,23 @@ using Xunit;
 
 namespace Gpsa.Tests
 {
-    public class RecordPlaybackTests
+    public class RecordPlaybackTests : IDisposable
     {
         const string Session1 = ":RECP:SESS:OPEN? \"AutoSession01\"";
+        readonly string m_savedStorage = GpsaHost.Host.UserStoragePath;
+        readonly string m_storage = Path.Combine(Path.GetTempPath(), "gpsa-rp-" + Guid.NewGuid().ToString("N"));
 
         // Each test keeps its sessions in a fresh storage folder of its own.
-        static void FreshStorage()
+        public RecordPlaybackTests()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "gpsa-rp-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            GpsaHost.Host.UserStoragePath = dir;
+            Directory.CreateDirectory(m_storage);
+            GpsaHost.Host.UserStoragePath = m_storage;
+        }
+
+        public void Dispose()
+        {
+            GpsaHost.Host.UserStoragePath = m_savedStorage;
+            try { Directory.Delete(m_storage, true); } catch (IOException) { }
         }
 
         // SCPI answers only: published messages ("Error: ...", "Information: ...") dropped.
@@ -39,7 +46,6 @@ namespace Gpsa.Tests
         [Fact]
         public void RecordedSweepsPlayBackFromStorageWhereTheyWereRecorded()
         {
-            FreshStorage();
             // Tone at 1 GHz; four sweeps recorded at three centers (three state records).
             var rec = Answers(WithTone(1.0e9, () => SaRun.Lines(":INIT:CONT OFF", ":FREQ:CENT 1e9", ":FREQ:SPAN 10e6",
                 ":RECP:SESS:NEW", ":RECP:ACT:REC", ":INIT:REST", "*OPC?",
@@ -48,28 +54,29 @@ namespace Gpsa.Tests
             double[] recorded3 = Trace(rec[3]);
 
             // A new SA run, the tone and the center moved: playback shows the recording, not the input.
-            var play = Answers(WithTone(1.003e9, () => SaRun.Lines(":INIT:CONT OFF", ":FREQ:CENT 1.001e9", ":FREQ:SPAN 10e6",
-                Session1, ":RECP:ACT:PLAY", ":INIT:REST", "*OPC?",
-                ":RECP:ACT:TPOS 3", ":INIT:REST", "*OPC?", ":RECP:ACT:TPOS?", ":RECP:ACT:SPOS?", ":FREQ:CENT?", ":TRAC:DATA?",
-                ":RECP:ACT:SPOS 3", ":INIT:REST", "*OPC?", ":RECP:ACT:TPOS?", ":FREQ:CENT?", ":TRAC:DATA?",
+            // PLAY and a position each play one record by themselves (not waited for by *OPC?).
+            var play = Answers(WithTone(1.003e9, () => InterferenceTests.Run(":INIT:CONT OFF", ":FREQ:CENT 1.001e9", ":FREQ:SPAN 10e6",
+                Session1, "#WAIT 300", ":RECP:ACT:PLAY", "#WAIT 300", ":RECP:ACT:TPOS?", ":FREQ:CENT?", ":TRAC:DATA?",
+                ":RECP:ACT:TPOS 3", "#WAIT 300", ":RECP:ACT:TPOS?", ":RECP:ACT:SPOS?", ":FREQ:CENT?", ":TRAC:DATA?",
+                ":RECP:ACT:SPOS 3", "#WAIT 300", ":RECP:ACT:TPOS?", ":FREQ:CENT?", ":TRAC:DATA?",
                 ":RECP:ACT:STOP", ":INIT:REST", "*OPC?", ":TRAC:DATA?", ":RECP:SESS:CLOS")));
- File.WriteAllText("/tmp/recplay_try/dbg.txt", string.Join(" | ", play.Select(l => l.Length > 30 ? l.Substring(0, 30) : l)));
             Assert.Equal("4,3", play[0]);
-            Assert.Equal(new[] { "3", "2", "1002000000" }, play.Skip(3).Take(3));
-            double[] played3 = Trace(play[6]);
+            Assert.Equal(new[] { "1", "1000000000" }, play.Skip(1).Take(2));
+            Assert.Equal(200, Peak(Trace(play[3])));                // 1 GHz at 1 GHz center
+            Assert.Equal(new[] { "3", "2", "1002000000" }, play.Skip(4).Take(3));
+            double[] played3 = Trace(play[7]);
             Assert.Equal(recorded3.Length, played3.Length);
-            for (int i = 0; i < played3.Length; i++) Assert.Equal(recorded3[i], played3[i], 3);
+            for (int i = 0; i < played3.Length; i++) Assert.InRange(played3[i] - recorded3[i], -1e-3, 1e-3);  // stored as float
             Assert.Equal(120, Peak(played3));                       // 1 GHz at 1.002 GHz center
             Assert.Equal(new[] { "4", "1004000000" }, play.Skip(8).Take(2));
             Assert.Equal(40, Peak(Trace(play[10])));                // 1 GHz at 1.004 GHz center
-            double[] live = Trace(play[12]);                        // stopped: the input again
-            Assert.Equal(200 + (int)Math.Round((1.003e9 - 1.004e9) / 10e6 * 400), Peak(live));
+            // Stopped: the input again (1.003 GHz at the 1.004 GHz center).
+            Assert.Equal(160, Peak(Trace(play[12])));
         }
 
         [Fact]
         public void ContinuousPlaybackLoopsAndPauseHoldsThePosition()
         {
-            FreshStorage();
             var lines = Answers(InterferenceTests.Run(":INIT:CONT OFF", ":FREQ:SPAN 10e6", ":RECP:SESS:NEW", ":RECP:ACT:REC",
                 ":INIT:REST", "*OPC?", ":INIT:REST", "*OPC?", ":INIT:REST", "*OPC?", ":RECP:ACT:STOP",
                 ":RECP:ACT:PLAY", ":RECP:CONF:PTIN 0.2", ":RECP:CONF:PTIN?", ":INIT:CONT ON",
@@ -89,23 +96,23 @@ namespace Gpsa.Tests
         [Fact]
         public void TraceRecordLimitStopsRecordingAndRefusesMore()
         {
-            FreshStorage();
             var lines = SaRun.Lines(":INIT:CONT OFF", ":RECP:SESS:NEW", ":RECP:SESS:TRL 0", ":RECP:SESS:TRL?",
                 ":RECP:SESS:TRL 2", ":RECP:SESS:TRL?", ":RECP:ACT:REC",
                 ":INIT:REST", "*OPC?", ":INIT:REST", "*OPC?", ":INIT:REST", "*OPC?", ":INIT:REST", "*OPC?",
-                ":RECP:ACT:REC", ":RECP:ACT:STOP", ":RECP:SESS:CLOS", Session1);
+                ":RECP:ACT:REC", ":RECP:ACT:STOP", ":RECP:SESS:CLOS", Session1,
+                ":RECP:SESS:CAR", ":RECP:ACT:REC", ":INIT:REST", "*OPC?", ":RECP:ACT:STOP", ":RECP:SESS:CLOS", Session1);
             var answers = Answers(lines);
             Assert.Equal(new[] { "1", "2" }, answers.Take(2));       // at least one record
             Assert.Contains(lines, l => l.Contains("Recording Stopped, hit Trace Record Limit"));
             Assert.Contains(lines, l => l.Contains("Cannot Record, at Trace Record Limit"));
             Assert.Contains("-221,\"Settings conflict\"", answers);
-            Assert.Equal("2,1", answers.Last());
+            Assert.Equal("2,1", answers[answers.Count - 3]);
+            Assert.Equal("1,1", answers.Last());                    // cleared, then one new record
         }
 
         [Fact]
         public void SegmentLengthAndTimeLimitPauseRecording()
         {
-            FreshStorage();
             var answers = Answers(InterferenceTests.Run(":INIT:CONT OFF", ":RECP:SESS:NEW",
                 ":RECP:CONF:RSCL 2.4", ":RECP:CONF:RSCL?", ":RECP:ACT:REC",
                 ":INIT:REST", "*OPC?", ":INIT:REST", "*OPC?", ":INIT:REST", "*OPC?",
@@ -128,7 +135,6 @@ namespace Gpsa.Tests
         [Fact]
         public void OpeningWhileASessionIsOpenIsRefusedAndChangesNothing()
         {
-            FreshStorage();
             var lines = SaRun.Lines(":INIT:CONT OFF", ":RECP:SESS:NEW", ":RECP:ACT:REC", ":INIT:REST", "*OPC?", ":RECP:ACT:STOP", ":RECP:SESS:CLOS",
                 ":RECP:SESS:NEW", ":RECP:SESS:OPEN? \"AutoSession01\"",
                 ":RECP:ACT:REC", ":INIT:REST", "*OPC?", ":INIT:REST", "*OPC?", ":RECP:ACT:STOP", ":RECP:SESS:CLOS",

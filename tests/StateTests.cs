@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Serialization;
 using Agilent.CYVOTOR.Explorer.Applications.GPSA;
 using GpsaHost;
@@ -23,20 +24,51 @@ namespace Gpsa.Tests
             return line.Split(',').Select(SaRun.Number).ToArray();
         }
 
+        // Runs the SA as SaRun does, with the preamp option given, waiting 1.5 s at each "WAIT" line.
+        static List<string> Run(bool preampOption, params string[] scpi)
+        {
+            Host.RegisterCapabilities();
+            var controller = new GPSA_FeatureController();
+            Constants.LicensedMaxFreqRange = 6.0e9;
+            Constants.OptionPreAmpForSA = preampOption;
+            Constants.OptionInterferenceAnalyzer = true;
+            var output = new StringWriter();
+            try
+            {
+                Assert.Equal(0, Host.Run(controller, new WaitingReader(scpi), output));
+            }
+            finally
+            {
+                Constants.OptionPreAmpForSA = true;
+            }
+            return output.ToString().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+        }
+
+        class WaitingReader : TextReader
+        {
+            readonly Queue<string> m_lines;
+            public WaitingReader(IEnumerable<string> lines) { m_lines = new Queue<string>(lines); }
+            public override string ReadLine()
+            {
+                while (m_lines.Count > 0 && m_lines.Peek() == "WAIT") { m_lines.Dequeue(); Thread.Sleep(1500); }
+                return m_lines.Count > 0 ? m_lines.Dequeue() : null;
+            }
+        }
+
         [Fact]
         public void SaveThenRecallBringsSettingsAndPausedTracesBack()
         {
             string folder = Path.Combine(FreshStorage(), "st1");
             // A single sweep fills the trace; the state is saved while sweeping continuously.
-            var lines = SaRun.Lines(":INIT:CONT OFF", ":FREQ:CENT 1e9", ":FREQ:SPAN 10e6", ":BAND 30e3", ":TRAC:TYPE MAXH",
+            var lines = Run(true, ":INIT:CONT OFF", ":FREQ:CENT 1e9", ":FREQ:SPAN 10e6", ":BAND 30e3", ":TRAC:TYPE MAXH",
                 ":INIT:REST", "*OPC?", ":INIT:CONT ON", ":MMEM:STOR:STAT " + folder,
                 ":FREQ:CENT 2e9", ":FREQ:SPAN 20e6", ":BAND 100e3", ":TRAC:TYPE WRIT",
-                ":MMEM:LOAD:STAT " + folder, ":FREQ:CENT?", ":FREQ:SPAN?", ":BAND?", ":TRAC:TYPE?", ":INIT:CONT?", "*OPC?", ":TRAC:DATA?");
+                ":MMEM:LOAD:STAT " + folder, ":FREQ:CENT?", ":FREQ:SPAN?", ":BAND?", ":TRAC:TYPE?", ":INIT:CONT?", "WAIT", ":TRAC:DATA?");
             int n = lines.Count;
-            Assert.Equal(new[] { "1000000000", "10000000", "30000", "MAXH", "1", "1" }, lines.Skip(n - 7).Take(6).ToArray());
+            Assert.Equal(new[] { "1000000000", "10000000", "30000", "MAXH", "1" }, lines.Skip(n - 6).Take(5).ToArray());
 
             // The state file is the XML snapshot; the trace file holds the trace as it was saved, and
-            // the recalled trace stays so: the recalled continuous sweep is paused.
+            // the recalled trace stays so: the recalled continuous sweep is paused (not sweeping while waited for).
             GPSA_SaveStateSnapshot saved;
             using (var stream = File.OpenRead(Path.Combine(folder, "SA")))
                 saved = (GPSA_SaveStateSnapshot)new XmlSerializer(typeof(GPSA_SaveStateSnapshot)).Deserialize(stream);
@@ -95,22 +127,8 @@ namespace Gpsa.Tests
         {
             string folder = Path.Combine(FreshStorage(), "st3");
             Assert.Equal("1", SaRun.Lines(":INIT:CONT OFF", ":POW:GAIN ON", ":MMEM:STOR:STAT " + folder, ":POW:GAIN?").Last());
-            Host.RegisterCapabilities();
-            var controller = new GPSA_FeatureController();
-            Constants.LicensedMaxFreqRange = 6.0e9;
-            Constants.OptionPreAmpForSA = false;
-            Constants.OptionInterferenceAnalyzer = true;
-            var output = new StringWriter();
-            try
-            {
-                // Without the option there is no preamp command: the state saved again tells the preamp state.
-                Host.Run(controller, new StringReader(":INIT:CONT OFF\n:MMEM:LOAD:STAT " + folder + "\n:MMEM:STOR:STAT " + folder + "again\n"), output);
-            }
-            finally
-            {
-                Constants.OptionPreAmpForSA = true;
-            }
-            var lines = output.ToString().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+            // Without the option there is no preamp command: the state saved again tells the preamp state.
+            var lines = Run(false, ":INIT:CONT OFF", ":MMEM:LOAD:STAT " + folder, ":MMEM:STOR:STAT " + folder + "again");
             Assert.Contains(lines, l => l.Contains("unlicensed Preamp On state"));
             using (var stream = File.OpenRead(Path.Combine(folder + "again", "SA")))
                 Assert.False(((GPSA_SaveStateSnapshot)new XmlSerializer(typeof(GPSA_SaveStateSnapshot)).Deserialize(stream)).PreampOnState);
