@@ -63,15 +63,7 @@ namespace Gpsa.Tests
         // SaRun.Lines with the probing input.
         internal static List<string> Run(params string[] scpi)
         {
-            Host.RegisterCapabilities();
-            var controller = new GPSA_FeatureController();
-            Constants.LicensedMaxFreqRange = 6.0e9;
-            Constants.OptionPreAmpForSA = true;
-            Constants.OptionInterferenceAnalyzer = true;
-            var output = new StringWriter();
-            var synced = TextWriter.Synchronized(output);
-            Assert.Equal(0, Host.Run(controller, new ProbingReader(synced, scpi), synced));
-            return output.ToString().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            return SaRun.Run(output => new ProbingReader(output, scpi));
         }
 
         [Fact]

@@ -18,14 +18,20 @@ namespace Gpsa.Tests
     {
         public static List<string> Lines(params string[] scpi)
         {
+            return Run(output => new StringReader(string.Join("\n", scpi) + "\n"));
+        }
+
+        /// <summary>Runs the SA on the input made for its (synchronized) output writer.</summary>
+        public static List<string> Run(Func<TextWriter, TextReader> input, bool preampOption = true)
+        {
             Host.RegisterCapabilities();
             var controller = new GPSA_FeatureController();
             Constants.LicensedMaxFreqRange = 6.0e9;
-            Constants.OptionPreAmpForSA = true;
+            Constants.OptionPreAmpForSA = preampOption;
             Constants.OptionInterferenceAnalyzer = true;
             var output = new StringWriter();
-            int rc = Host.Run(controller, new StringReader(string.Join("\n", scpi) + "\n"), output);
-            Assert.Equal(0, rc);
+            var synced = TextWriter.Synchronized(output);
+            Assert.Equal(0, Host.Run(controller, input(synced), synced));
             return output.ToString().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries).ToList();
         }
 

@@ -27,21 +27,7 @@ namespace Gpsa.Tests
         // Runs the SA as SaRun does, with the preamp option given, waiting 1.5 s at each "WAIT" line.
         static List<string> Run(bool preampOption, params string[] scpi)
         {
-            Host.RegisterCapabilities();
-            var controller = new GPSA_FeatureController();
-            Constants.LicensedMaxFreqRange = 6.0e9;
-            Constants.OptionPreAmpForSA = preampOption;
-            Constants.OptionInterferenceAnalyzer = true;
-            var output = new StringWriter();
-            try
-            {
-                Assert.Equal(0, Host.Run(controller, new WaitingReader(scpi), output));
-            }
-            finally
-            {
-                Constants.OptionPreAmpForSA = true;
-            }
-            return output.ToString().Split(new[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            return SaRun.Run(output => new WaitingReader(scpi), preampOption);
         }
 
         class WaitingReader : TextReader
