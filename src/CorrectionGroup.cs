@@ -31,6 +31,7 @@ public class CorrectionGroup : DataElementGroup
             this.CorrectionDataCollection[i].Frequency.StepProvider = new LogarithmicSequenceProvider(30, AccuracyFactory.Fixed(10));
             this.CorrectionDataCollection[i].Loss = new DoubleDataElement(defaultLoss, AccuracyFactory.Fixed(3));
             this.CorrectionDataCollection[i].Loss.StepProvider = new LinearSequenceProvider(0.1);
+            this.CorrectionDataCollection[i].Repopulate();
         }
 
         // Initialize all the other default data
