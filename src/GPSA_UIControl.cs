@@ -288,6 +288,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             MenusGPSA.Dispose();
 
             Support.Host.EasterEggStatus.EasterEggStateChange -= new EasterEggStateChangeDelegate(EasterEggStatus_EasterEggStateChange);
+            Support.Host.PowerStatus.PowerProfileChange -= new PowerProfileChangeDelegate(PowerStatus_PowerProfileChange);
+            base.GuiStatusSystem.BitPublished -= new EventHandler<BitPublishedEventArgs>(GuiStatusSystem_BitPublished);
 
             CalGridAccess.Instance.GridRefreshEvent -= new EventHandler(caldat_GridRefreshEvent);
             Support.BeginSingleEvent -= new GPSA_UISupport.SupportActionDelegate(BeginSingleSweep);
@@ -2714,20 +2716,23 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             YAxisUnit traceYAxisUnit = settingsSnap.TraceControl.PresentationAmplitudeUnit;
             double[] yValues = null;
             double[][] indexXvalues = new double[activeTraceCount][];
-            for (int i = 0; i < activeTraceCount; i++)
+            lock (Support.PubResultsLock)
             {
-                var oneTrace = Support.PublishedResults.TheTraceVecs[i];
-                // The published trace is copied so that unit conversion happens on the copy and
-                // never in the published data.
-                var converted = new double[oneTrace.Data.Length];
-                oneTrace.Data.CopyTo(converted, 0);
-                if (oneTrace.AmplUnit != traceYAxisUnit)
+                for (int i = 0; i < activeTraceCount; i++)
                 {
-                    UnitsHelper.CheckConvertArray(
-                        oneTrace.AmplUnit, converted, traceYAxisUnit, converted,
-                        0, oneTrace.Data.Length - 1);
+                    var oneTrace = Support.PublishedResults.TheTraceVecs[i];
+                    // The published trace is copied so that unit conversion happens on the copy and
+                    // never in the published data.
+                    var converted = new double[oneTrace.Data.Length];
+                    oneTrace.Data.CopyTo(converted, 0);
+                    if (oneTrace.AmplUnit != traceYAxisUnit)
+                    {
+                        UnitsHelper.CheckConvertArray(
+                            oneTrace.AmplUnit, converted, traceYAxisUnit, converted,
+                            0, oneTrace.Data.Length - 1);
+                    }
+                    indexXvalues[i] = converted;
                 }
-                indexXvalues[i] = converted;
             }
 
             Measurement[] measures = new Measurement[activeTraceCount];
