@@ -238,9 +238,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 			// The rebuild is deferred to the next work cycle instead of restarting the worker on
 			// every drag step.
 			m_needRestartNextWorkCycle = true;			// invoke a rebuild when the browser pulls the raw data status
-			if (retval) {
-				CommonDelayedFreqUpdate ();
-			}
+			CommonDelayedFreqUpdate ();
 			// retval is ignored for fast freq opertions
 		} else {
 			// not fast ok, so switch back to normmal cache update op
