@@ -701,9 +701,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
                 m_currRecordTracePosition++;
 
-                // The counter only counts down in segment mode. In single-shot mode it stays at 1
-                // until the next sync.
-                if (m_recordSegmentLength > 0)
+                // The counter counts down in segment mode and in FMT mode. In plain single-shot
+                // mode it stays at 1 until the next sync.
+                if (m_recordSegmentLength > 0 || m_enableFMT)
                 {
                     --m_enableRecordingCounter;
                 }

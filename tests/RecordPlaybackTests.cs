@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Agilent.CYVOTOR.Explorer.Applications.GPSA;
 using FILiteNameSpace;
 using Xunit;
 
@@ -130,6 +131,22 @@ namespace Gpsa.Tests
             Assert.Equal("1", answers[9]);
             Assert.Equal("0", answers[15]);
             Assert.Equal("3,1", answers[16]);
+        }
+
+        [Fact]
+        public void MaskTriggerWithoutSegmentRecordsOneTracePerEvent()
+        {
+            var rp = new SARecordPlayback();
+            rp.ConfigNextSessionChange(SARecordPlayback.CreateSession(m_storage, "Fmt", 1, 3), 0, 0, false);
+            rp.ConfigNextRecordingParms(true, 0.0, 0, 0.0, 0, false);
+            rp.ConfigNextState(SaRpActionState.Record, true);
+            Assert.False(rp.NeedARecordingNow());                    // armed, waiting for an event
+            rp.SignalEventFMT();
+            Assert.True(rp.NeedARecordingNow());
+            rp.RecordData(new double[3], new SARPTraceStatus());
+            Assert.False(rp.NeedARecordingNow());
+            Assert.True(rp.IsFMTRecordingArmed());                   // the next event records the next trace
+            rp.ConfigNextSessionChange(null, 0, 0, true);
         }
 
         [Fact]
