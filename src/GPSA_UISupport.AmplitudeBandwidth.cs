@@ -70,7 +70,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
     private bool RecallCoupling(GPSA_RecallSnapshot s, Cdf.Api.SessionId session) {
       //repair/upgrade display-state if needed.
       #region fix recalled preV0 display-state 
-      if (s.SavedSettings.RevisionID < 3) {
+      if (s.SavedSettings.RevisionID < Constants.AUG2010_UNITCONVERSION_ISTATE_REVISION) {
         if (s.SavedSettings.DisplayState != null) {
           StateSnapshot deser = new StateSnapshot();
           deser.ExtractFromSaveState(s.SavedSettings.DisplayState);
@@ -88,7 +88,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
       }
       #endregion
       #region before revid 1 marker-recall.  Add ref-lines
-      if (s.SavedSettings.RevisionID < 1) {
+      if (s.SavedSettings.RevisionID < Constants.ANCHOR_DREF_MKRS_ISTATE_REVISION) {
         s.SavedSettings.Markers.Markers.AnchoredDeltaRefMarkers = true;
         s.Super.MarkerSaveSnap.Markers.AnchoredDeltaRefMarkers = true;
       }
@@ -244,7 +244,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
       // dB above it adds 5 dB of attenuation, from 5 up to 30. Example: preamp off, RL -3 dBm, ext
       // gain 0 gives 10 dB; RL +16 gives 30 dB.
       int currentRfAttenuation = (int)Math.Round(s.RfAttenuation);
-      int coupledRfAttenuation = (int)currentRfAttenuation;
+      int coupledRfAttenuation = currentRfAttenuation;
       if (s.RfAttenuationAuto && NotFrozenForPlayback(s)) {
         coupledRfAttenuation = 5;
         int glHighEnoughForContinuousAtten = s.PreampOnState ? -25 : -5;
@@ -505,7 +505,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
     /// reported as a failed save.
     /// </summary>
     private bool OnSaveCorrectionFile(GPSA_Settings ss, CorrFileType type, bool bIsScpi, Cdf.Api.SessionId session) {
-      GpsaTraceControlSnapshot traceControlSubsetCopy = ss.TraceControl;
+      GpsaTraceControlSnapshot traceControl = ss.TraceControl;
       bool bSaved = false;
       string saveFile = "";
       try {
@@ -522,17 +522,17 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         if (type == CorrFileType.ANTENNA) {
           activeLocation = "Antenna";
           corr = AntennaCorrection;
-          currentFile = traceControlSubsetCopy.AntennaCorrectionsFileName;
+          currentFile = traceControl.AntennaCorrectionsFileName;
         }
         if (type == CorrFileType.CABLES) {
           activeLocation = "Cables";
           corr = CableCorrection;
-          currentFile = traceControlSubsetCopy.CableCorrectionsFileName;
+          currentFile = traceControl.CableCorrectionsFileName;
         }
 
         string subDirMediaSpec = "";
         string fileSystemAccessor = "";
-        switch (traceControlSubsetCopy.CorrectionFileStorageDevice) {
+        switch (traceControl.CorrectionFileStorageDevice) {
           case FileSystemStorageDevice.instrInternalNand:
           default:
             subDirMediaSpec = (type == CorrFileType.ANTENNA) ? antennaFilesPath : cableFilesPath;
@@ -567,12 +567,12 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
           }
         }
         else {
-          string unusedBut = null;
-            saveFile = FileManagementUISupport.GlobalInstance().GetCableFileToSave(traceControlSubsetCopy.CorrectionFileStorageDevice, session, fileExtension, currentFile, subfolder, ref unusedBut);
+          string chosenName = null;
+            saveFile = FileManagementUISupport.GlobalInstance().GetCableFileToSave(traceControl.CorrectionFileStorageDevice, session, fileExtension, currentFile, subfolder, ref chosenName);
           if (type == CorrFileType.ANTENNA)
-            traceControlSubsetCopy.AntennaCorrectionsFileName = unusedBut;
+            traceControl.AntennaCorrectionsFileName = chosenName;
           if (type == CorrFileType.CABLES)
-            traceControlSubsetCopy.CableCorrectionsFileName = unusedBut;
+            traceControl.CableCorrectionsFileName = chosenName;
         }
 
         if (saveFile != null && saveFile != "")
@@ -621,7 +621,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
       string storeDevice = "";
       string subfolder = "";
       string subDirMediaSpec = "";
-      string saveFile = "";
+      string recallFile = "";
       string currName = "";
 
       switch (s.TraceControl.CorrectionFileStorageDevice) {
@@ -689,8 +689,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         if (!currName.EndsWith(".csv") && !currName.EndsWith(".ant") && !currName.EndsWith(".cbl")) {
           addedExt2 = ".csv";
         }
-        saveFile=dir+"\\"+currName+addedExt2;
-        return OnRecallCorrectionFile(s, type, saveFile, session);
+        recallFile=dir+"\\"+currName+addedExt2;
+        return OnRecallCorrectionFile(s, type, recallFile, session);
       }
       else {
         fext[1] = ".csv";

@@ -114,7 +114,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // All 90 rows are marked with -32767.0, which OnTableChanged treats as unused, so none
             // of them counts toward pointsInUse and the rebuilt table is empty.
-            for (int i = 0; i < 90; i++)
+            for (int i = 0; i < CorrectionGroup.MAX_Correction_DATA_POINTS; i++)
             {
                 double dummyData = -32767.0;
 
@@ -146,7 +146,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             s.FrequencyInterpolation = InterpolationType.LIN;
 
             // Marks all 90 rows unused with the -32767.0 sentinel so OnTableChanged skips them.
-            for (int i = 0; i < 90; i++)
+            for (int i = 0; i < CorrectionGroup.MAX_Correction_DATA_POINTS; i++)
             {
                 double dummyData = -32767.0;
 
@@ -240,7 +240,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // Rows are classified by frequency: non-negative is in use, -999.0 copies the previous
             // valid row, -32767.0 stays unused, and any other negative value is reset to 0 Hz.
             // Every row except the unused ones raises pointsInUse.
-            for (int i = 0; i < 90; i++)
+            for (int i = 0; i < CorrectionGroup.MAX_Correction_DATA_POINTS; i++)
             {
                 // Detect any points in use
                 if (s.CorrectionData[i].Frequency >= 0.0)
@@ -415,8 +415,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             s.TraceControl.PresentationAmplitudeUnit = newAmplUnit;
 
             // True only when the displayed unit label actually changed.
-            bool visibleLabelChanged = newAmplUnit != origUnit;
-            return visibleLabelChanged;
+            return newAmplUnit != origUnit;
         }
 
         private bool AmplitudeUnitChange(GPSA_Settings s, SessionId session)
@@ -440,18 +439,17 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // Internals are units
             YAxisUnit newYInternalUnit = origUnit;
 
-            // Despite its name, this flag is true only for a Linear scale.
-            bool isLinearOrLog = (s.TraceControl.OutputAmplitudeScale == AmplitudeScaleType.Linear);
+            bool isLinearScale = (s.TraceControl.OutputAmplitudeScale == AmplitudeScaleType.Linear);
             bool isDecibelBased = UnitsHelper.IsaDecibelUnit(newYInternalUnit);
 
             // A decibel unit on a linear scale is traced internally in V/m, and a linear unit on a
             // log scale in dBm; matching pairs keep the presentation unit.
-            if (isDecibelBased == true && isLinearOrLog == true)
+            if (isDecibelBased == true && isLinearScale == true)
             {
                 // convert from log-based units (magnitude) into linear-based units
                 newYInternalUnit = YAxisUnit.FieldStrengthInVPerM;
             }
-            else if (isDecibelBased == false && isLinearOrLog == false)
+            else if (isDecibelBased == false && isLinearScale == false)
             {
                 // convert from linear-based units into log-based units (decibel magnitude)
                 newYInternalUnit = YAxisUnit.dBm;
@@ -477,12 +475,12 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// <returns></returns>
         private bool DoAutoscale(GpsaTraceControlSnapshot tcs, SessionId session)
         {
-            double ignoredMaxAmpl = 0.0;
-            double theMinAmpl = 0.0;
-            // The first out value is the maximum and the second the minimum; both coming back 0.0
+            double minAmpl = 0.0;
+            double maxAmpl = 0.0;
+            // The first out value is the minimum and the second the maximum; both coming back 0.0
             // is taken as no trace data and reported as a failure.
-            this.CallbackGetMinMaxTraceData(tcs, out ignoredMaxAmpl, out theMinAmpl);
-            if (ignoredMaxAmpl != 0.0 || theMinAmpl != 0.0)
+            this.CallbackGetMinMaxTraceData(tcs, out minAmpl, out maxAmpl);
+            if (minAmpl != 0.0 || maxAmpl != 0.0)
             {
                 int refPosn = tcs.ReferencePosition;
                 int NUM_DIV = 10;
@@ -496,7 +494,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     // the offset is 20*log10(0.8), about -1.94 dB; power units use 10*log10, about
                     // -0.97 dB.
                     double magic = isPowerUnit ? 0.22 : 0.45;
-                    double tval = theMinAmpl + magic;
+                    double tval = maxAmpl + magic;
                     double n = NUM_DIV;
                     // A ReferencePosition of 10 would make r zero and Log10 return negative
                     // infinity; the linear scale limits the position to 9, which avoids this.
@@ -513,14 +511,14 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     // The difference of the two out values is spread over 10 divisions with a 1%
                     // margin on each side, then rounded up to an allowed table step. For example,
                     // a range of 80 dB gives 80*1.02/10 = 8.16 dB per division before rounding.
-                    double pretickedrange = theMinAmpl - ignoredMaxAmpl;
+                    double pretickedrange = maxAmpl - minAmpl;
                     double scalepdval = pretickedrange * (1.0 + 2.0 * autoscale_threshold) / NUM_DIV;
                     scalepdval = GpsaTraceControlGroup.getNextLargerAutoScalePerDivTableEntry(scalepdval);
 
                     // Half a division of headroom is added above the trace peak. The stored
                     // reference level is then shifted down by refPosn divisions so that the top of
                     // the screen lands at that value.
-                    double reflevel = theMinAmpl + (scalepdval / 2.0);
+                    double reflevel = maxAmpl + (scalepdval / 2.0);
 
                     tcs.ScalePerDivision_dB = scalepdval;
                     tcs.ReferenceLevel_dBm = reflevel - scalepdval * refPosn;
@@ -538,11 +536,11 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         private bool RefPositionChange(GpsaTraceControlSnapshot s, SessionId session)
         {
-            bool isLinearOrLog = (s.OutputAmplitudeScale == AmplitudeScaleType.Linear);
+            bool isLinearScale = (s.OutputAmplitudeScale == AmplitudeScaleType.Linear);
             int minPosn = 0;
             // A linear scale allows reference positions 0 to 9 and a log scale 0 to 10;
             // out-of-range values are clamped, not rejected.
-            int maxPosn = isLinearOrLog ? 9 : 10;
+            int maxPosn = isLinearScale ? 9 : 10;
             if (s.ReferencePosition > maxPosn)
             {
                 s.ReferencePosition = maxPosn;
@@ -609,8 +607,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 // The reference value is split evenly over the divisions below the reference
                 // position; refPosn is at most 9 on this scale, so the divisor stays at least 1.
                 double linScalePerDiv = refLevelInLine / (10 - refPosn);
-                double topScaleValDecibels1 = refLevelInLine + linScalePerDiv * refPosn;
-                topScaleValDecibels = UnitsHelper.CheckConvert(topScaleValDecibels1, linaUnit, YAxisUnit.dBm);
+                double topScaleValLinear = refLevelInLine + linScalePerDiv * refPosn;
+                topScaleValDecibels = UnitsHelper.CheckConvert(topScaleValLinear, linaUnit, YAxisUnit.dBm);
             }
             double newval = UnitsHelper.CheckConvert(topScaleValDecibels, YAxisUnit.dBm, ios.traceSettings.PresentationAmplitudeUnit);
             ios.DoubleParmIO = newval;
@@ -730,7 +728,6 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // controller cannot interleave with other work.
             lock (this)
             {
-                bool fIsControllerBusy = this.ControllerIsAvailableNotBusy;
 
                 if (s.SourceControl.IndepSourceNormalizeOn == false)
                 {
@@ -973,8 +970,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             DerivedCoupling.EquivalentNoiseBW = fiSpecEquivNoiseBw;
 
             // if coupling modified s, indicate this to UI for display or persistence or recall
-            bool s_was_changed_by_coupling = (saveRBW != s.ResolutionBandwidth);
-            return s_was_changed_by_coupling;
+            return (saveRBW != s.ResolutionBandwidth);
         }
 
         private void MkrSetCenterFreq(double freq, SessionId id)
@@ -1006,8 +1002,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             // The minimum span is 10 Hz, or the active channel-power or ACP span if larger; ACP
             // takes priority when both measurements are active.
-            MinBumpSpan = Math.Min(s.SpanFrequency, 100000.0); // min backup value
-            MinNonZspanSpan = 10.0;   // 10 Hz is about as low as IF supports, and this is pretty smooth
+            MinBumpSpan = Math.Min(s.SpanFrequency, Constants.NOM_MIN_BUMP_NONZSPAN_SPAN); // min backup value
+            MinNonZspanSpan = Constants.MIN_NONZEROSPAN_SPAN;   // 10 Hz is about as low as IF supports, and this is pretty smooth
 
             // ensure minimum span supports measurements that are active
             double measSpan = 0.0;

@@ -35,8 +35,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		s.SpanFrequency = span;
 		s.CenterFrequency = (s.StopFrequency + s.StartFrequency) / 2.0;
 		
-		bool setoutsidethisfunc = commonFreqChangeCouplings (s, session);
-		return setoutsidethisfunc;
+		return commonFreqChangeCouplings (s, session);
 	}
 	private bool StartFreqChange (GPSA_Settings s, SessionId session)
 	{
@@ -44,8 +43,8 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 			return false;
 		}
 		s.IsInStartStopEntryMode = true;
-		double minspanfreq, minspansamps;
-		GetMinSpanParms (s, out minspanfreq, out minspansamps);
+		double minBumpSpan, minNonZspanSpan;
+		GetMinSpanParms (s, out minBumpSpan, out minNonZspanSpan);
 		var isAtZerospan = DerivedCoupling.IsZerospanMode;
 		if (s.StartFrequency > (Constants.SaMaxFreq)) {
 			PublishSCPIOnly (session, StatusSeverity.Warning, AppError.ValueOutofRange);
@@ -54,7 +53,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 			s.StopFrequency = (Constants.SaMaxFreq);
 			s.StartFrequency = (Constants.SaMaxFreq);
 			if (!isAtZerospan) {
-				s.StartFrequency -= minspanfreq;
+				s.StartFrequency -= minBumpSpan;
 			}
 		} else if (s.StartFrequency < (Constants.SaMinFreq)) {
 			PublishSCPIOnly (session, StatusSeverity.Warning, AppError.ValueOutofRange);
@@ -62,7 +61,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		} else if (s.StartFrequency >= s.StopFrequency) {
 			// Stop is pushed up to keep at least the minimum span, or to equal start in zero span,
 			// and is then capped at the top of the range.
-			s.StopFrequency = s.StartFrequency + (isAtZerospan ? 0.0 : minspanfreq);
+			s.StopFrequency = s.StartFrequency + (isAtZerospan ? 0.0 : minBumpSpan);
 			if (s.StopFrequency > (Constants.SaMaxFreq)) {
 				s.StopFrequency = (Constants.SaMaxFreq);
 			}
@@ -76,16 +75,15 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		if (span > Constants.SaMaxSpan) {		// limit the span, maintain start
 			span = (Constants.SaMaxSpan);
 			s.StopFrequency = s.StartFrequency + span;
-		} else if (!isAtZerospan && span < minspansamps) {	// stay out of zero span
-			span = minspansamps;
+		} else if (!isAtZerospan && span < minNonZspanSpan) {	// stay out of zero span
+			span = minNonZspanSpan;
 			s.StopFrequency = s.StartFrequency + span;
 		}
 		s.SpanFrequency = span;
 		s.CenterFrequency = (s.StopFrequency + s.StartFrequency) / 2.0;
 		m_mostRecentFreqParmUpdate = s.StartFrequency;
 		
-		bool startstopretval = commonFreqChangeCouplings (s, session);
-		return startstopretval;
+		return commonFreqChangeCouplings (s, session);
 	}
 	private bool commonFreqChangeCouplings (GPSA_Settings s, SessionId session)
 	{
@@ -102,8 +100,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		CheckDeactivateSourceNormalization (s);
 		
 		// no coupling required for 5 ch pwr and acp channel power, but acp span default spacing is a function of the channel spacing
-		bool needrestart = ComponentNotifyHelper (s, session, true);
-		return needrestart;
+		return ComponentNotifyHelper (s, session, true);
 	}
 	private void coupleMeasDependentFreqControl (GPSA_Settings s, SessionId session)
 	{
@@ -140,15 +137,15 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 			return false;
 		}
 		s.IsInStartStopEntryMode = true;
-		double minspanfreq, minspansamps;
-		GetMinSpanParms (s, out minspanfreq, out minspansamps);
+		double minBumpSpan, minNonZspanSpan;
+		GetMinSpanParms (s, out minBumpSpan, out minNonZspanSpan);
 		var isAtZerospan = DerivedCoupling.IsZerospanMode;
 		if (s.StopFrequency < (Constants.SaMinFreq)) {
 			PublishSCPIOnly (session, StatusSeverity.Warning, AppError.ValueOutofRange);
 			s.StartFrequency = (Constants.SaMinFreq);
 			s.StopFrequency = (Constants.SaMinFreq);
 			if (!isAtZerospan) {
-				s.StopFrequency += minspanfreq;
+				s.StopFrequency += minBumpSpan;
 			}
 		} else if (s.StopFrequency > (Constants.SaMaxFreq)) {
 			PublishSCPIOnly (session, StatusSeverity.Warning, AppError.ValueOutofRange);
@@ -156,7 +153,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		} else if (s.StopFrequency <= s.StartFrequency) {
 			// Start is pulled down below stop and floored at the bottom of the range. In zero span
 			// the two edges are made equal.
-			s.StartFrequency = s.StopFrequency - (isAtZerospan ? 0.0 : minspanfreq);
+			s.StartFrequency = s.StopFrequency - (isAtZerospan ? 0.0 : minBumpSpan);
 			if (s.StartFrequency < (Constants.SaMinFreq)) {
 				s.StartFrequency = (Constants.SaMinFreq);
 			}
@@ -168,16 +165,15 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		if (span > Constants.SaMaxSpan) {
 			span = (Constants.SaMaxSpan);
 			s.StartFrequency = s.StopFrequency - span;
-		} else if (!isAtZerospan && span < minspansamps) {
-			span = minspansamps;
+		} else if (!isAtZerospan && span < minNonZspanSpan) {
+			span = minNonZspanSpan;
 			s.StartFrequency = s.StopFrequency - span;
 		}
 		s.SpanFrequency = span;
 		s.CenterFrequency = (s.StopFrequency + s.StartFrequency) / 2.0;
 		m_mostRecentFreqParmUpdate = s.StopFrequency;
 
-		bool stoptopretval = commonFreqChangeCouplings (s, session);
-		return stoptopretval;
+		return commonFreqChangeCouplings (s, session);
 	}
 
 	///////////////////////////////////////////////////////////////////////////////
@@ -190,8 +186,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		// Fast coupling needs continuous, unpaused, free-run sweeping that is not slow and has no
 		// pending dirty status. If any of these fails, FastFreqChange uses the normal change
 		// operations instead.
-		var retval = ctrl.ContinuousSweep && !ctrl.MeasurementPaused && ss.TriggerType == TriggerTypeEnum.Freerun && !m_controller.isSlowSweep() && !dirtyStatusForRun(false);
-		return retval;
+		return ctrl.ContinuousSweep && !ctrl.MeasurementPaused && ss.TriggerType == TriggerTypeEnum.Freerun && !m_controller.isSlowSweep() && !dirtyStatusForRun(false);
 	}
 	
 	/// <summary>
@@ -350,23 +345,23 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		}
 		s.IsInStartStopEntryMode = false;
 		var isAtZerospan = DerivedCoupling.IsZerospanMode;
-		double minspanfreq, minspansamps;
-		GetMinSpanParms (s, out minspanfreq, out minspansamps);
+		double minBumpSpan, minNonZspanSpan;
+		GetMinSpanParms (s, out minBumpSpan, out minNonZspanSpan);
 		// The allowed centre range is shrunk by half the minimum span, so a minimum-width span
 		// still fits within the instrument limits.
-		var maxcenter = (Constants.SaMaxFreq) - minspanfreq/2.0;
-		var mincenter = (Constants.SaMinFreq) + minspanfreq/2.0;
+		var maxcenter = (Constants.SaMaxFreq) - minBumpSpan/2.0;
+		var mincenter = (Constants.SaMinFreq) + minBumpSpan/2.0;
 		if (s.CenterFrequency > maxcenter) {
 			s.CenterFrequency = maxcenter;
 			// When the centre was clamped, the span is reduced to the minimum outside zero span,
 			// because no wider span would fit at the edge.
 			if (!isAtZerospan) {
-				s.SpanFrequency = minspanfreq;
+				s.SpanFrequency = minBumpSpan;
 			}
 		} else if (s.CenterFrequency < mincenter) {
 			s.CenterFrequency = mincenter;
 			if (!isAtZerospan) {
-				s.SpanFrequency = minspanfreq;
+				s.SpanFrequency = minBumpSpan;
 			}
 		}
 		var halfspan = s.SpanFrequency/2.0;
@@ -384,30 +379,27 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		}
 		// This can widen the span again after the edge trims. Start and stop are derived from the
 		// final span afterwards.
-		if (!isAtZerospan && s.SpanFrequency < minspansamps) {
-			s.SpanFrequency = minspansamps;
+		if (!isAtZerospan && s.SpanFrequency < minNonZspanSpan) {
+			s.SpanFrequency = minNonZspanSpan;
 		}
 		s.StartFrequency = s.CenterFrequency - s.SpanFrequency/2.0;
 		s.StopFrequency = s.StartFrequency + s.SpanFrequency;
 		m_mostRecentFreqParmUpdate = s.CenterFrequency;
 
-		bool centeretretval = commonFreqChangeCouplings (s, session);
-		return centeretretval;
+		return commonFreqChangeCouplings (s, session);
 	}
 	private bool SpanFreqChange (GPSA_Settings s, SessionId session)
 	{
 		if (FrozenForPlayback (s, session)) {
 			return false;
 		}
-		var retval = DoSpanFreqChange (s, session, true);
-		return retval;
+		return DoSpanFreqChange (s, session, true);
 	}
 	private bool FullSpanCoupling (GPSA_Settings s, SessionId session)
 	{
 		s.SpanFrequency = Constants.SaMaxSpan;
 		s.CenterFrequency = Constants.SaNominalCF;
-		var retval = SpanFreqChange (s, session);
-		return retval;
+		return SpanFreqChange (s, session);
 	}
 	private bool ZeroSpanCoupling (GPSA_Settings s, SessionId session)
 	{
@@ -416,8 +408,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 			return false;
 		}
 		s.SpanFrequency = 0.0;
-		var retval = SpanFreqChange (s, session);
-		return retval;
+		return SpanFreqChange (s, session);
 	}
 	private bool DoSpanFreqChange (GPSA_Settings s, SessionId session, bool isaDirectChange)
 	{
@@ -427,17 +418,17 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		if (isaDirectChange || inmeasmode) {
 			s.IsInStartStopEntryMode = false;
 		}
-		double minspanfreq, minspansamps;
-		GetMinSpanParms (s, out minspanfreq, out minspansamps);
+		double minBumpSpan, minNonZspanSpan;
+		GetMinSpanParms (s, out minBumpSpan, out minNonZspanSpan);
 		// rule: in channel meas type, don't allow span less than the selected channel spacing
-		if (inmeasmode && s.SpanFrequency < minspansamps) {
-			s.SpanFrequency = minspansamps;
+		if (inmeasmode && s.SpanFrequency < minNonZspanSpan) {
+			s.SpanFrequency = minNonZspanSpan;
 		}
 		if (s.SpanFrequency < 0.0) {
 			PublishSCPIOnly (session, StatusSeverity.Warning, AppError.ValueOutofRange);
 			s.SpanFrequency = 0.0;
-		} else if (s.SpanFrequency > 0.0 && s.SpanFrequency < minspansamps) {
-			s.SpanFrequency = minspansamps;
+		} else if (s.SpanFrequency > 0.0 && s.SpanFrequency < minNonZspanSpan) {
+			s.SpanFrequency = minNonZspanSpan;
 		}
 		// An over-range span is taken to mean full span, so the centre is reset to the nominal
 		// full-span centre.
@@ -466,8 +457,7 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 		}
 		
 
-		bool spanfreqchgretval = commonFreqChangeCouplings (s, session);
-		return spanfreqchgretval;
+		return commonFreqChangeCouplings (s, session);
 	}
 	
 	private bool IsSomeRadioStandard (GPSA_Settings s)

@@ -161,8 +161,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     DerivedCoupling.MeasSelect = SaDerivedMeasSelect.None;
                 }
             }
-            bool couplingDone;
-            if (coupleSwapMeasChange(s, previousMeas, out couplingDone))
+            bool radioStandardChanged;
+            if (coupleSwapMeasChange(s, previousMeas, out radioStandardChanged))
             {
                 // Full coupling runs only when the derived measurement actually changed. The
                 // method still returns true regardless.
@@ -213,8 +213,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 }
             }
 
-            bool couplingDone;
-            if (coupleSwapMeasChange(s, previousMeas, out couplingDone))
+            bool radioStandardChanged;
+            if (coupleSwapMeasChange(s, previousMeas, out radioStandardChanged))
             {
                 DoFullCoupling_SkipMeasDerivation(s, session); // force full coupling to apply this one...
             }
@@ -322,7 +322,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             { // default
                 // Non-channel, non-spectrogram measurements get four traces. The selected trace is
                 // kept as the user had it.
-                s.TraceControl.NumActiveTraces = 4;
+                s.TraceControl.NumActiveTraces = Constants.NumTraces;
             }     
 
             // shorthand for active trace -- layout-to-single-trace processes

@@ -208,7 +208,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 				while (!done)
 				{
 					string prefix = (ctr < 10) ? "AutoSession0" : "AutoSession";
-					newSessionName = prefix + ((int)ctr).ToString();
+					newSessionName = prefix + ctr.ToString();
 					bool alreadyUsed = false;
 					foreach (DirectoryInfo seship in found)
 					{
@@ -313,8 +313,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 			// Returns true only on an ON or OFF transition of the session. Any transition also
 			// forces the full recorder setup below.
 			bool rc = false;	// anything different FORCES full setup, but no flags means nothing to do
-			int traceProps = 0;
-			int stateProps = 0;
+			int traceRecords = 0;
+			int stateRecords = 0;
 
 			RecordPlaybackControlSnapshot rpcs = s.RecPlayControl;
 
@@ -340,11 +340,11 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 				// Opening an existing session returns its own point count and record counts. Only
 				// when that fails is a new session created, sized from the current NumberOfPoints
 				// with empty counts.
-				m_saRecPlaySession = SARecordPlayback.ExistingSession(sessionDir, rpcs.SessionName, 5000, out m_saRecPlayNumP, out stateProps, out traceProps);
+				m_saRecPlaySession = SARecordPlayback.ExistingSession(sessionDir, rpcs.SessionName, 5000, out m_saRecPlayNumP, out stateRecords, out traceRecords);
 				if (m_saRecPlaySession == null)
 				{
-					traceProps = 0;
-					stateProps = 0;
+					traceRecords = 0;
+					stateRecords = 0;
 					m_saRecPlayNumP = s.NumberOfPoints;
 					m_saRecPlaySession = SARecordPlayback.CreateSession(sessionDir, rpcs.SessionName, 5000, m_saRecPlayNumP);
 				}
@@ -355,7 +355,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 				long spareBytes = AvailRecPlayFreeBytes(internalMemPath);
 
 				// Worked example: 1001 points is 4004 bytes per trace. 4 GiB / 4004 is about
-				// 1,072,693 traces, and half of that for traces is 536,346.
+				// 1,072,669 traces, and half of that for traces is 536,334.
 				int bytesPerTrace = m_saRecPlayNumP * 4;		// magic number 4 bytes per trace x point
 				int tracesAvail = (int)(spareBytes / (long)bytesPerTrace);
 			
@@ -364,9 +364,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
 				// Existing trace records count toward the limit, so a reopened session keeps them
 				// addressable. The total is capped at 1,000,000.
-				m_CurrMaxTraceRecordLimit += traceProps;	// add in existing records
-				if (m_CurrMaxTraceRecordLimit > 1000000)
-					m_CurrMaxTraceRecordLimit = 1000000;
+				m_CurrMaxTraceRecordLimit += traceRecords;	// add in existing records
+				if (m_CurrMaxTraceRecordLimit > Constants.MAX_ALLOWABLE_RECORDED_TRACES)
+					m_CurrMaxTraceRecordLimit = Constants.MAX_ALLOWABLE_RECORDED_TRACES;
 
 				rpcs.TraceRecordLimit = m_CurrMaxTraceRecordLimit;
 				// With no free space the limit can come out at 0. At least one record is always
@@ -407,10 +407,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 				// the controller is idle and active now.
 				bool newMeasCycleNeeded = ControllerIsAvailableNotBusy;
 				SaRecorder.ConfigNextState(rpcs.State, false);
-				SaRecorder.ConfigNextSessionChange(m_saRecPlaySession, stateProps, traceProps, newMeasCycleNeeded);
+				SaRecorder.ConfigNextSessionChange(m_saRecPlaySession, stateRecords, traceRecords, newMeasCycleNeeded);
 	
-				DerivedCoupling.NumPlaybackRecordsAvailable = traceProps;
-				DerivedCoupling.NumPlaybackStateRecordsAvailable = stateProps;
+				DerivedCoupling.NumPlaybackRecordsAvailable = traceRecords;
+				DerivedCoupling.NumPlaybackStateRecordsAvailable = stateRecords;
 			}
 			if (rc)
 			{
@@ -424,29 +424,29 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		public long AvailRecPlayFreeBytes(string fullpath)
 		{
 			// Sum in our own quarantine amt to keep us from adding a partial state record to most full media
-			long freeBytes = 0x400000;
+			long reserveBytes = 0x400000;
 
 			// From Active Trace file location, since we could already be lost.
 			DiskVolume vol = new DiskVolume(fullpath);
-			long freeDK = (long)vol.FreeBytesAvailable - freeBytes;
+			long freeBytes = (long)vol.FreeBytesAvailable - reserveBytes;
 
 			// UI guard for user's own good in case we have too many traces for the
 
 			// local var is plenty for now, don't really have these in C# yet??
-			long MaxRecordsInBytes = (long)((long)1024 * (long)1024 * (long)1024 * (long)4);
+			long MaxRecordsInBytes = 4L * 1024 * 1024 * 1024;
 
-			if (freeDK > MaxRecordsInBytes)
+			if (freeBytes > MaxRecordsInBytes)
 			{
-				freeDK = MaxRecordsInBytes;
+				freeBytes = MaxRecordsInBytes;
 			}
 
 			// Less free space than the reserve gives 0, not a negative byte count.
-			if (freeDK < 0)
+			if (freeBytes < 0)
 			{
-				freeDK = 0;
+				freeBytes = 0;
 			}
 
-			return freeDK;
+			return freeBytes;
 		} // AvailRecPlayFreeBytes
 
 
@@ -600,8 +600,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		/*-----------------------------------------------------------------------------*/
 		{
 			s.RecPlayControl.RecordTimeIntervalOn = true;
-			bool rc = RecordingGenParmsCoupling(s.RecPlayControl, session);
-			return rc;
+			return RecordingGenParmsCoupling(s.RecPlayControl, session);
 		}
 
 		/*-----------------------------------------------------------------------------*/
@@ -609,8 +608,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		/*-----------------------------------------------------------------------------*/
 		{
 			s.RecPlayControl.RecordTimeLimitOn = true;
-			bool rc = RecordingGenParmsCoupling(s.RecPlayControl, session);
-			return rc;
+			return RecordingGenParmsCoupling(s.RecPlayControl, session);
 		}
 
 		// v1.0.4.18
@@ -716,10 +714,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		private bool RecordSegmentLengthChange(GPSA_Settings s, SessionId session)
 		/*-----------------------------------------------------------------------------*/
 		{
-			bool rc = true;
 			s.RecPlayControl.SegmentRecordingOn = true;
-			rc = RecordingGenParmsCoupling(s.RecPlayControl, session);
-			return rc;
+			return RecordingGenParmsCoupling(s.RecPlayControl, session);
 		}
 
 		private bool RecordingGenParmsBigCoupling(GPSA_Settings s, SessionId session)
@@ -821,13 +817,13 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 				// poser doesn't care about spec's trace count
 				RunWorker(null, session, false);	// wait other stuff too
 			}
-			else if (ControllerIsBusy)	// been DeActivated, let sleeping dogs lie
+			else if (ControllerIsBusy)
 			{
 				// While busy, the start is deferred to when the current cycle ends. When
 				// deactivated, nothing is queued.
 				m_pendingStart = true;
 			}
-			else
+			else	// been DeActivated, let sleeping dogs lie
 			{
 				dummyTrap++;
 			}

@@ -43,8 +43,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         public GroupCommandUIAction RecorderCloseSessionOp { get; private set; }
 
         /// <summary>
-        /// Gets or sets the CDF action operation that is used to new the current session file, after
-        /// closing the current one, which writes the footer information marking the file with completion information
+        /// Gets or sets the CDF action operation that is used to create a new AutoSessionNN session; refused while a session is enabled or open.
         /// </summary>
         public GroupCommandUIAction RecorderNewSessionOp { get; private set; }
 
@@ -176,7 +175,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // DisplayState is cleared so that display layout is not written into the state file.
             saveState.DisplayState = null;
             // RevisionID is written as 3 into every state file this method saves.
-            saveState.RevisionID = 3;
+            saveState.RevisionID = Constants.CURRENT_GPSA_ISTATE_REVISION;
             CollectionSerializer.Serialize(streamName, saveState);
 
             //save the traces and data if requested
@@ -267,7 +266,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 int idx = 0;
                 // Only trace indices 0 to 3 are probed, so a trace file written for index 4 or
                 // higher by SaveState is never recalled.
-                for (int i = 0; i < 4; i++)
+                for (int i = 0; i < Constants.NumTraces; i++)
                 {
                     string traceFileName = TraceName + i.ToString();
                     if (File.Exists(traceFileName))
@@ -374,8 +373,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             if (traceList.Count > 0)
             {
-                // With no recalled traces, the traces and execution counts are reset so that stale
-                // results from before the recall are not shown.
+                // Recalled traces are present, so all results are reposted against the recalled spec.
                 m_controller.RePostAllResults(CurrentSpec);
             }
             else
@@ -462,9 +460,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             double Diff = s.SpectrogramControl.RedPowerLevel - s.SpectrogramControl.BluePowerLevel;
             if (Diff >= 1.0)
             {
-                if (s.SpectrogramControl.RedPowerLevel > (double)0.0)
+                if (s.SpectrogramControl.RedPowerLevel > 0.0)
                 {
-                    s.SpectrogramControl.RedPowerLevel = (double)0.0;
+                    s.SpectrogramControl.RedPowerLevel = 0.0;
                 }
 
                 if (s.SpectrogramControl.BluePowerLevel < (-150))
@@ -563,8 +561,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             s.InterferenceMeasSelect = SaInterferenceMeasSelect.None;
             s.TuneAndListenMeasSelect = SaTuneAndListenMeasSelect.None;
             DerivedCoupling.MeasSelect = SaDerivedMeasSelect.None;
-            bool IsSwapping;
-            if (coupleSwapMeasChange(s, oldMeas, out IsSwapping))
+            bool radioStandardChanged;
+            if (coupleSwapMeasChange(s, oldMeas, out radioStandardChanged))
             {
                 DoFullCoupling_SkipMeasDerivation(s, session);
             }
@@ -572,7 +570,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         }
 
         /// <summary>
-        /// Turn off interference mesearement modes, derive the coupling of the interference mmeasurements
+        /// Derive the channel measurement selection and its coupling; clears interference and T&L selections
         /// </summary>
         private bool ChannelMeasSelectChange(GPSA_Settings s, SessionId session)
         {
@@ -634,8 +632,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     DerivedCoupling.MeasSelect = SaDerivedMeasSelect.None;
                 }
             }
-            bool IsSwapping;
-            if (coupleSwapMeasChange(s, oldMeas, out IsSwapping))
+            bool radioStandardChanged;
+            if (coupleSwapMeasChange(s, oldMeas, out radioStandardChanged))
             {
                 // Radio standard parameters are applied only when a standard is active and some
                 // derived measurement is selected.
@@ -672,10 +670,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     //if there's a change to the span, this block will execute that change
                     if (NotFrozenForPlayback(s) && DerivedCoupling.IsMeasurement(SaDerivedMeasSelect.OccupiedBW))
                     {
-                        // The OBW span from the radio standard is applied only when the
-                        // measurement is being swapped in, so a user span is kept on other
-                        // changes.
-                        if (IsSwapping)
+                        // The radio standard's OBW span is applied only when OBW was swapped in
+                        // under a different radio standard than it last used; otherwise the user
+                        // span is kept.
+                        if (radioStandardChanged)
                         {
                             s.SpanFrequency = DerivedCoupling.RadioParms.FreqSpanOBW;
 
@@ -936,22 +934,22 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// </summary>
         private double CalculateMinAcpSpan(GPSA_Settings s)
         {
-            // maxit starts at 0, so negative or disabled offsets never set the span, and with no
-            // enabled positive offset the reference bandwidth stays 0.
-            double maxit = 0.0;
-            double openBw = 0.0;
+            // maxOffsetFreq starts at 0, so negative or disabled offsets never set the span, and
+            // with no enabled positive offset the reference bandwidth stays 0.
+            double maxOffsetFreq = 0.0;
+            double maxOffsetRefBw = 0.0;
             for (int i = 0; i < s.AcpControl.Offsets.Length; i++)
             {
-                if (s.AcpControl.Offsets[i].OffsetFrequency > maxit && s.AcpControl.Offsets[i].OffsetState)
+                if (s.AcpControl.Offsets[i].OffsetFrequency > maxOffsetFreq && s.AcpControl.Offsets[i].OffsetState)
                 {
-                    maxit = s.AcpControl.Offsets[i].OffsetFrequency;
-                    openBw = s.AcpControl.Offsets[i].RefBandwidth;
+                    maxOffsetFreq = s.AcpControl.Offsets[i].OffsetFrequency;
+                    maxOffsetRefBw = s.AcpControl.Offsets[i].RefBandwidth;
                 }
             }
 
             //if rrc filter is on use the width of the filter to establish appropriate span criteria, else measurement will farget
             double integbwuse = s.cpIntegratingBW;
-            double refbwuse = openBw;
+            double refbwuse = maxOffsetRefBw;
             if (s.chanmRRCFilterOn && s.chanmRRCFilterAlpha > 0.0)
             {
                 // With the RRC filter on, both widths grow by 1 plus alpha; for example, alpha
@@ -962,10 +960,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // For example, an offset of 5 MHz with a 3.84 MHz reference gives 2 × 5 + 3.84 = 13.84
             // MHz, and the larger of this and the integration bandwidth is used.
-            double minChp = 2.0 * maxit + refbwuse;
-            double theVal = Math.Max(integbwuse, minChp);
+            double minChp = 2.0 * maxOffsetFreq + refbwuse;
 
-            return theVal;
+            return Math.Max(integbwuse, minChp);
         }
 
         /// <summary>
@@ -1015,7 +1012,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         private double LimitAcpOffsetValue(double incomingValue)
         {
             // ACP offsets are clamped to 0 through 500 MHz.
-            return Math.Min(500000000.0, Math.Max(0.0, incomingValue));
+            return Math.Min(Constants.MaxAcpOffsetFreq, Math.Max(Constants.MinAcpOffsetFreq, incomingValue));
         }
 
         /// <summary>
@@ -1025,7 +1022,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             // This limit is shared by channel power integration bandwidth and ACP reference
             // bandwidths: 100 Hz through 3 GHz.
-            return Math.Min(3000000000.0, Math.Max(100.0, incomingValue));
+            return Math.Min(Constants.MaxIntegrationBW, Math.Max(Constants.MinIntegrationBW, incomingValue));
         }
 
         /// <summary>
@@ -1068,7 +1065,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         }
 
         /// <summary>
-        /// Adjust span 
+        /// Accepts the change only while ACP is active; no coupling
         /// </summary>
         private bool PosOffsetLimitChange(GPSA_Settings s, SessionId session)
         {
@@ -1114,7 +1111,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         }
 
         /// <summary>
-        /// Adjust span 
+        /// Accepts the change only while ACP is active; no coupling
         /// </summary>
         private bool NegOffsetLimitChange(GPSA_Settings s, SessionId session)
         {

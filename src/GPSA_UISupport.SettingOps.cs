@@ -232,27 +232,26 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 new SettingsCouplingDelegate(this.CorrectionsTableHasChanged),
                 null, SetGroup);
 
-            // One cancel delegate serves every cable and antenna table operation; a failure in any
-            // of them is handled the same way.
-            CableActionDelegate cableError = this.CancelCorrectionChange;
+            // One no-op device action serves every cable and antenna table operation.
+            CableActionDelegate tableChangeAction = this.CancelCorrectionChange;
 
             // Table edits run against the correction group settings rather than the general
             // settings group.
             this.CableTableChangedOp = new GroupCommandUIAction(
                 new CableTableChangedDelegate(this.OnCableTableChanged),
-                cableError, CorrectionGroupSettings);
+                tableChangeAction, CorrectionGroupSettings);
 
             this.AntennaTableChangedOp = new GroupCommandUIAction(
                 new CableTableChangedDelegate(this.OnAntennaTableChanged),
-                cableError, CorrectionGroupSettings);
+                tableChangeAction, CorrectionGroupSettings);
 
             this.ClearCableDataOp = new GroupCommandUIAction(
                 new CableTableChangedDelegate(this.OnClearCableData),
-                cableError, CorrectionGroupSettings);
+                tableChangeAction, CorrectionGroupSettings);
 
             this.ClearAntennaDataOp = new GroupCommandUIAction(
                 new CableTableChangedDelegate(this.OnClearAntennaData),
-                cableError, CorrectionGroupSettings);
+                tableChangeAction, CorrectionGroupSettings);
 
             // SCPI save and recall of correction tables carry no device action and no abort; they
             // act only through the coupling.

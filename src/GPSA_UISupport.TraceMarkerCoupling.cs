@@ -78,8 +78,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 			
 			}
 
-			bool answer = beforeOp != DerivedCoupling.Detector;
-			return answer;
+			return beforeOp != DerivedCoupling.Detector;
 		}
 
 		#endregion
@@ -360,9 +359,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		private void coupleDerivedTraceFlags(GPSA_Settings s)
         {
 			// determine the value of the derived flags
-			bool averageCount=false;
-			bool maxHoldCount=false;
-			bool minHoldCount=false;
+			bool anyAverage=false;
+			bool anyMaxHold=false;
+			bool anyMinHold=false;
 
 			int traceCount = s.TraceControl.NumActiveTraces;
 			// Only the first NumActiveTraces entries count; states stored beyond that do not
@@ -370,15 +369,15 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 			for (int t = 0; t < traceCount; t++)
 			{
                 TraceState tr = s.TraceControl.TheTraceStates[t];
-				if (tr==TraceState.Average) {averageCount=true;}
-				if (tr==TraceState.MaxHold) {maxHoldCount=true;}
-				if (tr==TraceState.MinHold) {minHoldCount=true;}
+				if (tr==TraceState.Average) {anyAverage=true;}
+				if (tr==TraceState.MaxHold) {anyMaxHold=true;}
+				if (tr==TraceState.MinHold) {anyMinHold=true;}
 			}
 
 			// set the derived values
-			DerivedCoupling.AnyTraceAverage=averageCount;
-			DerivedCoupling.AnyTraceMaxHold=maxHoldCount;
-			DerivedCoupling.AnyTraceMinHold=minHoldCount;
+			DerivedCoupling.AnyTraceAverage=anyAverage;
+			DerivedCoupling.AnyTraceMaxHold=anyMaxHold;
+			DerivedCoupling.AnyTraceMinHold=anyMinHold;
 
 			int avgOrHold = s.AvgOrHoldNumber;
 			// Channel power, occupied BW and ACP ignore the average/hold count unless it is

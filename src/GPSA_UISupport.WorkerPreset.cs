@@ -229,9 +229,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		{
 		  // Half span; for example a 10 MHz span at 1 GHz center gives start 995 MHz and stop 1005
 		  // MHz.
-		  double newSpan          = currentSpec.Snapshot.SpanFrequency/2d;      
-		  currentSpec.Snapshot.StartFrequency = currentSpec.Snapshot.CenterFrequency - newSpan;
-		  currentSpec.Snapshot.StopFrequency  = currentSpec.Snapshot.CenterFrequency + newSpan;
+		  double halfSpan         = currentSpec.Snapshot.SpanFrequency/2d;      
+		  currentSpec.Snapshot.StartFrequency = currentSpec.Snapshot.CenterFrequency - halfSpan;
+		  currentSpec.Snapshot.StopFrequency  = currentSpec.Snapshot.CenterFrequency + halfSpan;
 		  // Playback is driven from center and span, so start/stop entry mode is turned off.
 		  currentSpec.Snapshot.IsInStartStopEntryMode = false;
 
@@ -422,7 +422,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 			if (fatalError)
 			  {
 			    localSession.Publish(StatusSeverity.Information,
-						 (AppError)AppError.RECPLAY_FATAL_ERROR);
+						 AppError.RECPLAY_FATAL_ERROR);
 			    RecorderCloseSessionOp.Execute(localSession);
 			    RecordPlaybackControlSnapshot rpcSnap = (RecordPlaybackControlSnapshot)SetGroup.RecPlayControl.GetData();
 			    // After a fatal error the storage device is reset to Invalid unless it already is.
@@ -439,18 +439,18 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 			  {		    
 			    GpsaFlowControlSnapshot gsnap = (GpsaFlowControlSnapshot) SetGroup.FlowControl.GetData();
 
-			    bool forceOneShot = gsnap.ContinuousSweep;
+			    bool chainNextCycle = gsnap.ContinuousSweep;
 
 			    // A compound cycle that did not complete all measurements is rerun even in
 			    // single-sweep mode.
-			    bool ihaveaptcalresult                = (m_latestWorkerActionIntent == FeatureConArg.Action.CompoundMeasCycle) && !GpsaSuccess;
+			    bool compoundCycleIncomplete                = (m_latestWorkerActionIntent == FeatureConArg.Action.CompoundMeasCycle) && !GpsaSuccess;
 
 			    // While the playback interval timer exists, the timer callback drives each run, so
 			    // continuous mode does not chain a new cycle from completion.
 			    if (null != m_PlaybackIntervalTimer)
-			      forceOneShot = false;
+			      chainNextCycle = false;
 
-			    bool initiateNewWorkCycle       = forceOneShot || ihaveaptcalresult;
+			    bool initiateNewWorkCycle       = chainNextCycle || compoundCycleIncomplete;
 
 			    if (m_pendingStart || (initiateNewWorkCycle && !gsnap.MeasurementPaused))
 			      {
@@ -761,7 +761,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
 		public bool MeasPreset(GPSA_Settings s, SessionId session)
 		{
-		  bool changed;
+		  bool radioStandardChanged;
 
 		  if (DerivedCoupling.IsMeasurement(SaDerivedMeasSelect.ChannelPower))
 		    {
@@ -774,7 +774,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		      s.chanmRRCFilterOn           = PresetSpec.Snapshot.chanmRRCFilterOn;
 		      s.chanmRRCFilterAlpha        = PresetSpec.Snapshot.chanmRRCFilterAlpha;
 
-		      PopFromMeasSnap(s, m_PresetCHPmeasSwapout, out changed);
+		      PopFromMeasSnap(s, m_PresetCHPmeasSwapout, out radioStandardChanged);
 
 		      DerivedCoupling.ChpSpanIbwTrackingOn = true;
 
@@ -800,7 +800,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		      s.AvgOrHoldNumber            = PresetSpec.Snapshot.AvgOrHoldNumber;
 		      s.obwPowerPercentage         = PresetSpec.Snapshot.obwPowerPercentage;
 		      
-		      PopFromMeasSnap(s, m_PresetOBWmeasSwapout, out changed);
+		      PopFromMeasSnap(s, m_PresetOBWmeasSwapout, out radioStandardChanged);
 
 		      if (NotFrozenForPlayback(s)
 			  && IsSomeRadioStandard(s))
@@ -824,7 +824,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		      s.AcpControl                 = (AdjacentChannelPowerControlSnapshot) PresetSpec.Snapshot.AcpControl.Clone();
 
 		      
-		      PopFromMeasSnap(s, m_PresetACPmeasSwapout, out changed);
+		      PopFromMeasSnap(s, m_PresetACPmeasSwapout, out radioStandardChanged);
 
 		      if (IsSomeRadioStandard(s))
 			{
@@ -947,9 +947,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		  checkCoupleNumPoints(s);
 		  checkCoupleMinimumDwell(s);
 		  CheckDeactivateSourceNormalization(s);
-		  bool swpTimeWasChanged = ComponentNotifyHelper(s, session, false);
 
-		  return swpTimeWasChanged;
+		  return ComponentNotifyHelper(s, session, false);
 		}
 
 		private void BumpDirtyMeasSpecCount(GPSA_Settings s)

@@ -626,7 +626,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         private void extractMinAndMax(double[] data, out double min, out double max)
         {
-            min = (double)data[0];
+            min = data[0];
             max = min;
             for (int i = 1; i < data.Length; ++i)
             {
