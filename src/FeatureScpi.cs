@@ -149,10 +149,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 				, m_uiSupport.SetGroup.SourceControl.IndepSourceCwFrequency
 				);
 
-			// This reuses the CW node variable, so after this line it refers to the NORMalize
-			// node.
-			indepSourceCwNode =
-                AddSimpleCommandQueryNode(
+			AddSimpleCommandQueryNode(
 				"[:SENSe]:ISOurce:NORMalize"
 				, m_uiSupport.IndepSourceNormalizeChangeOp	
 				, QueryUIAction.Empty
@@ -842,46 +839,46 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 				DoubleDataElement currAvailTraces = new DoubleDataElement(0.0, AccuracyFactory.Fixed(0));
 				var currLiveTraces_ScpiParm = new ScpiNumericParameter(currLiveTraces);
 				var currAvailTraces_ScpiParm = new ScpiNumericParameter(currAvailTraces);
-				ActiveTraceQuantityQueryHandler sw = QuantActiveTracesQuery;
-				QueryUIAction quyTime = new QueryUIAction(
-					sw
+				ActiveTraceQuantityQueryHandler tracesHandler = QuantActiveTracesQuery;
+				QueryUIAction quyTraces = new QueryUIAction(
+					tracesHandler
 					, null
 					, currLiveTraces
 					, currAvailTraces
 					);
-				var timeQuery = new ScpiQuery(
+				var tracesQuery = new ScpiQuery(
 					null
-					, quyTime
+					, quyTraces
 					, currLiveTraces_ScpiParm
 					, currAvailTraces_ScpiParm
 					);
-				anchor.AddChild("TACTive", null, timeQuery);
+				anchor.AddChild("TACTive", null, tracesQuery);
 			}
-			var iter_ScpiParm = new ScpiNumericParameter(
+			var index_ScpiParm = new ScpiNumericParameter(
 				new IntDataElement(0)
 				);
-			var numCorrs_ScpiParm = new ScpiNumericParameter(
+			var value_ScpiParm = new ScpiNumericParameter(
 				new DoubleDataElement(0.0, AccuracyFactory.Fixed(5))
 				);
 			// The path already ends in MPARm and another MPARm child is added under it, so the
 			// command sits one level below this anchor.
 			string fftDiagPath = "DIAGnostic:SFFT:MPARm";
-			ScpiNode anyCorr = FindOrCreateAnchor(fftDiagPath);
+			ScpiNode mparmAnchor = FindOrCreateAnchor(fftDiagPath);
 			var diagParmUIFn = new ValueSetDelegate(FFTSeqDiagControlValueSet);
 			var diagParmAction = new CommandUIAction(
 				null	// No default behavior
 				, diagParmUIFn
 				, null
-				, iter_ScpiParm.DataElement
-				, numCorrs_ScpiParm.DataElement
+				, index_ScpiParm.DataElement
+				, value_ScpiParm.DataElement
 				);
 			// MPARm takes an integer index and a double value, in that order, and is a command
 			// only, with no query part.
 			var ffd_debug_msg_ScpiCommand = new ScpiCommand(
-				new ScpiParameter[] { iter_ScpiParm, numCorrs_ScpiParm }
+				new ScpiParameter[] { index_ScpiParm, value_ScpiParm }
 				, diagParmAction
 				);
-			anyCorr.AddChild("MPARm"
+			mparmAnchor.AddChild("MPARm"
 				, ffd_debug_msg_ScpiCommand
 				, null );
 			AddSimpleCommandQueryNode(
@@ -1086,8 +1083,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		/// </summary>
 		private double SaMeasSwpTimeQuery()
 		{
-			double t = m_uiSupport.PublishedResults.ResultSweepTime;
-			return t;
+			return m_uiSupport.PublishedResults.ResultSweepTime;
 		}
 		
 		#endregion // Functional command and query handlers
@@ -1132,22 +1128,19 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		private ListValue OnTraceDataQuery(int selectedTrace)
 		{
 			// if selectedTrace is out-of-range, then return data from trace 1
-			if (selectedTrace < 1 || selectedTrace > 4)
+			if (selectedTrace < 1 || selectedTrace > Constants.NumTraces)
 				selectedTrace = 1;
 
 			// subtract one for zero-based array index from one-based SCPI view of the world
 			int arrayTraceNum = selectedTrace - 1;
 
-			ListValue lVal = null;
 			// Data comes back in the current presentation Y-axis unit, so the numbers returned
 			// follow the active amplitude unit rather than a fixed raw unit.
 			double[] rawPowerDataArray = m_uiSupport.PublishedResults.GetPresentationTraceData(
 				arrayTraceNum,
 				m_uiSupport.CurrentSpec.Derived.PresentationYAxisUnit);
 
-			lVal = new ListValue(rawPowerDataArray);
-
-			return lVal;
+			return new ListValue(rawPowerDataArray);
 		} // end of OnTraceDataQuery
 
 		/// <summary>
@@ -1159,16 +1152,15 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 			// The cast requires the list to hold doubles; any other element type throws here
 			// before anything is stored.
 			double[] rawPowerDataArray = (double[])listValueData.ToArray();
-			double[] anArray = rawPowerDataArray;
 			
-			if (selectedTrace < 1 || selectedTrace > 4)
+			if (selectedTrace < 1 || selectedTrace > Constants.NumTraces)
 				selectedTrace = 1;
 			// SCPI trace numbers are 1-based and the vector array is 0-based, so trace 3 maps to
 			// index 2.
 			int arrayTraceNum = selectedTrace - 1;
 			// The array is assigned as it stands, with no check of its length against the sweep
 			// point count.
-			m_uiSupport.PublishedResults.TheTraceVecs[arrayTraceNum].Data = anArray;
+			m_uiSupport.PublishedResults.TheTraceVecs[arrayTraceNum].Data = rawPowerDataArray;
 			
 		} // end of OnTraceDataCmd
 
@@ -1186,9 +1178,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 			double[] rawMeasDataArray = m_uiSupport.PublishedResults.GetPresentationMeasData(
 	            m_uiSupport.CurrentSpec.Derived.PresentationYAxisUnit );
 			
-			ListValue lVal = new ListValue(rawMeasDataArray);
-			
-			return lVal;
+			return new ListValue(rawMeasDataArray);
 		}
 
 		private delegate ListValue MeasDataQueryDelegate();

@@ -23,7 +23,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             WorkSpec = null;
 
             #region Trace and Channel Processors and Recorder construction
-            m_traceProc = new SATraceProcessor(4);
+            m_traceProc = new SATraceProcessor(Constants.NumTraces);
             m_backgTraceProc = new SATraceProcessor(2);
             m_chanPowProc = new SaChannelPowerProcessor();
             SaRecorder = new SARecordPlayback();
@@ -284,7 +284,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             } // while (!doWorkFinished);
         }
 
-        /**  Returns the count... */
+        /** Zoomed frequency count: the count goes to outTheCount; returns true if aborted. */
         bool DoZoomFreqCount(FISpec theFiSpec, out double outTheCount) {
             bool aborted = false;
             int zoomFreqSourceTraceIndex = -1;
@@ -293,7 +293,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                 // The cal setting is 1-based, from 1 to 4; a live trace there also receives the
                 // zoom data. Any other value means no trace is copied.
                 int theZoomInSource = cfg.getIntValue(GridTag.SA_ZM_SOURCE19);
-                if ((1 <= theZoomInSource && theZoomInSource <= 4) &&
+                if ((1 <= theZoomInSource && theZoomInSource <= Constants.NumTraces) &&
                     WorkSpec.Snapshot.TraceControl.TheTraceStates[theZoomInSource - 1] == TraceState.Live
                     ) { // zero based for AR versus 1-based for display!
                     zoomFreqSourceTraceIndex = theZoomInSource - 1;
@@ -312,14 +312,14 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             // With no usable marker peak, the first zoom spans half the main span around its
             // center.
             double spanFreq_x = spanFreq_1 / 2; // factored approx 2x faster than default...
-            bool doingCompoundMeasCycle = false;
+            bool forceBackgTraceReset = false;
             double roughCntrFreqThresholdHz = 4 * resBw_1; // arbitrary
-            double everyWhereAFreq = m_traceProc.FindActiveMarkerLocalPeakFreq(roughCntrFreqThresholdHz);
+            double markerPeakFreq = m_traceProc.FindActiveMarkerLocalPeakFreq(roughCntrFreqThresholdHz);
 
             // A marker peak is used only if it lies inside the main sweep; the zoom then narrows
             // to 5 RBW around it.
-            if ((everyWhereAFreq >= startFreq_1) && (everyWhereAFreq <= stopFreq_1)) {
-                centerFreq_x = everyWhereAFreq;
+            if ((markerPeakFreq >= startFreq_1) && (markerPeakFreq <= stopFreq_1)) {
+                centerFreq_x = markerPeakFreq;
                 spanFreq_x = resBw_1 * 5;
             }
             #region Make a variation of REF fiSpec for use with background processing
@@ -328,11 +328,11 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             double decentResBw = spanFreq_x / 150; // this factor is a guess ... for later optimization
             // Spans wide enough for an RBW of at least 100 kHz use swept mode; narrower ones are
             // limited and run as FFT.
-            bool suspectFibodMode = !(decentResBw < minimumRespectableBw);
-            decentResBw = SharedSA.LimitSelectSaResBw(suspectFibodMode, decentResBw);
-            bool fibodModable = !(decentResBw < minimumRespectableBw);
+            bool wantStepMode = !(decentResBw < minimumRespectableBw);
+            decentResBw = SharedSA.LimitSelectSaResBw(wantStepMode, decentResBw);
+            bool useStepMode = !(decentResBw < minimumRespectableBw);
 
-            fiSpec_x.MeasurementType = fibodModable ? FISpec.MeasurementTypeEnum.SWEEP : FISpec.MeasurementTypeEnum.FFT;
+            fiSpec_x.MeasurementType = useStepMode ? FISpec.MeasurementTypeEnum.SWEEP : FISpec.MeasurementTypeEnum.FFT;
             fiSpec_x.ResBw = decentResBw;
             fiSpec_x.VidBw = decentResBw;
             if (decentResBw <= 4) { // fft mode
@@ -345,19 +345,19 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             double stopFreq_x = centerFreq_x + spanFreq_x / 2;
             // We will use variation on the SATraceProcessor. 
             SaTraceProcControl frameControl = BackgroundSaTraceProcControl(startFreq_x, stopFreq_x, numPoints_1);
-            m_backgTraceProc.Configure(frameControl, doingCompoundMeasCycle);
+            m_backgTraceProc.Configure(frameControl, forceBackgTraceReset);
 
             fiSpec_x.StartFreq = startFreq_x;
             fiSpec_x.StopFreq = stopFreq_x;
             double throwAway_1 = 0.0; // garbage...
-            double autoBwRatio = 0.0; // garbage...
+            double finalResBw_x = 0.0; // unused
             FISpec.DifFilterShapeEnum ifShape_x = default(FISpec.DifFilterShapeEnum);
             SharedSA.DeriveFinalBwState(
                     decentResBw,
-                    fibodModable,
+                    useStepMode,
                     IFBandwidthSelection.AUTO,
                     AdjustmentModeEnum.DISABLED,
-                ref autoBwRatio, ref ifShape_x, ref throwAway_1);
+                ref finalResBw_x, ref ifShape_x, ref throwAway_1);
             fiSpec_x.IfBwSelect = ifShape_x;
             fiSpec_x.DetectorMode = FISpec.DetectorModeEnum.POSITIVE;
             fiSpec_x.TriggerType = FISpec.TriggerTypeEnum.FREE_RUN;
@@ -391,10 +391,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                 binSpacing_1 = spanFreq_x / (numPoints_1 - 1);
                 spanFreq_x = binSpacing_1 * 5; // replace original span selection guess
                 decentResBw = spanFreq_x / 150; // this factor is a guess ... for later optimization
-                suspectFibodMode = !(decentResBw < minimumRespectableBw);
-                decentResBw = SharedSA.LimitSelectSaResBw(suspectFibodMode, decentResBw);
-                fibodModable = !(decentResBw < minimumRespectableBw);
-                fiSpec_x.MeasurementType = fibodModable ? FISpec.MeasurementTypeEnum.SWEEP : FISpec.MeasurementTypeEnum.FFT;
+                wantStepMode = !(decentResBw < minimumRespectableBw);
+                decentResBw = SharedSA.LimitSelectSaResBw(wantStepMode, decentResBw);
+                useStepMode = !(decentResBw < minimumRespectableBw);
+                fiSpec_x.MeasurementType = useStepMode ? FISpec.MeasurementTypeEnum.SWEEP : FISpec.MeasurementTypeEnum.FFT;
                 fiSpec_x.ResBw = decentResBw;
                 fiSpec_x.VidBw = decentResBw;
                 if (decentResBw <= 4) { // fft mode
@@ -407,16 +407,16 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                 stopFreq_x = centerFreq_x + spanFreq_x / 2;
                 frameControl.StartFrequency = startFreq_x;
                 frameControl.StopFrequency = stopFreq_x;
-                m_backgTraceProc.Configure(frameControl, doingCompoundMeasCycle);
+                m_backgTraceProc.Configure(frameControl, forceBackgTraceReset);
 
                 fiSpec_x.StartFreq = startFreq_x;
                 fiSpec_x.StopFreq = stopFreq_x;
                 SharedSA.DeriveFinalBwState(
                     decentResBw,
-                    fibodModable,
+                    useStepMode,
                     IFBandwidthSelection.AUTO,
                     AdjustmentModeEnum.DISABLED,
-                    ref autoBwRatio, ref ifShape_x, ref throwAway_1);
+                    ref finalResBw_x, ref ifShape_x, ref throwAway_1);
                 fiSpec_x.IfBwSelect = ifShape_x;
                 fiSpec_x.Dirty = true;
                 InitResultsForSweep(ref m_backgResults, -1, WorkSpec, /*alt*/ false, SaRpActionState.Off);
@@ -437,8 +437,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                     resultValue_1 = capturedVal;
                 }
             }
-            double diffComparisonSpan = spanFreq_x; // used in both preceeding and following statements.
-            double localPeakFreq = m_backgTraceProc.GetTraceVec(0).FindLocalPeakIndexValueX(centerFreq_x, diffComparisonSpan);
+            double localPeakFreq = m_backgTraceProc.GetTraceVec(0).FindLocalPeakIndexValueX(centerFreq_x, spanFreq_x);
             if (!wasFound) {
                 resultValue_1 = localPeakFreq;
             } else {
@@ -455,12 +454,11 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
 
         SaTraceProcControl BackgroundSaTraceProcControl(double startF, double stopF, int numP) {
             // Two traces at the main sweep's point count. Equal start and stop means zero span.
-            var rc = new SaTraceProcControl(2, numP) {
+            return new SaTraceProcControl(2, numP) {
                 IsZerospanMode = (startF == stopF),
                 StartFrequency = startF,
                 StopFrequency = stopF,
             };
-            return rc; 
         }
         void UpdateGPSInformation() {
             if (GPS != null) {
@@ -671,7 +669,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                                     ReceiveBuckets(fiSpecTnL.SaResults, guide, startBucket, out stopBucket, out endOfSweep);
                                     const int RF_REF_TRACE_NUMBER_0_BASED = 3; // A GPSA back-door trace
                                     guide.TraceProc.CopyRawToTrace(RF_REF_TRACE_NUMBER_0_BASED, WorkSpec.Snapshot.StartFrequency, WorkSpec.Snapshot.StopFrequency, stopBucket);
-                                    results.PostTraceResults(guide.TraceProc, WorkSpec.Snapshot.TraceControl.MechanicalAmplitudeUnit, 4, startBucket, stopBucket);
+                                    results.PostTraceResults(guide.TraceProc, WorkSpec.Snapshot.TraceControl.MechanicalAmplitudeUnit, Constants.NumTraces, startBucket, stopBucket);
                                     ReportIncrementalResults(100, results);
                                 }
                             }
@@ -889,17 +887,16 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                 fispec.TriggerSlope = (settings.TriggerControl.TriggerSlope == TriggerSlopeEnum.Positive) ?
                     FISpec.TriggerSlopeEnum.TRIG_POS_EDGE : FISpec.TriggerSlopeEnum.TRIG_NEG_EDGE;
 
-                double triggerDelay = settings.TriggerControl.TriggerDelayOn ?
+                fispec.TriggerDelayTime_mS = settings.TriggerControl.TriggerDelayOn ?
                     settings.TriggerControl.TriggerDelay * 1000.0 : 0.0;
-                fispec.TriggerDelayTime_mS = triggerDelay;
 
                 fispec.TriggerLevel_dBm = settings.TriggerControl.TriggerLevel_dBm;
 
-                double autoTriggerTicks = settings.TriggerControl.AutoTriggerOn ?
+                double autoTriggerTime_ms = settings.TriggerControl.AutoTriggerOn ?
                     settings.TriggerControl.AutoTriggerTime * 1000.0 : 0.0; // zero is no auto-trigger
                 // Settings are in seconds; this is milliseconds rounded up. 0 means no
                 // auto-trigger.
-                fispec.AutoTriggerTime_mS = (int)Math.Ceiling(autoTriggerTicks);
+                fispec.AutoTriggerTime_mS = (int)Math.Ceiling(autoTriggerTime_ms);
 
                 bool adjustModeActive = (AdjustmentModeEnum.DISABLED != settings.DiagControl.AdjustmentMode);
                 // When left to default, each compensation is on unless an adjustment mode is
@@ -1094,8 +1091,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             if (theMinMsReadyRate > OutOfBandRate) {
                 fispec.MinMsDataReadyRate = theMinMsReadyRate;
             }
-            bool isTheRfTuneLogRequested = cfg.getBoolValue(GridTag.SA_DIAG_ENABLE_RF_TUNE_LOG);
-            fispec.SaDiagEnableRfTuningLog = isTheRfTuneLogRequested;
+            fispec.SaDiagEnableRfTuningLog = cfg.getBoolValue(GridTag.SA_DIAG_ENABLE_RF_TUNE_LOG);
         }
 
         public void CancelAsync() {

@@ -471,12 +471,12 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             if (activate)
             {
                 FILite.Instance.SquelchHwRefMonitoring(false);
-                bool nowLocked = FILite.Instance.IsFreqRefExtUnlocked();
+                bool nowUnlocked = FILite.Instance.IsFreqRefExtUnlocked();
                 // True means the external reference is unlocked. The annotation is rewritten only
                 // when that state differs from the cached one.
-                if (nowLocked != m_ExtRefUnLocked)              // change in GUI only if needed - not essential though
+                if (nowUnlocked != m_ExtRefUnLocked)              // change in GUI only if needed - not essential though
                 {
-                    GuiExtRefUnLockStatus(nowLocked);
+                    GuiExtRefUnLockStatus(nowUnlocked);
                 }
 
                 if (!afterRestore)
@@ -636,10 +636,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             {
                 if (doEnable)
                 {
-                    int overWriteCount;
-                    int skipCount;
+                    int trcRecordsAvail;
+                    int stateRecordsAvail;
 
-                    Support.EnableNamedSession(fixedControl.SelectedString, out overWriteCount, out skipCount, id);
+                    Support.EnableNamedSession(fixedControl.SelectedString, out trcRecordsAvail, out stateRecordsAvail, id);
                 }
             }
 
@@ -786,8 +786,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             {
                 return false;
             }
-            bool retVal = System.IO.Directory.Exists(fullFolderName);
-            return retVal;
+            return System.IO.Directory.Exists(fullFolderName);
         }
 
         /// <summary>
@@ -833,7 +832,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         private bool DoSessionCopy(string source, string dest)
         {
-            bool doLoad = true;
+            bool copyOk = true;
             try
             {
                 // An existing destination is skipped and counted. It still counts as success.
@@ -858,9 +857,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             }
             catch (Exception)
             {
-                doLoad = false;
+                copyOk = false;
             }
-            return doLoad;
+            return copyOk;
         }
 
         private bool SessionCopyOne(string fileName, FileSystemStorageDevice targetDevice)
@@ -896,7 +895,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         private string FindAvailCopyName(string path, string existName, int copyNumLimit)
         {
-            string ent = existName;
+            string baseName = existName;
 
             if (existName.StartsWith("Copy"))
             {
@@ -910,7 +909,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     string trmName = existName.Remove(0, idx + 1);
                     if (trmName.Length > 1)
                     {
-                        ent = trmName;
+                        baseName = trmName;
                     }
                 }
             }
@@ -921,7 +920,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             {
                 attempt++;
                 string backSlash = @"\";
-                destName = path + backSlash + "Copy" + attempt.ToString() + "_" + ent;
+                destName = path + backSlash + "Copy" + attempt.ToString() + "_" + baseName;
 
                 if (!System.IO.Directory.Exists(destName))
                 {
@@ -971,7 +970,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     int collisionCount = 0;
                     foreach (DirectoryInfo di in sessionList)
                     {
-                        string si = m_tempSessionFullPath + @"\" + di.Name;
+                        string sourcePath = m_tempSessionFullPath + @"\" + di.Name;
                         // Each session gets at most three candidate names. When all are taken, the
                         // session is counted as a name collision and skipped.
                         string destName = FindAvailCopyName(dest, di.Name, 3);
@@ -979,7 +978,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                         {
                             // The first failed copy stops the remaining sessions. Sessions copied
                             // before it stay on the target.
-                            if (!DoSessionCopy(si, destName))
+                            if (!DoSessionCopy(sourcePath, destName))
                             {
                                 didCopyFine = false;
                                 break;
@@ -1430,7 +1429,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     double stop = spec.Snapshot.StopFrequency;
                     // No distortion is applied when results forbid it or when start equals stop,
                     // since the spans would then be zero.
-                    bool startStopContradiction = (!Support.PublishedResults.InhibitPanZoomDistortion) && (start != stop);
+                    bool panZoomAllowed = (!Support.PublishedResults.InhibitPanZoomDistortion) && (start != stop);
 
                     int numberToConsider = spec.Snapshot.TraceControl.NumActiveTraces;
                     bool needInvalidate = false;
@@ -1440,7 +1439,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                         double measStop = Support.PublishedResults.TheTraceVecs[i].StopX;
                         // A trace with zero measured span cannot be scaled. Its distortion is
                         // cleared instead.
-                        bool trace_ok = startStopContradiction && (measStart != measStop);
+                        bool trace_ok = panZoomAllowed && (measStart != measStop);
                         if (trace_ok && (measStart != start || measStop != stop))
                         {
                             double measSpan = measStop - measStart;
@@ -1558,7 +1557,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             bool powerAvg = spec.Derived.AverageType == AverageTypeEnum.PowerAvg;
             string averageString = powerAvg ? m_strPAvg : m_strLgAv;
-            // A "#" prefix marks a manually chosen setting, here when averaging is not Off.
+            // A "#" prefix marks a manually chosen setting, here when the average type is not Auto.
             // Auto-selected settings show no prefix.
             string dressedAveString = (AverageTypeEnum.Auto == spec.Snapshot.AverageType) ? averageString : m_strPOUNDSIGN + averageString;
             left.WriteAnnotation(LeftPanelAnnotationItem.Avg, dressedAveString);
@@ -1665,7 +1664,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 {
                     // RadioParms is a struct so not subject to null reference
                     double channelCenterToleranceHz = 100.0;
-                    double errBeyondHalfChannel = 0.0;
+                    double nearestChanFreq = 0.0;
                     int chanNumForStart = -1;
                     RadioStandardParms rstdap = spec.Derived.RadioParms;
                     // If there is a channel for the start freq plus 1/2 channel spacing then when and SGL sweep is initiated
@@ -1675,17 +1674,17 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     // fully in the span. For example, a start of 1000 MHz with 200 kHz spacing
                     // probes 1000.1 MHz.
                     double startPlus = spec.Snapshot.StartFrequency + halfChanSpacingHz;
-                    chanNumForStart = rstdap.CoupleFindNearestChannelAndDirection(startPlus, out errBeyondHalfChannel, out SaRadioChannelDirection theDirectionStartPlus);
+                    chanNumForStart = rstdap.CoupleFindNearestChannelAndDirection(startPlus, out nearestChanFreq, out SaRadioChannelDirection theDirectionStartPlus);
                     // The channel number is appended only when the returned value lies within 100
                     // Hz of the probed frequency.
-                    if (Math.Abs(errBeyondHalfChannel - startPlus) < channelCenterToleranceHz)
+                    if (Math.Abs(nearestChanFreq - startPlus) < channelCenterToleranceHz)
                     {
                         string directionStartPlus = (theDirectionStartPlus == SaRadioChannelDirection.Uplink ? " Up-)" : " Dn-)");
                         startAnn = startAnn + " (Ch " + chanNumForStart + directionStartPlus;
                     }
                     double stopMinus = spec.Snapshot.StopFrequency - halfChanSpacingHz;
-                    chanNumForStart = rstdap.CoupleFindNearestChannelAndDirection(stopMinus, out errBeyondHalfChannel, out SaRadioChannelDirection theDirectionStopMinus);
-                    if (Math.Abs(errBeyondHalfChannel - stopMinus) < channelCenterToleranceHz)
+                    chanNumForStart = rstdap.CoupleFindNearestChannelAndDirection(stopMinus, out nearestChanFreq, out SaRadioChannelDirection theDirectionStopMinus);
+                    if (Math.Abs(nearestChanFreq - stopMinus) < channelCenterToleranceHz)
                     {
                         string directionStopMinus = (theDirectionStopMinus == SaRadioChannelDirection.Uplink ? " Up+)" : " Dn+)");
                         stopAnn = stopAnn + " (Ch " + chanNumForStart + directionStopMinus;
@@ -1701,10 +1700,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 {
                     double chanStartTolleranceHz = 100.0;
                     RadioStandardParms rstdap = spec.Derived.RadioParms;
-                    double startMinusError = 0.0;
+                    double nearestCenterChanFreq = 0.0;
                     double centerFreq = spec.Snapshot.CenterFrequency;
-                    int chanForCenter = rstdap.CoupleFindNearestChannelAndDirection(centerFreq, out startMinusError, out SaRadioChannelDirection theDirection);
-                    if (Math.Abs(startMinusError - centerFreq) < chanStartTolleranceHz)
+                    int chanForCenter = rstdap.CoupleFindNearestChannelAndDirection(centerFreq, out nearestCenterChanFreq, out SaRadioChannelDirection theDirection);
+                    if (Math.Abs(nearestCenterChanFreq - centerFreq) < chanStartTolleranceHz)
                     {
                         string directionPostFix = (theDirection == SaRadioChannelDirection.Uplink ? " Up)" : " Dn)");
                         startAnn = startAnn + " (Ch " + chanForCenter + directionPostFix;
@@ -1745,11 +1744,11 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 {
                     const double centerTuneTol = 100.0;
                     RadioStandardParms rstdap = spec.Derived.RadioParms;
-                    double chanError = 0.0;
+                    double nearestChanFreq = 0.0;
                     double chanOfFreq = spec.Snapshot.CenterFrequency;
                     SaRadioChannelDirection chanDirection = spec.Snapshot.RadioChannelDirection;
-                    var chanNum = rstdap.CoupleFindNearestChannel(chanOfFreq, chanDirection, out chanError);
-                    if (Math.Abs(chanError - chanOfFreq) < centerTuneTol)
+                    var chanNum = rstdap.CoupleFindNearestChannel(chanOfFreq, chanDirection, out nearestChanFreq);
+                    if (Math.Abs(nearestChanFreq - chanOfFreq) < centerTuneTol)
                     {
                         string directionStr = (chanDirection == SaRadioChannelDirection.Uplink ? m_str_Up : m_str_Dn);
                         vbw = m_strChannel_ + chanNum + directionStr;
@@ -1875,7 +1874,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             #endregion single sweep, etc
 
-            #region trace statistics (50025)
+            #region trace statistics
 
             if (spec.Snapshot.RecPlayControl.EnableSession)
             {
@@ -1895,7 +1894,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 theGrid.SetActionTraceStatistics(null, null, null, null);
             }
 
-            #endregion trace statistics (50025)
+            #endregion trace statistics
         }
 
         /// <summary>
@@ -1961,12 +1960,12 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         private void UpdateResultsDisplay(GPSA_ControllerResults results, GpsaSpec spec)
         {
-            bool wasIfEmbeddedIfOverRange = results.WasAdcOverRange;
+            bool adcOverRange = results.WasAdcOverRange;
             // Once an overload was shown, it stays latched until a measurement completes, even if
             // the current partial results show no over-range.
             if (m_lastOvld && !results.MeasComplete)
             {
-                wasIfEmbeddedIfOverRange = true;  // True for some indeterminate time... to be refined
+                adcOverRange = true;  // True for some indeterminate time... to be refined
             }
 
             bool isUnCal = results.MeasUncal;
@@ -1976,14 +1975,14 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // The graticule and left-panel warning text is rebuilt only when one of the cached
             // result values changed, to limit screen refresh.
             if (results_sweepTime != m_lastRST || results_currentTaccForScreen != m_lastTACC
-                || wasIfEmbeddedIfOverRange != m_lastOvld || isInExtRef != m_lastIIERM || isUnCal != m_lastMUC)
+                || adcOverRange != m_lastOvld || isInExtRef != m_lastIIERM || isUnCal != m_lastMUC)
             {
                 var grat = m_SAGraph.graticuleAnnotations;
                 var left = m_SAGraph.leftPanelAnnotations;
 
                 //*****  999 range time  *****
                 string overRangeOnOff = m_strEMPTY;
-                bool whiteLabel = false;    // May be obsolete with current approach
+                bool soundEnabled = false;
 
                 // Only one warning line exists. Uncal takes precedence over ADC over-range, which
                 // takes precedence over the external-reference-unlocked text.
@@ -1991,7 +1990,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 {
                     overRangeOnOff = m_strMeas_UNCAL;
                 }
-                else if (wasIfEmbeddedIfOverRange)
+                else if (adcOverRange)
                 {
                     overRangeOnOff = m_strADC_Over_Range;
                 }
@@ -1999,7 +1998,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 {
                     overRangeOnOff = m_strExt_Ref_UNLOCKED;
                 }
-                m_SAGraph.WriteGeneralWarning(overRangeOnOff, false, whiteLabel);
+                m_SAGraph.WriteGeneralWarning(overRangeOnOff, false, soundEnabled);
 
                 overRangeOnOff = isInExtRef ? m_strExtR : m_strEMPTY;
                 left.WriteAnnotation(LeftPanelAnnotationItem.ExtIlc, overRangeOnOff);
@@ -2017,16 +2016,16 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
                 m_lastRST = results_sweepTime;
                 m_lastTACC = results_currentTaccForScreen;
-                m_lastOvld = wasIfEmbeddedIfOverRange;
+                m_lastOvld = adcOverRange;
                 m_lastMUC = isUnCal;
                 m_lastIIERM = isInExtRef ;
             } // end if ***** stuff with changes coming from results
 
             // The grids always hold four trace slots. Inactive ones are blanked in PaintTheTraces.
-            m_SAGraph.NumberOfTraces = 4;
+            m_SAGraph.NumberOfTraces = Constants.NumTraces;
             if (m_AuxSAGraph != null)
             {
-                m_AuxSAGraph.NumberOfTraces = 4;
+                m_AuxSAGraph.NumberOfTraces = Constants.NumTraces;
             }
 
             // Alternating pen segments apply only in zero span. Elsewhere 0 turns them off.
@@ -2209,7 +2208,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 }
 
                 bool thisTraceOff = ((TraceState.BLANK == stateIforThisPublishedTrace) ||
-                    ((int)i >= spec.Snapshot.TraceControl.NumActiveTraces));
+                    (i >= spec.Snapshot.TraceControl.NumActiveTraces));
 
                 // During ACP the line traces are hidden and only the bar graph is shown, unless
                 // the verification flag is set.
@@ -2236,7 +2235,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     if (traceRawData.Length != tracePoints)
                     {
                         DMsg.p1("UpdateResults: TraceNum {0} Ignored since size {1} should be {2}",
-                            (int)i + 1, traceRawData.Length, tracePoints);
+                            i + 1, traceRawData.Length, tracePoints);
                         thisTraceOff = true;
                     }
                 }
@@ -2245,7 +2244,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 {
                     // Need grid method to blank out the specified trace vector index
                     //
-                    saGraph.BlankTheTrace((int)i);
+                    saGraph.BlankTheTrace(i);
                 }
                 else  // show trace
                 {
@@ -2256,7 +2255,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                         // and zoom do not stretch unprocessed points. VIEW traces are frozen and
                         // skip this.
                         int honestBucketLimit = trace.LastBucketProcessed + 1;
-                        m_SAGraph.HonestTraceBuckets((int)i, honestBucketLimit);
+                        m_SAGraph.HonestTraceBuckets(i, honestBucketLimit);
                     }
 
                     int offset = 0;
@@ -2280,7 +2279,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     //
                     bool noDrawThisTrace = (0 == i) &&
                                            (!(trace.LastBucketProcessed < (traceRawData.Length - 1)));
-                    saGraph.WriteTraceData((int)i, traceRawData, offset, length, noDrawThisTrace);
+                    saGraph.WriteTraceData(i, traceRawData, offset, length, noDrawThisTrace);
                 }
 
             } // for 
@@ -2308,9 +2307,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         private void GraphChannelPowerResults(GPSA_ControllerResults results, GpsaSpec spec, SAGraph saGraph)
         {
             // Two decimals and no group separator. For example, 12345.678 formats as "12345.68".
-            System.Globalization.NumberFormatInfo fourDigitRounder = new System.Globalization.NumberFormatInfo();
-            fourDigitRounder.NumberDecimalDigits = 2;
-            fourDigitRounder.NumberGroupSeparator = m_strEMPTY;
+            System.Globalization.NumberFormatInfo twoDecimalFormat = new System.Globalization.NumberFormatInfo();
+            twoDecimalFormat.NumberDecimalDigits = 2;
+            twoDecimalFormat.NumberGroupSeparator = m_strEMPTY;
                  
             // First number is power
             //
@@ -2328,8 +2327,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 scaleString2 = UnitsHelper.GetPrefixAndScale(powerNum, 1.0, out scalar);
                 powerNum *= scalar;
             } 
-            string opNum1 = powerNum.ToString(@"n", fourDigitRounder);
-            string suffix1 = " " + scaleString2 + presentationUnitString + " / " + scaledBWvalue.ToString(@"n", fourDigitRounder) + scaleString;
+            string opNum1 = powerNum.ToString(@"n", twoDecimalFormat);
+            string suffix1 = " " + scaleString2 + presentationUnitString + " / " + scaledBWvalue.ToString(@"n", twoDecimalFormat) + scaleString;
 
             // Channel power p1 is the real result
             //
@@ -2343,8 +2342,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 powerNum *= scalar;
             } 
 
-            fourDigitRounder.NumberDecimalDigits = 2;
-            opNum1 = powerNum.ToString(@"n", fourDigitRounder);
+            twoDecimalFormat.NumberDecimalDigits = 2;
+            opNum1 = powerNum.ToString(@"n", twoDecimalFormat);
             suffix1 = " " + scaleString2 + presentationUnitString + " / Hz";
 
             // Channel power p2 is the power density
@@ -2354,16 +2353,16 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         private void GraphOccupiedBwResults(GPSA_ControllerResults results, GpsaSpec spec, SAGraph saGraph)
         {
-            System.Globalization.NumberFormatInfo fourDigitRounder = new System.Globalization.NumberFormatInfo();
-            fourDigitRounder.NumberDecimalDigits = 2;
-            fourDigitRounder.NumberGroupSeparator = m_strEMPTY;
+            System.Globalization.NumberFormatInfo twoDecimalFormat = new System.Globalization.NumberFormatInfo();
+            twoDecimalFormat.NumberDecimalDigits = 2;
+            twoDecimalFormat.NumberGroupSeparator = m_strEMPTY;
 
             // First number is accumulated BW
             //
             double accResultHz = results.MeasResultData[0];
             string scaleString;
             double scaledBWvalue = ScaleHzValueAndString(accResultHz, out scaleString);
-            string opNum1 = scaledBWvalue.ToString(@"n", fourDigitRounder);
+            string opNum1 = scaledBWvalue.ToString(@"n", twoDecimalFormat);
             string suffix1 = scaleString;
             saGraph.SimplePowerMeasResult1(m_strOccupiedBandwidth, opNum1, suffix1);
 
@@ -2378,13 +2377,13 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 scaleString2 = UnitsHelper.GetPrefixAndScale(scaledBWvalue, 1.0, out scalar);
                 scaledBWvalue *= scalar;
             } 
-            fourDigitRounder.NumberDecimalDigits = 2;
-            opNum1 = scaledBWvalue.ToString(@"n", fourDigitRounder);
+            twoDecimalFormat.NumberDecimalDigits = 2;
+            opNum1 = scaledBWvalue.ToString(@"n", twoDecimalFormat);
             suffix1 = " " + scaleString2 + presentationUnitString;  // watch our for null string
 
             // percentage
             saGraph.SimplePowerMeasResult2(m_strOccupiedPower, opNum1, suffix1);
-            saGraph.SimplePowerMeasExtraString = @"( " + spec.Snapshot.obwPowerPercentage.ToString(@"n", fourDigitRounder) + @" % )";
+            saGraph.SimplePowerMeasExtraString = @"( " + spec.Snapshot.obwPowerPercentage.ToString(@"n", twoDecimalFormat) + @" % )";
 
             // Now pass off marker info
             int traceplace1 = results.MeasResultIntData[0];
@@ -2411,10 +2410,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             #endregion acp carrier power
 
             #region build the acp graph bar's offset channel items
-            bool[] adjacentChannelExists = new bool[m_ACPR_channels];  // limit failure per bar
+            bool[] barLimitFail = new bool[m_ACPR_channels];  // limit failure per bar
             for (int i = 0; i < m_ACPR_channels; i++)
             {
-                adjacentChannelExists[i] = false;
+                barLimitFail[i] = false;
             }
             for (int offsetChannelIndex = 0; offsetChannelIndex < 3; offsetChannelIndex++)
             {
@@ -2467,15 +2466,15 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 offsetChannelItem.m_LowerLimFailure = lowerLimitFailure;
                 offsetChannelItem.m_UpperLimFailure = upperLimitFailure;
                 // Adjacent channels assume that m_ACPR_Reference_Channel is correct in the case that the alternate offset exists
-                adjacentChannelExists[(m_ACPR_Reference_Channel - 1 - offsetChannelIndex)] = lowerLimitFailure;
-                adjacentChannelExists[(m_ACPR_Reference_Channel + 1 + offsetChannelIndex)] = upperLimitFailure;
+                barLimitFail[(m_ACPR_Reference_Channel - 1 - offsetChannelIndex)] = lowerLimitFailure;
+                barLimitFail[(m_ACPR_Reference_Channel + 1 + offsetChannelIndex)] = upperLimitFailure;
 
             }
             saGraph.SetAcpOffsetInfo(m_GraphAcpOffsetItems);
             #endregion build the acp graph bar's offset channel items
 
             // Last by not least: drive the bar graph...
-            DriveAcpBarGraph(saGraph, results, adjacentChannelExists, spec.Snapshot.TraceControl.MechanicalAmplitudeUnit);
+            DriveAcpBarGraph(saGraph, results, barLimitFail, spec.Snapshot.TraceControl.MechanicalAmplitudeUnit);
 
         } // end of GraphAdjacentChannelPowerResults(...
 
@@ -2528,7 +2527,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     mechArray[index] = UnitsHelper.CheckConvert(dbmArray[index], results.MeasResultDataYUnit, bgMechUnit);
                 }
             }
-            saGraph.WriteBarGraphData(barExists, mechArray, barLimitFail, 0, 7, bgMechUnit);
+            saGraph.WriteBarGraphData(barExists, mechArray, barLimitFail, 0, m_ACPR_channels, bgMechUnit);
         }
 
         
@@ -2714,8 +2713,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             int activeTraceCount = settingsSnap.TraceControl.NumActiveTraces;
             YAxisUnit traceYAxisUnit = settingsSnap.TraceControl.PresentationAmplitudeUnit;
-            double[] yValues = null;
-            double[][] indexXvalues = new double[activeTraceCount][];
+            double[] xValues = null;
+            double[][] traceData = new double[activeTraceCount][];
             lock (Support.PubResultsLock)
             {
                 for (int i = 0; i < activeTraceCount; i++)
@@ -2731,7 +2730,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                             oneTrace.AmplUnit, converted, traceYAxisUnit, converted,
                             0, oneTrace.Data.Length - 1);
                     }
-                    indexXvalues[i] = converted;
+                    traceData[i] = converted;
                 }
             }
 
@@ -2769,8 +2768,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             Units units = Units.POWER;
             TraceFormat traceFormat = TraceFormat.SRMON;
             return AsciiData.GetResultDataCSV(
-                indexXvalues, 1, measures, start, stop, 
-                units, traceYAxisUnit, traceFormat, Support.Host.BuildInfo.Version, yValues, String.Empty,
+                traceData, 1, measures, start, stop, 
+                units, traceYAxisUnit, traceFormat, Support.Host.BuildInfo.Version, xValues, String.Empty,
                 ExtractGPSData(Support.PublishedResults,session).ToArray()
                 );
         }

@@ -531,7 +531,7 @@ public void RecordOut(System.IO.BinaryWriter binW, SARPStateData data)
     binW.Write((System.Single)data.SigState.ExternGain_dB     );    // Single
     // Four reserved bytes, followed by 8 more in the two Int32 writes. RecordIn skips them as a
     // Single and two Int32 values.
-    binW.Write((System.Single)pbsf);    // Version 2: added ExternGain_dB f32
+    binW.Write((System.Single)pbsf);    // reserved
     binW.Write((System.Int32)pad0);
     binW.Write((System.Int32)pad0);
 

@@ -79,8 +79,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// </summary>
         public static SARPSession ExistingSession(string path, string name, int maxStorage, out int numTracePoints, out int existingStateRecords, out int existingDataRecords)
         {
-            int traceStates = 0;
-            int traceData = 0;
+            int stateRecordCount = 0;
+            int traceRecordCount = 0;
             int traceLen = 0;
 
             SARPSession gpsaSession = null;
@@ -95,14 +95,14 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 0,                     // disk IO thread priority
                 stateSerializer,       // the caller provides an object designed to serialize and deserialize items
                 name);
-            traceStates = sarpStatePlayback.TotalItemsInStorage;
+            stateRecordCount = sarpStatePlayback.TotalItemsInStorage;
 
-            if (traceStates > 0)
+            if (stateRecordCount > 0)
             {
                 // The value is passed by ref so the store can adjust it. Position 0 is the first
                 // state record.
-                int tempUint = 0;
-                sarpStatePlayback.AdvanceToPosition(ref tempUint);
+                int firstStatePosition = 0;
+                sarpStatePlayback.AdvanceToPosition(ref firstStatePosition);
 
                 bool fatalError = sarpStatePlayback.HadFatalError;
                 SARPStateData statProbe = sarpStatePlayback.Get();
@@ -118,14 +118,14 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     0,                    // disk IO thread priority
                     traceSerializer,      // the caller provides an object designed to serialize and deserialize items
                     name);
-                traceData = sarpTracePlayback.TotalItemsInStorage;
+                traceRecordCount = sarpTracePlayback.TotalItemsInStorage;
 
                 gpsaSession = new SARPSession(sarpStatePlayback, sarpTracePlayback, traceLen);
                 gpsaSession.SetStatePosition(0);
             }
 
-            existingStateRecords = traceStates;
-            existingDataRecords = traceData;
+            existingStateRecords = stateRecordCount;
+            existingDataRecords = traceRecordCount;
             numTracePoints = traceLen;
             return gpsaSession;
 
@@ -208,8 +208,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         private void AdvanceRecordEndTimeSecs(double secondsForward)
         {
-            DateTime orgTime = DateTime.Now.AddSeconds(secondsForward);
-            m_endRecordTimeTicks = orgTime.Ticks;
+            DateTime endTime = DateTime.Now.AddSeconds(secondsForward);
+            m_endRecordTimeTicks = endTime.Ticks;
         }
         private long RemainingRecordTimeTicks()
         {
@@ -217,8 +217,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         }
         private void AdvanceRecordEndTimeTicks(long ticksForward)
         {
-            DateTime orgTime = DateTime.Now.AddTicks(ticksForward);
-            m_endRecordTimeTicks = orgTime.Ticks;
+            DateTime endTime = DateTime.Now.AddTicks(ticksForward);
+            m_endRecordTimeTicks = endTime.Ticks;
         }
 
         /// <summary>
@@ -246,8 +246,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         public bool IsTimeForaPlaybackPause()
         {
-            bool isPause = false;
-            return isPause;
+            return false;
         }
         #endregion //Time, Counters and Completion Checks
 
@@ -268,8 +267,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         public bool RecordingSegmentActive()
         {
-            bool actSegment = (m_recordSegmentLength > 0 && m_enableRecordingCounter > 0);
-            return actSegment;
+            return (m_recordSegmentLength > 0 && m_enableRecordingCounter > 0);
         }
         /// <summary>
         /// Only starts a segment when none is running, so repeated signals during a segment do not

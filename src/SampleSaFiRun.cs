@@ -79,8 +79,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                                                             null, null, DoReceiveAndProcess,
                                                             null, DoMeasComplete, null);
 
-            object myOldPersist = null; 
-            SaFiInteractorCargo myWorkerGuide = new SaFiInteractorCargo(myOldPersist);
+            SaFiInteractorCargo myWorkerGuide = new SaFiInteractorCargo(null);
 
 
                         // The FILite instance is the lock, so a run never overlaps other code that
@@ -90,8 +89,6 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                             mySafiInteractor.Run(mySpec, myWorkerGuide, session); 
                         }
 
-
-            double testValue = outDataBuf[0];
 
         }
 
@@ -114,11 +111,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             double[] useBuffer = m_myOutBuckets;
             int index = 0;
             // Points are written starting at index 0 of the caller's buffer.
-            int fetchedInt = safiResults.GetAvailableSaBuckets(useBuffer, index);
+            int lastBucket = safiResults.GetAvailableSaBuckets(useBuffer, index);
 
-            // One point short of the buffer length already counts as done, ending the callbacks.
-            bool returner = fetchedInt >= (useBuffer.Length - 1);
-            return returner;
+            // The last bucket filled reaching the buffer's last index ends the callbacks.
+            return lastBucket >= (useBuffer.Length - 1);
         }
 
         private void DoMeasComplete(FILiteNameSpace.SaResultsFI safiResults, SaFiInteractorCargo guide)
