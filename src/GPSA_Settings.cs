@@ -26,7 +26,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // so the default is one channel per step.
             RadioChannelNumberStepSize   = 1;
             // Integration bandwidth for the channel power measurement, in Hz.
-            cpIntegratingBW              = 2000000; //2 MHz
+            cpIntegratingBW              = Constants.DefaultChannelPowerIBW;
             // Occupied bandwidth is the width that holds this share of the total power; with 99,
             // the band holds 99 % of the power and leaves 1 % outside it.
             obwPowerPercentage           = 99;

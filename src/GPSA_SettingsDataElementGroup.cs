@@ -241,7 +241,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
 
 
         /// <summary>
-        /// Child groups are built first so they exist before Repopulate lists them; the frequency
+        /// Child groups are built in the constructor so they exist before Repopulate lists them; the frequency
         /// limits are computed once here and also written to the shared Constants.
         /// </summary>
         public GPSA_SettingsDataElementGroup() {
@@ -254,31 +254,31 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
 
             #region Standard spectrum analyzer features
 
-            double fmax0 = 0.0;
+            double fmin = 0.0;
             double fmax = Constants.LicensedMaxFreqRange;
-            CalFileGrid CF = CalFileGrid.Instance;
+            CalFileGrid calGrid = CalFileGrid.Instance;
             // The preselector check raises the top of the frequency range by 500 MHz, so every
             // limit derived below grows with it.
-            if( CF.getBoolValue( GridTag.Preselector ) ) {
+            if( calGrid.getBoolValue( GridTag.Preselector ) ) {
                 // having an MW preselector will allow points to be displayed out into the second
                 // range, plus it allows for a small amount of lower f out of band response
                 fmax = fmax + 500.0e6;
             }
 
             double sFreqMax = fmax;
-            double sFreqMin = fmax0;
+            double sFreqMin = fmin;
 
             // The default center sits midway between start and stop; with a 0 Hz start it is half
             // of fmax.
             double fCF = (sFreqMax + sFreqMin) / 2;
-            // Start, stop and center may go 100 MHz past either band edge (2e8 - 1e8), so the
+            // Start, stop and center may go 100 MHz past either band edge (SA_FREQ_OVERRANGE), so the
             // minimum is negative when the band starts at 0 Hz.
-            double fCFMin = sFreqMin - (2e8 - 1e8);          // allow funed CF out past end of band
-            double fCFMax = sFreqMax + (2e8 - 1e8);
+            double fCFMin = sFreqMin - Constants.SA_FREQ_OVERRANGE;          // allow funed CF out past end of band
+            double fCFMax = sFreqMax + Constants.SA_FREQ_OVERRANGE;
             // Span is capped at the band width itself, so a span can never reach into the extra
             // 100 MHz allowed at each edge.
             double fSpanMax = sFreqMax - sFreqMin; // doesn't allow out of band spans
-            double fSpanMin = 0.0; // allow true zero span entry
+            double fSpanMin = Constants.SaMinSpan; // allow true zero span entry
 
             // These shared limits are written on every construction, so the last group built
             // decides the values other code reads from Constants.
@@ -287,7 +287,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             Constants.SaMaxSpan = fSpanMax;
             // Nominal center is the band start plus half the maximum span, the same value as fCF
             // while the band starts at 0 Hz.
-            Constants.SaNominalCF = fmax0 + fSpanMax / 2.0;
+            Constants.SaNominalCF = fmin + fSpanMax / 2.0;
 
             // Start, stop and center share one limit pair and one 100 kHz step; nothing here keeps
             // start below stop or ties center to them.
@@ -327,8 +327,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             NumericConstraint maxRBW = 2e6;
             // Both bandwidths start at the smallest table entry, limited to 1 Hz to 2 MHz; a table
             // entry outside that range is left to the element to handle.
-            double roundedResolutionBwHz = SaBwSteps[ 0 ];
-            ResolutionBandwidth = new FrequencyDataElement( roundedResolutionBwHz, rbwAccuracy, minRBW, maxRBW );
+            ResolutionBandwidth = new FrequencyDataElement( SaBwSteps[ 0 ], rbwAccuracy, minRBW, maxRBW );
             ResolutionBandwidth.StepProvider = new ExplicitSequenceProvider( new ExplicitSequence( SaBwSteps ) );
             ResolutionBandwidthAuto = new BooleanDataElement( true );
 
@@ -350,7 +349,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             // RF Attenuation
             double rfAtten = 10.0;
             Accuracy rfAttenAccuracy = AccuracyFactory.Fixed( 0 );
-            NumericConstraint rfAttenMin = (NumericConstraint)(double)0;
+            NumericConstraint rfAttenMin = (NumericConstraint)(double)Constants.MIN_RFATTEN;
             NumericConstraint rfAttenMax = (NumericConstraint)((double)Constants.MAX_RFATTEN);
             ImpedanceDataElement externalImpedanceProvider = null;
             // This zero-valued amplitude element is shared by both RfAttenuation and
@@ -397,7 +396,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
 
             #region diag Controls
             Accuracy diagnosticAccuracy = AccuracyFactory.Fixed( 7 );
-            Accuracy dwellAccuracy = AccuracyFactory.Fixed( 2 );
+            Accuracy twoDecimalAccuracy = AccuracyFactory.Fixed( 2 );
 
             // Minimum dwell per bin defaults to 1, within 1 to 5000, and steps through the dwell
             // sequence in Constants.
@@ -412,9 +411,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                 diagnosticAccuracy,
                 (NumericConstraint)1e-6,
                 (NumericConstraint)100 );
-            INumericStepProvider zspanSweepTimeStepProvider = new ExplicitSequenceProvider(
+            ZspanSweepTime.StepProvider = new ExplicitSequenceProvider(
                 new ExplicitSequence( Constants.ZspanSweepTimeStepSeq ) );
-            ZspanSweepTime.StepProvider = zspanSweepTimeStepProvider;
             #endregion
 
             SpectrogramControl = new GpsaSpectrogramControlGroup();
@@ -434,16 +432,16 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             RadioCenterTuneEntryUnit = new EnumDataElement( SaRadioCenterTuneEntryUnit.Frequency );
 
             // Integration bandwidth defaults to 2 MHz, within 100 Hz to 3 GHz.
-            cpIntegratingBW = new FrequencyDataElement( 2.0e6, new FixedAccuracy( 1 ), (NumericConstraint)100.0, (NumericConstraint)3.0e9 );
+            cpIntegratingBW = new FrequencyDataElement( Constants.DefaultChannelPowerIBW, new FixedAccuracy( 1 ), (NumericConstraint)Constants.MinIntegrationBW, (NumericConstraint)Constants.MaxIntegrationBW );
             cpIntegratingBW.StepProvider = new ExplicitSequenceProvider( new ExplicitSequence( Constants.IntegrationBwSeq ) );
 
             // extra controls for CHPW, OBW, RRC, OffsetChPower meas
-            obwPowerPercentage = new DoubleDataElement( 99.0, dwellAccuracy, (NumericConstraint)10.0, (NumericConstraint)99.99 );
+            obwPowerPercentage = new DoubleDataElement( 99.0, twoDecimalAccuracy, (NumericConstraint)10.0, (NumericConstraint)99.99 );
             obwPowerPercentage.StepProvider = new LinearSequenceProvider( 1.0 );           // just an increment... no list
             chanmAvgOrHoldNumberEnable = new BooleanDataElement( true );
             chanmRRCFilterOn = new BooleanDataElement( false );
             // Root raised cosine alpha defaults to 0.22 and stays within 0 to 1, in 0.01 steps.
-            chanmRRCFilterAlpha = new DoubleDataElement( 0.22, dwellAccuracy, (NumericConstraint)0.0, (NumericConstraint)1.0 );
+            chanmRRCFilterAlpha = new DoubleDataElement( 0.22, twoDecimalAccuracy, (NumericConstraint)0.0, (NumericConstraint)1.0 );
             chanmRRCFilterAlpha.StepProvider = new LinearSequenceProvider( 0.01 );           // just an increment... no list
 
             #endregion

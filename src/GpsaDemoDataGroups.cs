@@ -34,11 +34,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
 
             // Each time element gets its own step sequence; sharing one provider between
             // TriggerDelay and AutoTriggerTime would give both the same knob increments.
-            INumericStepProvider trigTimeStepProvider = new ExplicitSequenceProvider( new ExplicitSequence( Constants.TrigDelayTimeStepSeq ) );
-            TriggerDelay.StepProvider = trigTimeStepProvider;
+            TriggerDelay.StepProvider = new ExplicitSequenceProvider( new ExplicitSequence( Constants.TrigDelayTimeStepSeq ) );
 
-            INumericStepProvider autoTrigTimeStepProvider = new ExplicitSequenceProvider( new ExplicitSequence( Constants.AutoTrigTimeStepSeq ) );
-            AutoTriggerTime.StepProvider = autoTrigTimeStepProvider;
+            AutoTriggerTime.StepProvider = new ExplicitSequenceProvider( new ExplicitSequence( Constants.AutoTrigTimeStepSeq ) );
 
             // The element list given to Populate is paired with the snapshot type, so adding or
             // removing a property here must be matched in GpsaTriggerControlSnapshot or saved
@@ -170,12 +168,12 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
 
             // Span may be 0, which is a valid setting here and is not treated as an error; upper
             // bound follows the instrument's maximum span constant.
-            SpanFrequency = new FrequencyDataElement( 100000000.0, spanAccuracy, 0,     Constants.SaMaxSpan );
+            SpanFrequency = new FrequencyDataElement( 100000000.0, spanAccuracy, Constants.SaMinSpan,     Constants.SaMaxSpan );
             // RBW and VBW share the 1 Hz..2 MHz range and one-decimal accuracy; default 1 MHz
             // matches for both, so auto coupling starts from equal values.
-            ResolutionBandwidth = new FrequencyDataElement( 1000000, rbwVbwAccuracy, 1, 2 * Constants.MegaHertz );
+            ResolutionBandwidth = new FrequencyDataElement( Constants.MegaHertz, rbwVbwAccuracy, 1, 2 * Constants.MegaHertz );
             ResolutionBandwidthAuto = new BooleanDataElement( true );
-            VideoBandwidth = new FrequencyDataElement( 1000000,      rbwVbwAccuracy, 1, 2 * Constants.MegaHertz );
+            VideoBandwidth = new FrequencyDataElement( Constants.MegaHertz,      rbwVbwAccuracy, 1, 2 * Constants.MegaHertz );
             VideoBandwidthAuto = new BooleanDataElement( true );
             // Point count is limited to 3..10001 with 401 as the default; values outside are
             // clamped by the element's range, not checked here.
@@ -222,9 +220,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             bool offsetStateDefaultValue = ( offsetNum <= 1 ) ? true : false;
 
             OffsetState = new BooleanDataElement( offsetStateDefaultValue );
-            OffsetFrequency = new FrequencyDataElement( offsetFreqDefaultValue, new FixedAccuracy( 1 ), 0, 500.0e6 );
+            OffsetFrequency = new FrequencyDataElement( offsetFreqDefaultValue, new FixedAccuracy( 1 ), Constants.MinAcpOffsetFreq, Constants.MaxAcpOffsetFreq );
             OffsetFrequency.StepProvider = new ExplicitSequenceProvider( new ExplicitSequence( Constants.AcpOffsetFreqSeq ) );
-            RefBandwidth = new FrequencyDataElement( 2.0e6, new FixedAccuracy( 1 ), 100, 3.0e9 );
+            RefBandwidth = new FrequencyDataElement( 2.0e6, new FixedAccuracy( 1 ), Constants.MinIntegrationBW, Constants.MaxIntegrationBW );
             RefBandwidth.StepProvider = new ExplicitSequenceProvider( new ExplicitSequence( Constants.IntegrationBwSeq ) );
             // This constraint element is built but never passed to any element below, so changing
             // it has no effect on RefBandwidth or OffsetFrequency.
@@ -290,15 +288,13 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
                 maxFreq += 500.0 * Constants.MegaHertz;
 
             //Set values to be within the range 0 to 'maxFreq' inclusive.
-            double edge1 = minFreq;
-            double edge2 = maxFreq;
             // Default tune frequency is the midpoint of 0..maxFreq, so it moves with the licensed
             // range and the preselector extension rather than being a fixed number.
-            double freqInSpec = ( edge1 + edge2 ) / 2;
+            double freqInSpec = ( minFreq + maxFreq ) / 2;
 
             //Tuning limits extend 100MHz beyond both edges of the range.
-            double freqOutSpecR = minFreq - 100.0 * Constants.MegaHertz;
-            double freqOutSpecL = maxFreq + 100.0 * Constants.MegaHertz;
+            double freqOutSpecLow = minFreq - Constants.SA_FREQ_OVERRANGE;
+            double freqOutSpecHigh = maxFreq + Constants.SA_FREQ_OVERRANGE;
 
             DemodOn = new BooleanDataElement( true );
             // Default listen time 2.5 s is itself an entry in ListenTimeStepSeq, so stepping
@@ -306,7 +302,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
             ListenTime = new TimeDataElement( 2.5, AccuracyFactory.Fixed( 3 ), 0.1, 100 );
             ListenTime.StepProvider = new ExplicitSequenceProvider( new ExplicitSequence( ListenTimeStepSeq ) );
             DemodType = new EnumDataElement( SaTuneAndListenDemodType.AM );
-            TuneFrequency = new FrequencyDataElement( freqInSpec, tuneFrequencyAccuracy, freqOutSpecR, freqOutSpecL );
+            TuneFrequency = new FrequencyDataElement( freqInSpec, tuneFrequencyAccuracy, freqOutSpecLow, freqOutSpecHigh );
             AudioVolume = new DoubleDataElement( 60, AccuracyFactory.Fixed( 0 ), 0, 100 );
             VolumeControlState = new EnumDataElement( VolumeState.Idle );
 

@@ -302,7 +302,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// invoke the cable or antenna table-changed operation, chosen by fileType. The Header row
         /// carries the matching clear operation.
         /// </summary>
-        public List<CdfListElementGroup> CreateCorrectionEditList(GPSA_CorrectionFactors.Corrections cable,
+        public List<CdfListElementGroup> CreateCorrectionEditList(GPSA_CorrectionFactors.Corrections corrections,
             GPSA_CorrectionFactors.FileCategory fileType, bool bIsAntenna, GuiSessionId session)
         {
             List<CdfListElementGroup> theList = new List<CdfListElementGroup>();
@@ -328,7 +328,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // Repopulate must run before the Description, unit, interpolation and data-collection
             // elements below are read, so that they reflect the table passed in.
-            Support.CorrectionGroupSettings.Repopulate(cable);
+            Support.CorrectionGroupSettings.Repopulate(corrections);
             cdfLine = new CdfListElementGroup();
             cdfLine.label = "Description";
             cdfLine.stringDataElement = Support.CorrectionGroupSettings.Description;
@@ -393,17 +393,17 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // value for the table built last.
             m_BeginTableIndex = theList.Count;
 
-            // Always builds 90 data rows, whatever the table length, so CorrectionDataCollection
-            // must hold at least 90 entries. Rows at or past cable.list.Count are created but
+            // Always builds MAX_Correction_DATA_POINTS data rows, whatever the table length, so CorrectionDataCollection
+            // must hold at least MAX_Correction_DATA_POINTS entries. Rows at or past corrections.list.Count are created but
             // disabled, which lets entries be added later without rebuilding the list.
-            for (int i = 0; i < 90; i++)
+            for (int i = 0; i < CorrectionGroup.MAX_Correction_DATA_POINTS; i++)
             {
                 cdfLine = new CdfListElementGroup();
                 cdfLine.bLineCanBeDeleted = true;
                 cdfLine.selectedTableItem = GetSelectedTableItemCallback;
                 cdfLine.dataTableOffset = m_BeginTableIndex;
                 cdfLine.numberOfDataColumns = 2;
-                if (i < cable.list.Count)
+                if (i < corrections.list.Count)
                     cdfLine.bLineIsEnabled = true;
                 else
                     cdfLine.bLineIsEnabled = false;
@@ -429,16 +429,14 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// </summary>
         public List<CdfListElementGroup> GetCableEditList(SessionId id)
         {
-            List<CdfListElementGroup> theNewList = CreateCorrectionEditList(Support.CableCorrection,
+            return CreateCorrectionEditList(Support.CableCorrection,
                      GPSA_CorrectionFactors.FileCategory.Cable, false, theGuiSessionId);
-            return theNewList;
         }
 
         public List<CdfListElementGroup> GetAntennaEditList(SessionId id)
         {                  
-            List<CdfListElementGroup> theNewList = CreateCorrectionEditList(Support.AntennaCorrection,
+            return CreateCorrectionEditList(Support.AntennaCorrection,
                      GPSA_CorrectionFactors.FileCategory.Antenna, true, theGuiSessionId);
-            return theNewList;
         }
         private SoftkeyMenuDefinition Sweep_SoftkeyMenuDef(Dictionary<GpsaSoftKeys, SoftkeyDefinition> softkeys)
         {
@@ -459,8 +457,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             theSoftkeyMenuDef.SetKeyDefinition(2, skDef);
 
             // Resolution offers only these fixed point counts.
-            int[] CITW_Points = new int[] { 101, 201, 401, 601, 801, 1001 };
-            skDef = new FixedValueSubMenuKeyDefinition("Resolution", CITW_Points, 
+            int[] resolutionPoints = new int[] { 101, 201, 401, 601, 801, 1001 };
+            skDef = new FixedValueSubMenuKeyDefinition("Resolution", resolutionPoints, 
                 Support.SetGroup.NumberOfPoints, theGuiSessionId, Support.NumberOfPointsChangeOp);
             softkeys.Add(GpsaSoftKeys.SwpResolution, skDef);
             theSoftkeyMenuDef.SetKeyDefinition(3, skDef);   
@@ -499,15 +497,15 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// Scales the step to the current value, so each knob tick changes the sweep time by a
         /// fraction of itself and not by a fixed amount. A value of zero is replaced by 1e-6 first,
         /// because a step proportional to zero would be zero and the knob could never move the
-        /// value off zero. For example, at 0 the step is 1e-6 * (zf1 * RPGTicks + TicksPerSecond /
-        /// zf2). The TicksPerSecond term makes the step larger when the knob turns faster.
+        /// value off zero. For example, at 0 the step is 1e-6 * (TimeRpgTickFraction * RPGTicks + TicksPerSecond /
+        /// TimeRpgSpeedDivisor). The TicksPerSecond term makes the step larger when the knob turns faster.
         /// </summary>
         private double STimeOrDelayAccel(int RPGTicks, double currentValue, double TicksPerSecond, object userObj, SessionId session)
         {
             double val = currentValue;
             if (val == 0)
                 val = 1e-6;
-            double delta = val * (zf1 * RPGTicks + TicksPerSecond / zf2);
+            double delta = val * (TimeRpgTickFraction * RPGTicks + TicksPerSecond / TimeRpgSpeedDivisor);
             return currentValue + delta;
         }
     }

@@ -95,10 +95,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 };
             softkeys.Add(GpsaSoftKeys.StopFreq, stopFreqKey);
 
-            SoftkeyDefinition keyShouldBeSticky = new CallbackKeyDefinition("Zero/Last Span", OnZeroLastSpanKeyPress);
-            softkeys.Add(GpsaSoftKeys.ZeroSpan_LastSpan, keyShouldBeSticky);
+            SoftkeyDefinition zeroLastSpanKey = new CallbackKeyDefinition("Zero/Last Span", OnZeroLastSpanKeyPress);
+            softkeys.Add(GpsaSoftKeys.ZeroSpan_LastSpan, zeroLastSpanKey);
 
-            Freq_SoftKeys.SetKeyDefinition(3, keyShouldBeSticky);
+            Freq_SoftKeys.SetKeyDefinition(3, zeroLastSpanKey);
 
             DoubleValKeyDefinition fastSpanFreqKey = new DoubleValKeyDefinition("Freq Span", Support.SetGroup.SpanFrequency,
                 theGuiSessionId, Support.GuiSpanFreqChangeOp, null);
@@ -202,9 +202,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// </summary>
         private double RadioChannelNumRpg(int RPGTicks, double currValue, double TicksPerSecond, object userObj, SessionId session)
         {
-            double deltaX = RPGTicks;
-            double newVal = currValue + deltaX;
-            return newVal;
+            return currValue + RPGTicks;
         }
 
         private double SaFreqRpgAccel(int RPGTicks, double currentValue, double TicksPerSecond,
@@ -228,7 +226,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // The change scales with the displayed span, plus a speed term that speeds up fast
             // turns.
-            double deltaX = freqSpan * (f1 * RPGTicks + TicksPerSecond / f2);
+            double deltaX = freqSpan * (RpgTickSpanFraction * RPGTicks + TicksPerSecond / RpgSpeedDivisor);
             return currentValue + deltaX;
         }
         private double ModSaFreqRpgAccel(int RPGTicks, double currentValue, double TicksPerSecond,
@@ -253,7 +251,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             if (Math.Abs(RPGTicks) < 4)
                 deltaX = freqSpan / 100 * RPGTicks;
             else
-                deltaX = freqSpan * (f1 * RPGTicks + TicksPerSecond / f2);
+                deltaX = freqSpan * (RpgTickSpanFraction * RPGTicks + TicksPerSecond / RpgSpeedDivisor);
 
             return currentValue + deltaX;
         }
@@ -266,9 +264,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             object userObj, SessionId session)
         {
             double deltaX;
-            deltaX = currentValue * (f1 * RPGTicks + TicksPerSecond / f2);
+            deltaX = currentValue * (RpgTickSpanFraction * RPGTicks + TicksPerSecond / RpgSpeedDivisor);
 
-            // to allow transition of zero span and has to use TicksPerSecond to trick the RPG
+            // From zero span, step by a fixed 100 Hz so the knob can leave zero.
             if (currentValue == 0)
                 deltaX = 100;
 
@@ -424,9 +422,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // Each step moves one tenth of the span. In zero span the step is 0 and the value does
             // not change.
             double tuneStepSize = snap.SpanFrequency / 10;
-            double newVal = currVal + (step * tuneStepSize);
-
-            return newVal;
+            return currVal + (step * tuneStepSize);
         }
         /// <summary>
         /// Step keys move by the centre-frequency step size read from the group passed as userObj.
@@ -438,9 +434,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             GpsaCFStepSizeSnapshot snap = (GpsaCFStepSizeSnapshot)group.GetData();
             double stepSize = snap.CentFreqStepSize;
 
-            double newVal = currVal + (step * stepSize);
-
-            return newVal;
+            return currVal + (step * stepSize);
         }
         /// <summary>
         /// Steps move to the next multiple of 5 rather than by 5. From 12, a down step gives 10 and
@@ -472,7 +466,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // The stepped value still goes through quantum snapping, the maximum cap and the
             // low-range rule, so the result may differ from newVal.
-            newVal = limStepRpgAttenChange((int)curr, newVal);
+            newVal = limStepRpgAttenChange(curr, newVal);
             return newVal;
         }
 
@@ -484,11 +478,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             object userObj, SessionId session)
         {
             int curr = (int)Math.Round(currValue);
-            int step = RPGTicks;
-
-            int newVal = limStepRpgAttenChange(curr, curr + step);
-
-            return newVal;
+            return limStepRpgAttenChange(curr, curr + RPGTicks);
         }
 
         /// <summary>

@@ -250,7 +250,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                                 (newMeas == SaDerivedMeasSelect.TuneAndListen);
 
             bool secondPageAvail = false;
-            bool measNeedsAmplMenu = true;
+            bool measHasPreset = true;
 
             if (newMeas == SaDerivedMeasSelect.ChannelPower)
             {
@@ -333,7 +333,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 HardkeyMenuDefs[Hardkey.Marker] = GpsaMenuDef.NONE;
                 HardkeyMenuDefs[Hardkey.MkrFunc] = GpsaMenuDef.NONE;
                 // restore input default 
-                m_currentdisplayMeasRefType = ACPMeasureTypeEnum.TotalPowerRef;
+                m_currentDisplayedAcpMeasType = ACPMeasureTypeEnum.TotalPowerRef;
             }
             else
             {
@@ -346,7 +346,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 secondPageAvail = true;
                 HardkeyMenuDefs[Hardkey.Marker] = GpsaMenuDef.Marker;
                 HardkeyMenuDefs[Hardkey.MkrFunc] = GpsaMenuDef.MkrFunction;
-                measNeedsAmplMenu = false;
+                measHasPreset = false;
             }
 
             if (secondPageAvail)
@@ -361,9 +361,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     3, MyKeys[GpsaSoftKeys.UnusedKeyDef3]);
             }
 
-            bool restorePreset = measNeedsAmplMenu;
             SoftkeyMenuDefinition systemMenu = (SoftkeyMenuDefinition)Support.Host.GetSystemPresetMenu();
-            if (restorePreset)
+            if (measHasPreset)
             {
                 systemMenu.SetKeyDefinition(5, MyKeys[GpsaSoftKeys.MeasPreset]);
             }
@@ -373,10 +372,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             }
         }
 
-        private static double f1 = 0.02e-3;
-        private static double f2 = 100;
+        private static double RpgTickSpanFraction = 0.02e-3;
+        private static double RpgSpeedDivisor = 100;
 
-        private static double zf1 = 0.02e-3;
-        private static double zf2 = 100;
+        private static double TimeRpgTickFraction = 0.02e-3;
+        private static double TimeRpgSpeedDivisor = 100;
     }
 }

@@ -195,14 +195,14 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // deList is null here, so the Tune Freq key is built with no extra list elements;
             // Volume below gets its own list.
             dvkDef = new DoubleValKeyDefinition("Tune Freq", Support.SetGroup.TnLControl.TuneFrequency, deList, theGuiSessionId, Support.TnLDemodFrequencyChangeOp, null);
-            ((CDFActiveEntryKeyDefinition)dvkDef).StepDelegate=new StepKeyDelegate(TuneStep);
-            ((CDFActiveEntryKeyDefinition)dvkDef).RPGAccelerator = new RPGAcceleratorDelegate(TnLTuneFreqRpgAccel);
+            dvkDef.StepDelegate=new StepKeyDelegate(TuneStep);
+            dvkDef.RPGAccelerator = new RPGAcceleratorDelegate(TnLTuneFreqRpgAccel);
             softkeys.Add(GpsaSoftKeys.TnLDemodFrequency, dvkDef);
 
             deList = CreateVolumeControlDataElmentsList();
             dvkDef = new DoubleValKeyDefinition("Volume", Support.SetGroup.TnLControl.AudioVolume,deList, theGuiSessionId, Support.TnLVolumeChangeOp, null);
-            ((CDFActiveEntryKeyDefinition)dvkDef).StepDelegate=new StepKeyDelegate(VolumeStep);
-            ((CDFActiveEntryKeyDefinition)dvkDef).RPGAccelerator=new RPGAcceleratorDelegate(VolumeRpgAccel );
+            dvkDef.StepDelegate=new StepKeyDelegate(VolumeStep);
+            dvkDef.RPGAccelerator=new RPGAcceleratorDelegate(VolumeRpgAccel );
             dvkDef.ShowValueOnKey = true;
             softkeys.Add(GpsaSoftKeys.TnLDemodVolume, dvkDef);
             
@@ -259,7 +259,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         }
 
         /// <summary>
-        /// builds the offset setup submenu from the BW submenu.
+        /// Builds the ACP offset setup submenu; called from MeasSetup_SoftkeyMenuDef.
         /// </summary>
         /// <param name="softkeys"></param>
         /// <returns></returns>

@@ -36,11 +36,11 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         bool isPlayback = SaRpActionState.Playback == spec.Snapshot.RecPlayControl.State;
         bool isRecord = SaRpActionState.Record == spec.Snapshot.RecPlayControl.State;
-        bool isStopPlayback = 
+        bool isRecordingOrPaused = 
           isRecord || SaRpActionState.RecordPaused == spec.Snapshot.RecPlayControl.State;
         // Stop and pause/resume apply to recording, record-paused and playback alike; any other
         // state leaves them disabled.
-        bool isStop = isStopPlayback ? true : isPlayback;
+        bool isStop = isRecordingOrPaused ? true : isPlayback;
 
         bool isDisableDetails =
           spec.Snapshot.FlowControl.MeasurementPaused ||
@@ -52,7 +52,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         // one record exists, and either not already in playback or playback is paused or single.
         // With zero records available Play stays disabled in every state.
         SaKeyEnableA(GpsaSoftKeys.RecordActionPlay,          
-          isSessionActice && !isStopPlayback && (!isPlayback || isDisableDetails) && 
+          isSessionActice && !isRecordingOrPaused && (!isPlayback || isDisableDetails) && 
           spec.Derived.NumPlaybackRecordsAvailable > 0 );
         SaKeyEnableA(GpsaSoftKeys.RecordActionStop, isSessionActice ? isStop : false);
         SaKeyEnableA(GpsaSoftKeys.RecordActionRecord, 
@@ -62,7 +62,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
           isSessionActice && isPlayback && isDisableDetails);
         SaKeyEnableA(GpsaSoftKeys.PlaybackStatePosition, 
           isSessionActice && isPlayback && isDisableDetails);
-        SaKeyEnableA(GpsaSoftKeys.RecordUserTag, isSessionActice && isStopPlayback);
+        SaKeyEnableA(GpsaSoftKeys.RecordUserTag, isSessionActice && isRecordingOrPaused);
         SaKeyEnableA(GpsaSoftKeys.RecordWhichTrace, isSessionActice);
         SaKeyEnableA(GpsaSoftKeys.RecordTimeInterval, isSessionActice);
         SaKeyEnableA(GpsaSoftKeys.RecordSegmentLength, isSessionActice);
@@ -117,7 +117,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         // Slot 4 holds the user tag key while recording or record-paused and the trace position
         // key otherwise.
-        if (isStopPlayback)
+        if (isRecordingOrPaused)
         {
           MyMenus[GpsaMenus.GpsaMenuDef.RecPlayAction].SetKeyDefinition(4, 
             MyKeys[GpsaMenus.GpsaSoftKeys.RecordUserTag]);
@@ -260,16 +260,16 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
     /// <summary>
     /// update ACP menu for power/psd
     /// </summary>
-    /// <param name="refType">ref type enum (total power or 
+    /// <param name="measType">ref type enum (total power or 
     /// power spectral density)</param>
     private void UpdateACPMeasureSetupMenu(
-      ApplicationComponents.SpectrumAnalyzer.ACPMeasureTypeEnum refType)
+      ApplicationComponents.SpectrumAnalyzer.ACPMeasureTypeEnum measType)
     {
       // Slot 1 is rewritten only when the reference type changes.
-      if (m_currentdisplayMeasRefType != refType)
+      if (m_currentDisplayedAcpMeasType != measType)
       {
         if (ApplicationComponents.SpectrumAnalyzer.ACPMeasureTypeEnum.TotalPower == 
-          refType)
+          measType)
         {
           MyMenus[GpsaMenus.GpsaMenuDef.MoreMeasSetup].SetKeyDefinition(1, 
             MyKeys[GpsaMenus.GpsaSoftKeys.TotalPwrRefType]);
@@ -279,7 +279,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
           MyMenus[GpsaMenus.GpsaMenuDef.MoreMeasSetup].SetKeyDefinition(1, 
             MyKeys[GpsaMenus.GpsaSoftKeys.PSDRefType]);
         }
-        m_currentdisplayMeasRefType = refType;
+        m_currentDisplayedAcpMeasType = measType;
       }
     }
 

@@ -35,7 +35,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // softkeys is a Dictionary, so Add throws ArgumentException if this enum value is
             // already present; each builder can run only once per dictionary.
             softkeys.Add(GpsaSoftKeys.ResolutionBw, keyDef);
-            menuDef.SetKeyDefinition((int)0, keyDef);
+            menuDef.SetKeyDefinition(0, keyDef);
 
             // <VideoBandwidth>
             keyDef = new AutoManualValueKeyDefinition("Video BW",
@@ -48,14 +48,14 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 null,
                 null);
             softkeys.Add(GpsaSoftKeys.VideoBw, keyDef);
-            menuDef.SetKeyDefinition((int)2, keyDef);
+            menuDef.SetKeyDefinition(2, keyDef);
 
             // The advanced submenu is built and registered before the key that opens it, and it
             // adds its own keys to the same dictionary.
             SoftkeyMenuDefinition advMeasBwMenu = AdvancedMeasAndBw_SubMenuDef(softkeys);
             MyMenus.Add(GpsaMenuDef.AdvancedMeasAndBw, advMeasBwMenu);
             keyDef = new SubMenuKeyDefinition("Advanced", advMeasBwMenu);
-            menuDef.SetKeyDefinition((int)5, keyDef);
+            menuDef.SetKeyDefinition(5, keyDef);
             softkeys.Add(GpsaSoftKeys.AdvancedMeasAndBwSubMenu, keyDef);
 
             // Opening this menu simulates a press of the key passed as the user object, so Res BW
@@ -87,7 +87,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 Support.IndepSourceModeChangeOp,
                 null);
             softkeys.Add(GpsaSoftKeys.IndepSourceEnable, keyDef);
-            menuDef.SetKeyDefinition((int)0, keyDef);
+            menuDef.SetKeyDefinition(0, keyDef);
 
             // Row 2
             keyDef = new EnumKeyDefinition(
@@ -97,7 +97,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 Support.IndepSourceModeChangeOp,
                 null);
             softkeys.Add(GpsaSoftKeys.IndepSourceMode, keyDef);
-            menuDef.SetKeyDefinition((int)1, keyDef);
+            menuDef.SetKeyDefinition(1, keyDef);
 
             // Row 3
             keyDef = new BoolKeyDefinition(
@@ -111,7 +111,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // Normalize is registered and shown but starts disabled; another part of the class
             // must enable it through the dictionary.
             keyDef.ButtonEnabled = false;
-            menuDef.SetKeyDefinition((int)2, keyDef);
+            menuDef.SetKeyDefinition(2, keyDef);
 
             // Row 4
             if (Support.IsLicensed4GHZ())
@@ -138,7 +138,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             ((DoubleValKeyDefinition)keyDef).IntegerStyleFormatting = true;
             ((DoubleValKeyDefinition)keyDef).ShowValueOnKey = true; // Display value with no activation
             softkeys.Add(GpsaSoftKeys.IndepSourceAtten, keyDef);
-            menuDef.SetKeyDefinition((int)3, keyDef);
+            menuDef.SetKeyDefinition(3, keyDef);
 
             // Row 5
             keyDef = new DoubleValKeyDefinition(
@@ -153,10 +153,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             ((CDFActiveEntryKeyDefinition)keyDef).RPGAccelerator = ModSaFreqRpgAccel;
             ((CDFActiveEntryKeyDefinition)keyDef).RPGAcceleratorUserVal = Support.CFStepSizeGroup;
             softkeys.Add(GpsaSoftKeys.IndepSourceCwFreq, keyDef);
-            menuDef.SetKeyDefinition((int)4, keyDef);
+            menuDef.SetKeyDefinition(4, keyDef);
             // The Back key is one shared instance from MyKeys, so MyKeys must hold it before any
             // submenu that uses it is built.
-            menuDef.SetKeyDefinition((int)5, MyKeys[GpsaSoftKeys.BackMenuKeyDef]);
+            menuDef.SetKeyDefinition(5, MyKeys[GpsaSoftKeys.BackMenuKeyDef]);
 
             return menuDef;
         }
@@ -164,7 +164,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             // The Freq menu must already be registered, and its slot 0 key is the one pressed on
             // activation.
-            SoftkeyDefinition keyDef = MyMenus[GpsaMenuDef.Freq].KeyDefs[0];
+            SoftkeyDefinition keyDef = MyMenus[GpsaMenuDef.Freq].KeyDefs[CFKeyIndex];
             VirtualKeyPressOnMenuActivation(activate, menu, userKeyPress, keyDef);
         }
         private void VirtualKeyPressOnMenuActivation(bool activate, SoftkeyMenuDefinition menu, bool userKeyPress, object userObj)
@@ -209,13 +209,13 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // Row 1, 2, 3
             keyDef = new SubMenuKeyDefinition("Set Limits 1", MoreACPLimit_SubMenuDef(softkeys, 1));
-            menuDef.SetKeyDefinition((int)0, keyDef);
+            menuDef.SetKeyDefinition(0, keyDef);
 
             keyDef = new SubMenuKeyDefinition("Set Limits 2", MoreACPLimit_SubMenuDef(softkeys, 2));
-            menuDef.SetKeyDefinition((int)1, keyDef);
+            menuDef.SetKeyDefinition(1, keyDef);
 
             keyDef = new SubMenuKeyDefinition("Set Limits 3", MoreACPLimit_SubMenuDef(softkeys, 3));
-            menuDef.SetKeyDefinition((int)2, keyDef);
+            menuDef.SetKeyDefinition(2, keyDef);
 
             // Row 5
             keyDef = new BoolKeyDefinition("Limit Test",
@@ -225,7 +225,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 Support.DummyActionOp,
                 null);
             softkeys.Add(GpsaSoftKeys.LimitOffsetEnable, keyDef);
-            menuDef.SetKeyDefinition((int)4, keyDef);
+            menuDef.SetKeyDefinition(4, keyDef);
             return menuDef;
         }
 

@@ -20,11 +20,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             SoftkeyMenuDefinition menuDef = new SoftkeyMenuDefinition();
 
             // trace selection
-            const int NUM_TRACES = 4;
             // This fills the array with 1 to 4. Trace numbers are one-based, so index i holds
             // trace i + 1.
-            int[] traceNumbers = new int[NUM_TRACES];
-            for (int i = 0; i < NUM_TRACES; i++)
+            int[] traceNumbers = new int[Constants.NumTraces];
+            for (int i = 0; i < Constants.NumTraces; i++)
                 traceNumbers[i] = i + 1;
 
             // Every key built here is also stored in softkeys. Dictionary.Add throws if this
@@ -180,7 +179,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             SoftkeyMenuDefinition menuDef = new SoftkeyMenuDefinition();
 
-            // Hide the "Playback Interval" key.
+            // Disable the "Playback Interval" key; it still sits in slot 2.
             SaKeyEnableA(GpsaSoftKeys.PlaybackTimeInterval, false);
 
             // Playback Interval sits at slot 2 while disabled. Slots 0, 1, 3 and 4 are left unset.

@@ -82,10 +82,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                                            Support.TrigLevelChangeOp,
                                            Support.TrigLevelQueryOp,
                                            null);
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dkey)).UnitEnumElement = Support.SetGroup.TraceControl.FlexiAmplitudeUnit;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dkey)).StepDelegate = new Agilent.CYVOTOR.Explorer.GUI.ActiveEntry.StepKeyDelegate(TrigLevStep);
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dkey)).RPGAccelerator = TrigLevRpgAccel;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dkey)).RPGAcceleratorUserVal = Support.SetGroup;
+            dkey.UnitEnumElement = Support.SetGroup.TraceControl.FlexiAmplitudeUnit;
+            dkey.StepDelegate = new Agilent.CYVOTOR.Explorer.GUI.ActiveEntry.StepKeyDelegate(TrigLevStep);
+            dkey.RPGAccelerator = TrigLevRpgAccel;
+            dkey.RPGAcceleratorUserVal = Support.SetGroup;
             softkeys.Add(GpsaSoftKeys.TriggerLevel, dkey);
             menu.SetKeyDefinition(3, dkey);
 
@@ -164,9 +164,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // Both marker keys share the same step and knob handlers. Those handlers choose the
             // marker from TimeMarkerState, not from the key.
             dwekd.RPGAcceleratorUserVals = tmUserVals;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dwekd)).RPGAcceleratorUserVal = Support.SetGroup;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dwekd)).StepDelegate = TimeMarkerStep;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dwekd)).RPGAccelerator = TimeMarkerAccel;
+            dwekd.RPGAcceleratorUserVal = Support.SetGroup;
+            dwekd.StepDelegate = TimeMarkerStep;
+            dwekd.RPGAccelerator = TimeMarkerAccel;
             menu.SetKeyDefinition(1, dwekd);
 
             //
@@ -186,9 +186,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                                            null,
                                            "Unit");
             dwekd.RPGAcceleratorUserVals = tmUserVals;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dwekd)).RPGAcceleratorUserVal = Support.SetGroup;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dwekd)).StepDelegate = TimeMarkerStep;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dwekd)).RPGAccelerator = TimeMarkerAccel;
+            dwekd.RPGAcceleratorUserVal = Support.SetGroup;
+            dwekd.StepDelegate = TimeMarkerStep;
+            dwekd.RPGAccelerator = TimeMarkerAccel;
             menu.SetKeyDefinition(2, dwekd);
 
             menu.SetKeyDefinition(5, MyKeys[GpsaSoftKeys.BackMenuKeyDef]);
@@ -272,23 +272,23 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         List<CdfListElementGroup> CreateSpectrogramDataElementsList()
         {
 
-            List<CdfListElementGroup> dateList = new List<CdfListElementGroup>();
+            List<CdfListElementGroup> elementList = new List<CdfListElementGroup>();
 
             CdfListElementGroup egroup = new CdfListElementGroup();
             egroup.label = "Red Limit";
             egroup.doubleDataElement = Support.SetGroup.SpectrogramControl.RedPowerLevel;
             egroup.commandUIAction = Support.SpectrogramColorLimitsChangeOp;
             egroup.numericParameter = new NumericParameter(egroup.doubleDataElement, theGuiSessionId);
-            dateList.Add(egroup);
+            elementList.Add(egroup);
 
             egroup = new CdfListElementGroup();
             egroup.label = "Blue Limit";
             egroup.doubleDataElement = Support.SetGroup.SpectrogramControl.BluePowerLevel;
             egroup.commandUIAction = Support.SpectrogramColorLimitsChangeOp;
             egroup.numericParameter = new NumericParameter(egroup.doubleDataElement, theGuiSessionId);
-            dateList.Add(egroup);
+            elementList.Add(egroup);
 
-            return dateList;
+            return elementList;
         }
 
 
@@ -299,23 +299,23 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         List<CdfListElementGroup> CreateVolumeControlDataElmentsList()
         {
 
-            List<CdfListElementGroup> dateList = new List<CdfListElementGroup>();
+            List<CdfListElementGroup> elementList = new List<CdfListElementGroup>();
 
             CdfListElementGroup egroup = new CdfListElementGroup();
             egroup.label = "Volume";
             egroup.doubleDataElement = Support.SetGroup.TnLControl.AudioVolume;
             egroup.commandUIAction = null;
             egroup.numericParameter = new NumericParameter(egroup.doubleDataElement, theGuiSessionId);
-            dateList.Add(egroup);
+            elementList.Add(egroup);
 
             egroup = new CdfListElementGroup();
             egroup.label = "VolumeState";
             egroup.enumDataElement = Support.SetGroup.TnLControl.VolumeControlState;
             egroup.commandUIAction = null;
             egroup.enumParameter = new EnumParameter(egroup.enumDataElement, theGuiSessionId);
-            dateList.Add(egroup);
+            elementList.Add(egroup);
 
-            return dateList;
+            return elementList;
         }
 
         /// <summary>
@@ -353,9 +353,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 newval = colorLimitBottom;
             }
 
-            if (newval > 0)
+            if (newval > colorLimitTop)
             {
-                newval = 0;
+                newval = colorLimitTop;
             }
 
             return newval;
@@ -370,17 +370,16 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         double ColorRpgAccel(int RPGTicks, double currValue, double TicksPerSecond, object userObj, SessionId session)
         {
             int currentVal = (int)Math.Round(currValue);
-            int change = RPGTicks;
-            int newval = currentVal + change;
+            int newval = currentVal + RPGTicks;
 
             if (newval < colorLimitBottom)
             {
                 newval = colorLimitBottom;
             }
 
-            if (newval > 0)
+            if (newval > colorLimitTop)
             {
-                newval = 0;
+                newval = colorLimitTop;
             }
 
             return newval;
@@ -435,8 +434,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         double VolumeRpgAccel(int RPGTicks, double currValue, double TicksPerSecond, object userObj, SessionId session)
         {
             int currentVal = (int)Math.Round(currValue);
-            int change = RPGTicks;
-            int newval = currentVal + change;
+            int newval = currentVal + RPGTicks;
 
             if (newval < 0)
             {
@@ -483,10 +481,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                                                                            Support.GuiRefLevelChangeOp,
                                                                            Support.GuiRefLevelQueryOp,
                                                                            null);
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dkey)).StepDelegate = RefLevStep;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dkey)).RPGAcceleratorUserVal = Support.SetGroup;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dkey)).RPGAccelerator = RefLevRpgAccel;
-            ((Agilent.CYVOTOR.Explorer.Softkey.CDFActiveEntryKeyDefinition)(dkey)).UnitEnumElement = Support.SetGroup.TraceControl.FlexiAmplitudeUnit;
+            dkey.StepDelegate = RefLevStep;
+            dkey.RPGAcceleratorUserVal = Support.SetGroup;
+            dkey.RPGAccelerator = RefLevRpgAccel;
+            dkey.UnitEnumElement = Support.SetGroup.TraceControl.FlexiAmplitudeUnit;
 
             softkeys.Add(GpsaSoftKeys.RefLevel, dkey);
             menu.SetKeyDefinition(2, dkey);
@@ -504,8 +502,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             softkeys.Add(GpsaSoftKeys.RefPosition, key);
             menu.SetKeyDefinition(3, key);
 
-            ((Agilent.CYVOTOR.Explorer.Softkey.SoftkeyMenuDefinition)(menu)).SoftkeyMenuActivation += VirtualKeyPressOnMenuActivation;
-            ((Agilent.CYVOTOR.Explorer.Softkey.SoftkeyMenuDefinition)(menu)).MenuActivationUserObject = softkeys[GpsaSoftKeys.RefLevel];
+            menu.SoftkeyMenuActivation += VirtualKeyPressOnMenuActivation;
+            menu.MenuActivationUserObject = softkeys[GpsaSoftKeys.RefLevel];
 
             //
             // Scale

@@ -31,7 +31,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         private int m_diagMenuModificationCode;
 
-        private Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer.ACPMeasureTypeEnum m_currentdisplayMeasRefType;
+        private Agilent.CYVOTOR.Explorer.ApplicationComponents.SpectrumAnalyzer.ACPMeasureTypeEnum m_currentDisplayedAcpMeasType;
         public GpsaMenus.CallbackKeyPressDelegate LimitLineKeyPressDelegate { get; set; }
         public GpsaMenus.CallbackKeyPressDelegate SessionListActivityDelegate { get; set; }
 
@@ -269,9 +269,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             // Initialize softkey enable flags.
 
-            int skeyMaxIndex = 141;
+            int skeyMaxIndex = (int)GpsaSoftKeys.SA_SKEY_QUANTITY;
             // Both arrays are indexed by the GpsaSoftKeys value, so every key passed to
-            // SaKeyEnableA or SaKeyEnableB must cast to an int below 141.
+            // SaKeyEnableA or SaKeyEnableB must cast to an int below SA_SKEY_QUANTITY.
             m_mySoftkeysEnableA = new bool[skeyMaxIndex];
             m_mySoftkeysEnableB = new bool[skeyMaxIndex];
             // Every flag starts true, so a key stays enabled until one of the two setters clears a
