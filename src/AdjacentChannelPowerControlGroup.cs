@@ -37,7 +37,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             Accuracy acc = AccuracyFactory.Fixed(0);
             // Reference element handed to ACPRefValue as its relative base: 0 dBm with no decimals
             // and no impedance.
-            DbmDataElement rdbmx = new DbmDataElement(0.0, acc, (ImpedanceDataElement)null, (DbmDataElement)null);
+            DbmDataElement refBaseDbm = new DbmDataElement(0.0, acc, (ImpedanceDataElement)null, (DbmDataElement)null);
 
             // ===================== ACP Offset Group Controls
             Offsets = new GpsaAcpOffsetGroup[3];
@@ -60,7 +60,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             ACPRefMeasType = new EnumDataElement(ACPRefTypeEnum.Integrated);
             // Reference level held to two decimals and clamped to -100 through 100, stepping 0.5
             // per key press.
-            ACPRefValue = new DbmDataElement(0, AccuracyFactory.Fixed(2), -100.0, 100.0, (ImpedanceDataElement)null, rdbmx);
+            ACPRefValue = new DbmDataElement(0, AccuracyFactory.Fixed(2), -100.0, 100.0, (ImpedanceDataElement)null, refBaseDbm);
             ACPRefValue.StepProvider = new LinearSequenceProvider(0.5);
 
             // Offset frequency and amplitude limits need one of these group collections

@@ -99,8 +99,7 @@ public class AdjacentChannelPowerControlSnapshot : ICloneable, ICustomPropertyPr
 			this.Offsets[i] = new GpsaAcpOffsetSnapshot();
 		}
 
-		// SelectedOffset starts at 1 rather than 0; the shown code never uses it to index Offsets,
-		// so it is not checked against the array range.
+		// SelectedOffset is 1-based; callers index Offsets[SelectedOffset - 1].
 		this.SelectedOffset = 1;
 		// The limit snapshots are created up front because Clone calls Clone on each of them
 		// without a null check.

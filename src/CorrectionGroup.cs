@@ -103,7 +103,7 @@ this.CorrectionDataCollection});
             if (this.CorrectionDataCollection[i] == null) continue;
             freqPoint = Convert.ToDouble(corrections.list[i].Frequency);
             // The frequency is given in MHz
-            freqPoint *= Math.Pow(10, 6); // convert back to hrtz
+            freqPoint *= Constants.MegaHertz; // MHz to Hz
             lossPoint = Convert.ToDouble(corrections.list[i].Loss);
             this.CorrectionDataCollection[i].Frequency = new FrequencyDataElement(freqPoint, AccuracyFactory.Fixed(0));
             this.CorrectionDataCollection[i].Frequency.StepProvider = new LogarithmicSequenceProvider(30, AccuracyFactory.Fixed(10));
@@ -133,20 +133,20 @@ this.CorrectionDataCollection});
         this.FrequencyUnit = new EnumDataElement(FrequencyUnitType.MHz);
         // Unrecognized unit strings fall back to uV_m; an empty string and "None" both map to
         // None.
-        var ue = AntennaUnitType.uV_m; // Default
+        var antennaUnit = AntennaUnitType.uV_m; // Default
         if (corrections.hdr.AntennaUnit == "dBuV/m")
-            ue = AntennaUnitType.uV_m;
+            antennaUnit = AntennaUnitType.uV_m;
         if (corrections.hdr.AntennaUnit == "dBuA/m")
-            ue = AntennaUnitType.uA_m;
+            antennaUnit = AntennaUnitType.uA_m;
         if (corrections.hdr.AntennaUnit == "dBG")
-            ue = AntennaUnitType.GAUSS;
+            antennaUnit = AntennaUnitType.GAUSS;
         if (corrections.hdr.AntennaUnit == "dBpT")
-            ue = AntennaUnitType.PICOTESLA;
+            antennaUnit = AntennaUnitType.PICOTESLA;
         if (corrections.hdr.AntennaUnit == "None")
-            ue = AntennaUnitType.None;
+            antennaUnit = AntennaUnitType.None;
         if (corrections.hdr.AntennaUnit == "")
-            ue = AntennaUnitType.None;
-        this.AntennaUnit = new EnumDataElement(ue);
+            antennaUnit = AntennaUnitType.None;
+        this.AntennaUnit = new EnumDataElement(antennaUnit);
         this.FrequencyInterpolation = new EnumDataElement(InterpolationType.LIN);
         this.SelectedCorrectionIndex = new IntDataElement(-1);
 

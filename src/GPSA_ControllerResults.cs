@@ -9,7 +9,7 @@ using Agilent.CYVOTOR.Explorer.Utility;
 
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
     {
-    /// <summary> Partner class to GPSA_Controller. used to return results from the controller from a new thread </summary>
+    /// <summary> Partner class to GPSA_FeatureController. used to return results from the controller from a new thread </summary>
     public class GPSA_ControllerResults : ICloneable
         {
         #region Construction
@@ -46,7 +46,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // Always exactly four slots; PostTraceResults fills at most this many, whatever
             // numActiveTraces asks for.
-            TheTraceVecs = new TraceVec[4];
+            TheTraceVecs = new TraceVec[Constants.NumTraces];
             // Each one-element placeholder is replaced by the Post methods, which resize to the
             // count they need.
             LimitPassFailData = new bool[1]; //generic placeholder.
@@ -58,7 +58,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // Every slot starts holding a one-point array so later code can read Data and
             // dataLength() without null checks.
-            for (int tDex = 0; tDex < 4; tDex++)
+            for (int tDex = 0; tDex < Constants.NumTraces; tDex++)
                 {
                 TheTraceVecs[tDex] = new TraceVec(new double[1]);//generic placeholder.
                 }
@@ -410,8 +410,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// <summary>Indicates what the most recent data set in the results is expressed in </summary>
         public YAxisUnit MeasResultDataYUnit { get; set; }
 
-        /// <summary> indicates the number of hardware cycles of HZ that the frequency of the tracked signal changed during
-        ///the most recent hardware cycle. It is currently ALWAYS zero during SG Tracking operations. </summary>
+        /// <summary>Result of the most recent zoom frequency count, in Hz (0 until a count has run).</summary>
         public double HzFrequencyCount { get; set; }
 
         #endregion Public Properties
@@ -429,15 +428,15 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // MemberwiseClone shares every array; only the trace array and each TraceVec are then
             // duplicated. LimitPassFailData, MeasResultData and the other arrays stay shared with
             // the original.
-            GPSA_ControllerResults newGoodness = (GPSA_ControllerResults)this.MemberwiseClone();
+            GPSA_ControllerResults clone = (GPSA_ControllerResults)this.MemberwiseClone();
             // The array is cloned first so the per-element replacement below does not change the
             // original's slots.
-            newGoodness.TheTraceVecs = (TraceVec[])newGoodness.TheTraceVecs.Clone();
-            for (int tDex = 0; tDex < newGoodness.TheTraceVecs.Length; tDex++)
+            clone.TheTraceVecs = (TraceVec[])clone.TheTraceVecs.Clone();
+            for (int tDex = 0; tDex < clone.TheTraceVecs.Length; tDex++)
                 {
-                newGoodness.TheTraceVecs[tDex] = (TraceVec)newGoodness.TheTraceVecs[tDex].Clone();
+                clone.TheTraceVecs[tDex] = (TraceVec)clone.TheTraceVecs[tDex].Clone();
                 }
-            return newGoodness;
+            return clone;
             }
 
         #endregion ICloneable Members

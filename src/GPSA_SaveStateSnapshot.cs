@@ -82,7 +82,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// </summary>
         public GPSA_SaveStateSnapshot()
         {
-            RevisionID = -1;
+            RevisionID = Constants.EARLY_UNKNOWN_GPSA_ISTATE_REVISION;
             FlowControl = new GpsaFlowControlSnapshot();
             TraceControl = new GpsaTraceControlSnapshot();
             TriggerControl = new GpsaTriggerControlSnapshot();
@@ -107,7 +107,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // bandwidth 2000000, occupied bandwidth 99 percent, external gain 0 dB, common
             // attenuation drive band and automatic sweep type.
             RadioChannelNumberStepSize = 1;
-            cpIntegratingBW = 2000000;
+            cpIntegratingBW = Constants.DefaultChannelPowerIBW;
             obwPowerPercentage = 99;
             ExternalGain_dB = 0;
             RfAttenDriveBand = DriveAttenBandSelect.CommonBandUsage;
@@ -125,17 +125,17 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             GPSA_SettingsDataElementGroup sSG = super.SettingsGroup;
 
             // For future revision changes:
-            IntDataElement invalidTags = new IntDataElement(-99); //An invalid enum index.
+            IntDataElement revisionId = new IntDataElement(Constants.BOGUS_GPSA_ISTATE_REVISION); // RevisionID; the saver overwrites it
 
             // Display State
-            Agilent.CYVOTOR.Explorer.ApplicationComponents.Display.StateGroup vsSG =
+            Agilent.CYVOTOR.Explorer.ApplicationComponents.Display.StateGroup displayStateGroup =
                 new ApplicationComponents.Display.StateGroup(true);
 
             // The entries are listed in a fixed order and each one carries a tag number in the
-            // comment beside it. The invalid-tag element comes first, ahead of every real field.
+            // comment beside it. The first element is RevisionID.
             return new DataElementGroup(typeof(GPSA_SaveStateSnapshot),
                 #region Data Fields
-                invalidTags,
+                revisionId,
             /* 1 */ sSG.FlowControl,
             /* 2 */ sSG.TnLControl,
             /*10 */ sSG.StartFrequency,
@@ -186,7 +186,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             /*56 */ super.GenLimitLinesGroup,
             /*57 */ super.FMTLimitLinesGroup,
             /*59 */ super.MarkerSaveGroup,
-            /*60 */ ApplicationComponents.Display.SaveStateSnapshot.GetSaveGroup(vsSG, true)
+            /*60 */ ApplicationComponents.Display.SaveStateSnapshot.GetSaveGroup(displayStateGroup, true)
             #endregion
             );
         }

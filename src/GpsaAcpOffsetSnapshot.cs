@@ -94,13 +94,12 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// </summary>
         private AcpOffsetDefinition ExtractOffsetDef()
         {
-            AcpOffsetDefinition myDef = new AcpOffsetDefinition 
+            return new AcpOffsetDefinition 
             {
                 OffsetFrequency = this.OffsetFrequency,
                 OffsetState = this.OffsetState,
                 RefBandwidth = this.RefBandwidth
             };
-            return myDef;
         }
         #endregion
         #region Cloneable

@@ -56,13 +56,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         public const int MIN_STEP_RFATTEN = 5;
         public const int MAX_LB_RFATTEN = 31;
         public const int MAX_HB_RFATTEN = 35;
-        /// <summary>
-        /// The Release E note is kept as written.
-        /// </summary>
         public const int MAX_CommonBand_RFATTEN = 30;   // starting with PXIe-M8963A Release E
         /// <summary>
-        /// This and the other statics below are mutable defaults; EstablishGpsaLicensedOptions
-        /// overrides them on the high band platform.
+        /// MAX_RFATTEN and MAX_IFATTEN are mutable defaults; EstablishGpsaLicensedOptions raises them on the high band platform.
         /// </summary>
         public static int MAX_RFATTEN = MAX_LB_RFATTEN;
         public static int MAX_IFATTEN = 7;

@@ -14,7 +14,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
     public class GpsaDerived : System.ICloneable
     {
         /// <summary>
-        /// The currently selected SaMeasureType
+        /// The currently selected derived measurement (SaDerivedMeasSelect).
         /// </summary>
         public SaDerivedMeasSelect MeasSelect { get; set; }
         /// <summary>
@@ -115,9 +115,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             // This is shallow: AntennaCorr, CableCorr and RadioParms are reference-type members,
             // and the clone shares those objects with the original.
-            GpsaDerived r = (GpsaDerived)this.MemberwiseClone();
             // no shallow copy members to clone any further
-            return r;
+            return this.MemberwiseClone();
         }
 
         public bool IsMeasurement(SaDerivedMeasSelect meas)

@@ -38,7 +38,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                         NumericValue: 3e6,
                         Accuracy: new FixedAccuracy(1),
                         LowerConstraint: 0,
-                        UpperConstraint: 5e8);
+                        UpperConstraint: Constants.MaxAcpOffsetFreq);
                     OffsetStates[i] = new BooleanDataElement(true);
                 }
                 else
@@ -47,7 +47,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                         NumericValue: 0,
                         Accuracy: new FixedAccuracy(1),
                         LowerConstraint: 0,
-                        UpperConstraint: 5e8);
+                        UpperConstraint: Constants.MaxAcpOffsetFreq);
                     OffsetStates[i] = new BooleanDataElement(false);
                 }
                 // Reference bandwidth is limited to 100 through 1e8, narrower than the 0 to 5e8

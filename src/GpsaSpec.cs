@@ -107,10 +107,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             // Triggers are allowed in zero span, in FFT sweeps, or in the gated-step simulation
             // mode.
-            bool r = Derived.IsZerospanMode ||
+            return Derived.IsZerospanMode ||
                 Derived.SweepType == SASweepType.FFT ||
                 Snapshot.DiagControl.SimulationMode == DiagSimMode.EnableGatedStep;
-            return r;
         }
 
         public bool WantDiagnosticTimingOutput()
@@ -144,7 +143,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// responding to influences from model change events.
         /// Thus this object is used at model construction, _swap_in 
         /// (but not _swapout, admittedly) and Initialize, all times
-        /// when the underlying GpsaTraceProcControl is allocated.
+        /// when the underlying SaTraceProcControl is allocated.
         ///  
         /// It is expected that SA_DerivedMeasurements will
         /// also need this, and a similar mechanism will be used for derived info

@@ -148,7 +148,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
 			// Four traces are created, and trace 1 is the only one that starts in Write; the
 			// others start Blank. numTraces also sets the upper limit for the selected and active
 			// trace counts.
-			int numTraces = 4;			
+			int numTraces = Constants.NumTraces;			
 			TheTraceStates = new EnumDataElement[ numTraces ];
 			for ( int _traceIndex = 0; _traceIndex < numTraces; _traceIndex++ ) {
 				TraceState _state = (_traceIndex == 0) ? TraceState.Write : TraceState.Blank;
@@ -167,9 +167,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
 
 			ReferenceLevel_dBm = new DoubleDataElement(0.0, 
 				AccuracyFactory.Fixed(15),
-                (NumericConstraint)( double)( -200.0 ),
-                (NumericConstraint)( double)( 100.0 ));
-			ReferenceLevel_dBm.StepProvider = new LinearSequenceProvider( (double)( 1.0 ) );
+                (NumericConstraint)( -200.0 ),
+                (NumericConstraint)( 100.0 ));
+			ReferenceLevel_dBm.StepProvider = new LinearSequenceProvider( 1.0 );
 			
 		    // Scale per division defaults to 10 dB, within 0.01 to 100, stepping through the 1-2-5
 		    // table.
@@ -182,14 +182,14 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA {
 
 
 			ReferencePosition = new IntDataElement(0, 0, 10.0);
-		    ReferencePosition.StepProvider = new LinearSequenceProvider( (double)( 1.0 ) );
+		    ReferencePosition.StepProvider = new LinearSequenceProvider( 1.0 );
 
 			AmplitudeCorrectionsOn = new BooleanDataElement( false );
 			AntennaAmpcorLoadEnable = new BooleanDataElement( false );
 			CableAmpcorLoadEnable = new BooleanDataElement( false );
 			// Each correction file index runs from 1 to 9 and starts at 1.
-			AntennaAmpcorAuxFileDex = new IntDataElement( (int)( 1 ), 1.0, 9.0 );
-			CableAmpcorAuxFileDex = new IntDataElement( (int)( 1 ), 1.0, 9.0 );
+			AntennaAmpcorAuxFileDex = new IntDataElement( 1, 1.0, 9.0 );
+			CableAmpcorAuxFileDex = new IntDataElement( 1, 1.0, 9.0 );
 			CorrectionFileStorageDevice = new EnumDataElement( FileSystemStorageDevice.Internal );
 			AntennaTransducerUnit = new EnumDataElement( default( YAxisUnit ) );
 			CableCorrectionsFileName = new StringDataElement( "MyCable");			

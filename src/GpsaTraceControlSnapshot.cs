@@ -132,7 +132,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             // The array length, the default NumActiveTraces and the loop bound all come from this
             // one value. With 4, the array has four entries and all four count as active.
-            int maxNumTraces = 4;
+            int maxNumTraces = Constants.NumTraces;
 
             NumActiveTraces = maxNumTraces;
             // With four traces this selects the first one only if trace numbers count from 1.
@@ -169,8 +169,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // for the other units.
             AntennaTransducerUnit = default(YAxisUnit);
 
-            // These names are defaults only. The shown code never checks whether a file with
-            // either name exists.
+            // Default names only; no file of either name has to exist.
             CableCorrectionsFileName = "MyCable";
             AntennaCorrectionsFileName = "MyAntenna";
         }
@@ -183,9 +182,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             GpsaTraceControlSnapshot clone = (GpsaTraceControlSnapshot) MemberwiseClone();
 
             // Without this copy the clone and the original would share one array, so a change to a
-            // trace state in either would show in both. Copying the array is enough because the
-            // cast from an int in the constructor shows TraceState is an enum, so the copy holds
-            // its own values. If TheTraceStates is null, this line throws.
+            // trace state in either would show in both. TraceState is an enum, so the copied array
+            // holds its own values. If TheTraceStates is null, this line throws.
             clone.TheTraceStates = (TraceState[]) clone.TheTraceStates.Clone();
 
             return clone;

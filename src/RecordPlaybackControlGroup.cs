@@ -84,7 +84,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             SessionName = new StringDataElement("Num1");
             // Record limit runs from 1 to one million records, with a default of 1000 and steps of
             // 10.
-            TraceRecordLimit = new IntDataElement(1000, 1.0, 1e+6);
+            TraceRecordLimit = new IntDataElement(1000, 1.0, Constants.MAX_ALLOWABLE_RECORDED_TRACES);
             TraceRecordLimit.StepProvider = new LinearSequenceProvider(10.0);
 
             State = new EnumDataElement(SaRpActionState.Off);

@@ -28,7 +28,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
         public RecordPlayback<SARPStateData> RPState;
 
-        #region Protected properties set by the constructor
+        #region Properties set by the constructor
         public int NumTracePoints { get; private set; }
         #endregion
 
@@ -92,10 +92,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         {
             InGoodHealth = false;
             // Counts fatal errors over the life of the session, whichever recorder raised them.
-            badnessCount++;
+            fatalErrorCount++;
         }
 
-        int badnessCount = 0;
+        int fatalErrorCount = 0;
 
         #endregion Event Management Methods
 
@@ -108,8 +108,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         bool m_diagFreezeAction = false;
         SARPTraceData m_diagLastTraceSARP = null;
         SARPStateData m_diagLastStateSARP = null;
-        int dummyTrap1 = 0;
-        int dummyTrap2 = 0;
+        int stateIdMismatchCount = 0;
+        int playPositionMismatchCount = 0;
 
         public void DiagFreezePlayback(bool freezePlaybackAction)
         {
@@ -229,16 +229,16 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             if (this.m_diagFreezeAction && m_diagLastTraceSARP != null)
                 return m_diagLastTraceSARP;
 
-            // Diagnostic dummy trap 2 internally should have CurrPlayTracePosition
+            // Diagnostic playPositionMismatchCount: internally should have CurrPlayTracePosition
             if (RPTrace.PlayPosition != CurrPlayTracePosition)
-                dummyTrap2++;
+                playPositionMismatchCount++;
 
             // Trace idCount should be CurrPlayTracePosition
             SARPTraceData aTraceSARP = RPTrace.Get();
             // The ID of the trace read is expected to equal the play position; a mismatch only
             // bumps a counter and the trace is still returned.
             if (aTraceSARP.TraceIdCount != this.CurrPlayTracePosition)
-                dummyTrap2++;
+                playPositionMismatchCount++;
 
             // Move to record calling SetTracePosition if this last record
             CurrPlayTracePosition++;
@@ -262,9 +262,9 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             if (this.m_diagFreezeAction && m_diagLastStateSARP != null)
                 return m_diagLastStateSARP;
 
-            // Diagnostic dummy trap 2 internally should have CurrPlayStatePosition
+            // Diagnostic playPositionMismatchCount: internally should have CurrPlayStatePosition
             if (RPState.PlayPosition!= CurrPlayStatePosition)
-                dummyTrap2++;
+                playPositionMismatchCount++;
 
             // Read the next single item from recordPlayback.
             SARPStateData aStateSARP = RPState.Get();
@@ -272,7 +272,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 
             // Diagnostic  - it should be CurrPlayStatePosition
             if (aStateSARP.StateIdCount != CurrPlayStatePosition)
-                dummyTrap1++;
+                stateIdMismatchCount++;
 
             // Move to record calling SetStatePosition if this last record
             CurrPlayStatePosition++;

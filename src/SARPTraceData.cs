@@ -4,9 +4,7 @@ using System.IO;		// for serialization
 namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 {
 /// <summary>
-/// A data structure for SigState-related stuff representing the pass/fail sweep status.
-/// A log of this structure is recorded along with each SigState change.
-/// *** This one has the variable-length float array TheTrace that the other file doesn't
+/// One recorded trace: its ID, the ID of its state record, a time stamp, the sweep status flags and the trace values (TheTrace).
 /// </summary>
 	public class SARPTraceData
 	{
@@ -92,21 +90,20 @@ public void RecordOut(System.IO.BinaryWriter binW, SARPTraceData data)
     binW.Write((System.Int16)data.TraceIdCount              );   // I2
     binW.Write((System.Int16)data.CorrespondingStateID      );   // I2
     binW.Write((System.UInt32)pad0                          );
-    binW.Write((System.Int64) data.TimeStamp                );   // I64
+    binW.Write(data.TimeStamp                               );   // I64
     
     // Two bools and two padding bytes, then four more padding bytes, so ResultSweepTime starts at
     // offset 24.
-    binW.Write((System.Boolean)data.TraceStatus.WasAdcOverRange );
-    binW.Write((System.Boolean)data.TraceStatus.WasMeasUncal);
+    binW.Write(data.TraceStatus.WasAdcOverRange );
+    binW.Write(data.TraceStatus.WasMeasUncal);
     binW.Write((System.SByte)pad0);
     binW.Write((System.SByte)pad0);
-    binW.Write((System.Int32)pad0);
-    binW.Write((System.Double)data.TraceStatus.ResultSweepTime);
+    binW.Write(pad0);
+    binW.Write(data.TraceStatus.ResultSweepTime);
 
-    foreach (float sng in data.TheTrace)
+    foreach (float value in data.TheTrace)
         {
-        float flt = (float)sng;
-        binW.Write(flt);
+        binW.Write(value);
         }
 
 	return;

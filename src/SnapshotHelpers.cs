@@ -53,7 +53,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// Defaults that are not left at their type's zero are set here: State starts Off, segment
         /// length is 1, the trace record limit is 1000, and the record time limit is 1.0 seconds.
         /// Every other property keeps its default, so the intervals are 0.0, all switches are
-        /// false, and SessionName and SessionStorageDevice are null.
+        /// false, SessionName is null and SessionStorageDevice is the enum's zero value.
         /// </summary>
         public RecordPlaybackControlSnapshot()
         {
@@ -144,11 +144,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
         /// <returns>An object that is a member clone of this object.</returns>
         public object Clone()
         {
-            // MemberwiseClone copies every field, so SessionStorageDevice is the same instance in
-            // both copies, while SessionName is shared but immutable as a string. A caller that
-            // mutates the storage device through a clone changes the original as well.
-            RecordPlaybackControlSnapshot clone = (RecordPlaybackControlSnapshot)this.MemberwiseClone();
-            return clone;
+            // All fields are value types or strings, so this copy is independent of the original.
+            return this.MemberwiseClone();
         }
         #endregion
     }

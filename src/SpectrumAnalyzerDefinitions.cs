@@ -130,8 +130,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
             // so the copy shares no state with the original and editing one never changes the
             // other. A reference-typed property added later would be shared between both snapshots
             // unless it is copied here by hand.
-            GpsaTriggerControlSnapshot s = (GpsaTriggerControlSnapshot) this.MemberwiseClone();
-            return s;
+            return this.MemberwiseClone();
         }
     }
 
