@@ -52,7 +52,7 @@ namespace Agilent.Cdf.Api.UI
     using Agilent.CYVOTOR.Explorer.Utility;
 
     /// <summary>
-    /// Base of every data element: one value with its change event. ObjectValue, FormatValue and
+    /// Base of every data element: one value. ObjectValue, FormatValue and
     /// ParseValue are the untyped access the SCPI engine, the softkeys and the host use.
     /// </summary>
     public class DataElement
@@ -73,11 +73,8 @@ namespace Agilent.Cdf.Api.UI
 
         public virtual Type ValueType { get { return m_value == null ? typeof(object) : m_value.GetType(); } }
 
-        public event EventHandler ValueChanged;
-
         protected void OnValueChanged()
         {
-            ValueChanged?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>The value this element would hold if given <paramref name="value"/>: converted to

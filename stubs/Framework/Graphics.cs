@@ -33,17 +33,14 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
             m.StartX = startX;
             m.StopX = stopX;
             m.Points = points;
-            m.XScale = xScale;
             m.Markers = markers == null ? new MarkerSnapshot[0] : markers.Clone().Markers;
             m.ActiveMarker = markers == null ? 0 : markers.ActiveMarker;
             m.TraceIndex = traceIndex;
-            m.FreqCountAnnotationDisabled = DisableFreqCountAnnotation;
             graph.InvalidateDynamic();
         }
 
         public void SetGridMarkerBucketAnnotateMode(bool bucketMode, SAGraph graph)
         {
-            graph.markerAnnotations.BucketAnnotateMode = bucketMode;
         }
     }
 
@@ -94,8 +91,6 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics.Annotations
             return m_text.TryGetValue(item, out s) ? s : "";
         }
 
-        public bool IsDynamic(TItem item) { return m_dynamic.Contains(item); }
-
         protected void SetDynamicFlag(TItem item, bool dynamic)
         {
             if (dynamic) m_dynamic.Add(item); else m_dynamic.Remove(item);
@@ -109,12 +104,9 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics.Annotations
         public double StartX { get; set; }
         public double StopX { get; set; }
         public int Points { get; set; }
-        public double XScale { get; set; }
         public int TraceIndex { get; set; }
         public MarkerSnapshot[] Markers { get; set; } = new MarkerSnapshot[0];
         public int ActiveMarker { get; set; }
-        public bool FreqCountAnnotationDisabled { get; set; }
-        public bool BucketAnnotateMode { get; set; }
 
         // Special markers (channel edges) as x values, or as trace point indices.
         public bool SpecialMarkersOn { get; private set; }
@@ -150,12 +142,10 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics.Annotations.LeftPanel
     public class FoxPanel : System.Windows.Forms.UserControl
     {
         public string GeneralWarning { get; private set; } = "";
-        public bool GeneralWarningSound { get; private set; }
 
         public void WriteGeneralWarning(string text, bool forceDynamicDraw, bool soundEnabled)
         {
             GeneralWarning = text ?? "";
-            GeneralWarningSound = soundEnabled;
             Invalidate();
         }
     }
@@ -185,9 +175,8 @@ namespace Agilent.CYVOTOR.Explorer.Utility
     // One ACP offset pair (lower and upper channel) as shown by the bar graph.
     public class OffsetChannelItem
     {
-        public OffsetChannelItem(int index) { m_index = index; }
+        public OffsetChannelItem(int index) { }
 
-        public int m_index;
         public YAxisUnit m_powerValuesUnit;
         public bool m_isOffsetOn;
         public string m_OffsetFreqStr;

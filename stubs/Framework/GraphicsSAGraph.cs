@@ -52,10 +52,7 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
             Color[] traceColors, int numberOfMarkers)
         {
             DisplayType = displayType;
-            ScreenType = screenType;
-            AnnotationMap = annotationMap;
             m_traceColors = traceColors ?? s_defaultTraceColors;
-            NumberOfMarkers = numberOfMarkers;
             NumberOfTraces = 4;
             DoubleBuffered = true;
             BackColor = Color.Black;
@@ -66,9 +63,6 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
         public event FoxGraph.DynamicDrawDelegate DynamicDraw;
 
         public DisplayType DisplayType { get; }
-        public TraceWindowSizeAndPosition ScreenType { get; private set; }
-        public ApplicationAnnotationMap AnnotationMap { get; }
-        public int NumberOfMarkers { get; }
         public GraticuleAnnotations graticuleAnnotations { get; } = new GraticuleAnnotations();
         public LeftPanelAnnotations leftPanelAnnotations { get; } = new LeftPanelAnnotations();
         public MarkerAnnotations markerAnnotations { get; } = new MarkerAnnotations();
@@ -79,7 +73,6 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
         public int ReferencePosition { get; set; }
         public bool IsLinearScale { get; set; }
         public YAxisUnit PresentationUnit { get; private set; } = YAxisUnit.dBm;
-        public YAxisUnit MechanicalUnit { get; private set; } = YAxisUnit.dBm;
         public double StartXValue { get; set; }
         public double StopXValue { get; set; }
         public FoxGraph.xUnits XAxisAnnotationUnit { get; set; }
@@ -102,9 +95,6 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
         public string SimplePowerMeasExtraString { get; set; }
         public string PowerResult1 { get; private set; }
         public string PowerResult2 { get; private set; }
-        public DateTime PlayBackDateTime { get; private set; }
-        public int TestScreenType { get; private set; }
-        public int TestLayoutStyle { get; private set; }
 
         public int NumberOfTraces
         {
@@ -155,16 +145,6 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
             Invalidate();
         }
 
-        // The written part of the last trace data, or null when the trace is blanked.
-        public double[] LastTrace(int traceIndex)
-        {
-            double[] d = m_traces[traceIndex];
-            if (d == null) return null;
-            double[] r = new double[m_traceLength[traceIndex]];
-            Array.Copy(d, m_traceOffset[traceIndex], r, 0, r.Length);
-            return r;
-        }
-
         // age 0 is the newest scan line.
         public double[] SpectrogramLine(int age) { return (double[])m_scanLines[age].Clone(); }
 
@@ -180,7 +160,6 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
         public void ClearDistortion(int traceIndex) { DistortXAxis(traceIndex, 0.0, 1.0); }
 
         public void WriteTracePassFailAggregate(bool failed) { m_aggregateFail = failed; Invalidate(); }
-        public bool TraceFailed { get { return m_aggregateFail; } }
         public void WriteTracePassFailData(int traceIndex, bool[] failData, int offset, int count)
         {
             m_failData[traceIndex] = failData == null ? null : failData.Skip(offset).Take(count).ToArray();
@@ -191,7 +170,6 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
         public void SetYAxisUnits(YAxisUnit presentationUnit, YAxisUnit mechanicalUnit)
         {
             PresentationUnit = presentationUnit;
-            MechanicalUnit = mechanicalUnit;
         }
 
         public void VidTrigLevelIndicatorLine(bool on, double level, Pen pen)
@@ -209,7 +187,7 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
             Invalidate();
         }
 
-        public void WritePlayBackDateTime(DateTime dateTime) { PlayBackDateTime = dateTime; Invalidate(); }
+        public void WritePlayBackDateTime(DateTime dateTime) { Invalidate(); }
 
         public void ShowPowerMeasResults(bool isAcp, string title, string standardName)
         {
@@ -248,8 +226,6 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
             Invalidate();
         }
 
-        public double[] BarGraphValues { get { return (double[])m_barValues.Clone(); } }
-
         public void SetAcpCarrierPowerAnnotation(double power, YAxisUnit unit, bool relativeOffsets, double integratingBw)
         {
             m_acpCarrier = string.Format("Carrier {0:0.00} {1} / {2:0.###} MHz{3}", power, unit, integratingBw / 1e6, relativeOffsets ? " (ref)" : "");
@@ -263,9 +239,9 @@ namespace Agilent.CYVOTOR.Explorer.Gui.LLGraphics
         public void ReDraw(bool forceStaticRedraw) { Invalidate(); }
         public void RefreshStrings() { Invalidate(); }
         public void DefineGridDimensions() { Invalidate(); }
-        public void SetGridScreenType(TraceWindowSizeAndPosition screenType, bool redefine, bool redraw) { ScreenType = screenType; Invalidate(); }
+        public void SetGridScreenType(TraceWindowSizeAndPosition screenType, bool redefine, bool redraw) { Invalidate(); }
         public void RestoreDefaultScreenSize() { FullScreen = false; }
-        public void TestFoxPanel(int screenType, int layoutStyle) { TestScreenType = screenType; TestLayoutStyle = layoutStyle; Invalidate(); }
+        public void TestFoxPanel(int screenType, int layoutStyle) { Invalidate(); }
         public void ResetSpectrogram() { m_scanLines.Clear(); DropSpectrogramImage(); }
         public void ReleaseTempResources() { DropSpectrogramImage(); }
 

@@ -64,11 +64,6 @@ namespace Agilent.CYVOTOR.Explorer.Utility
     public class GuiStatusSystem
     {
         public event EventHandler<BitPublishedEventArgs> BitPublished;
-
-        public void PublishBit(int statusNumber)
-        {
-            BitPublished?.Invoke(this, new BitPublishedEventArgs(statusNumber));
-        }
     }
 
     public enum DebugFamily { IDE_GUI_Support }
@@ -110,11 +105,6 @@ namespace Agilent.CYVOTOR.Explorer.Utility
     public class PowerStatusMonitor
     {
         public event PowerProfileChangeDelegate PowerProfileChange;
-
-        public void ChangeProfile(PowerProfile profile, SessionId session)
-        {
-            PowerProfileChange?.Invoke(profile, session);
-        }
     }
 
     public class BuildInfo

@@ -127,8 +127,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines
             MaxPointsPerLine = maxPointsPerLine;
             IsFreqMaskTrigger = isFreqMaskTrigger;
             LineAmplUnit = YAxisUnit.dBm;
-            InternalAmplUnit = YAxisUnit.dBm;
-            OutputAmplUnit = YAxisUnit.dBm;
             Settings.GroupChanged += (s, e) => LimitLineChange?.Invoke((LimitLinesSnapshot)Settings.GetData(), null);
         }
 
@@ -136,8 +134,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines
         public int MaxPointsPerLine { get; private set; }
         public bool IsFreqMaskTrigger { get; private set; }
         public YAxisUnit LineAmplUnit { get; private set; }
-        public YAxisUnit InternalAmplUnit { get; private set; }
-        public YAxisUnit OutputAmplUnit { get; private set; }
 
         /// <summary>Results of the last TestTrace (kept until ReleaseTempResources).</summary>
         public bool[] LastBucketFail { get; private set; }
@@ -156,8 +152,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines
         public void SetOptYAmplUnits(YAxisUnit lineUnit, YAxisUnit internalUnit, YAxisUnit outputUnit)
         {
             LineAmplUnit = lineUnit;
-            InternalAmplUnit = internalUnit;
-            OutputAmplUnit = outputUnit;
         }
 
         /// <summary>Replaces line <paramref name="index"/> (0-based) and writes the set (raises LimitLineChange).</summary>
@@ -222,7 +216,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines
         {
             Session = session;
             FrontPanel = frontPanel;
-            EditMenu = editMenu;
             m_grid.Columns.Add("Line", "Line");
             m_grid.Columns.Add("X", "X");
             m_grid.Columns.Add("Y", "Y");
@@ -232,7 +225,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.LimitLines
 
         public GuiSessionId Session { get; private set; }
         public FrontPanel FrontPanel { get; private set; }
-        public SoftkeyMenuDefinition EditMenu { get; private set; }
 
         /// <summary>Height the editor wants at the bottom of the graph: header plus 6 rows.</summary>
         public int TargetGridHeightPix { get { return m_grid.ColumnHeadersHeight + 6 * m_grid.RowTemplate.Height; } }
@@ -648,9 +640,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
         {
             m_getTrace = getTrace;
             m_getAxis = getAxis;
-            UnitType = unitType;
-            BucketFloor = bucketFloor;
-            BucketCeiling = bucketCeiling;
             SearchExcludeBegin = -1;
             SearchExcludeEnd = -1;
             OptInternalAmplUnit = YAxisUnit.dBm;
@@ -669,10 +658,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
             Group.GroupChanged += Group_GroupChanged;
         }
 
-        public MarkerUnitType UnitType { get; private set; }
-        public double BucketFloor { get; private set; }
-        public double BucketCeiling { get; private set; }
-
         public MarkerCollectionGroup Group { get; private set; }
         public DataElementGroup SearchParamsGroup { get; private set; }
         /// <summary>One group per marker (SingleMarkerActionSnapshot); each raises GroupChanged when its marker changes.</summary>
@@ -686,8 +671,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
         public YAxisUnit OptInternalAmplUnit { get; set; }
         public YAxisUnit OptOutputAmplUnit { get; set; }
         public double MostRecentFreqCountResult { get; set; }
-        public double GridStartX { get; private set; }
-        public double GridStopX { get; private set; }
 
         public SetDoubleValueDelegate SetCenterXFunc { get; set; }
         public SetDoubleValueDelegate SetStartXFunc { get; set; }
@@ -925,8 +908,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
                 m.Bucket = b;
                 m.X = AlwaysCalculateBucket ? xRev[b] : x;
             }
-            GridStartX = xRev[0];
-            GridStopX = xRev[xRev.Length - 1];
         }
 
         public bool UpdateCacheMarkersOnStimChange(double[] xRev, SessionId session)
@@ -948,8 +929,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
 
         public void UpdateLinearGridBoundsX(double startX, double stopX)
         {
-            GridStartX = startX;
-            GridStopX = stopX;
         }
 
         public void UpdateGroupXUnitEnum(FlexiXUnitEnum unit, SessionId session)
@@ -989,11 +968,9 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
         public Markers(MarkerUISupport.GetTraceDelegate getTrace, MarkerUISupport.GetLinearXAxisTraceInfoDelegate getAxis,
             int numMarkers, bool multiInstance, MarkerUnitType unitType, double bucketFloor, double bucketCeiling)
         {
-            MultiInstance = multiInstance;
             UISupport = new MarkerUISupport(getTrace, getAxis, numMarkers, unitType, bucketFloor, bucketCeiling);
         }
 
-        public bool MultiInstance { get; private set; }
         public MarkerUISupport UISupport { get; private set; }
     }
 
@@ -1013,7 +990,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
 
         public MarkerSoftkeys(MkrMenuStyle style, MarkerUISupport support, GuiSessionId session)
         {
-            Style = style;
             m_support = support;
             Session = session;
 
@@ -1057,7 +1033,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
             return new CallbackKeyDefinition(label, (index, text) => run());
         }
 
-        public MkrMenuStyle Style { get; private set; }
         public GuiSessionId Session { get; private set; }
         public SoftkeyMenuDefinition MainMarkerMenu { get; private set; }
         public SoftkeyMenuDefinition MarkerFunctionMenu { get; private set; }
@@ -1078,7 +1053,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
         public bool SecondaryEnableMarkerToCfSoftkey { get { return m_cf2; } set { m_cf2 = value; UpdateEnables(); } }
         public bool EnableMarkerToTnLTuneFreqSoftkey { get { return m_tnl; } set { m_tnl = value; UpdateEnables(); } }
         public bool EnableFreqCountSoftkey { get { return m_fc; } set { m_fc = value; UpdateEnables(); } }
-        public bool BandPowerWidthInTime { get; private set; }
 
         /// <summary>Locks out the keys that change settings through a marker (while recording/playing back).</summary>
         public void DisableActiveFunctionMarkerKeys(bool disable)
@@ -1089,7 +1063,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
 
         public void SelectBandPowerWidthKeyPerZerospan(bool zeroSpan)
         {
-            BandPowerWidthInTime = zeroSpan;
             m_bandPower.Label = zeroSpan ? "Band Power (time)" : "Band Power";
         }
 
@@ -1125,12 +1098,10 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.Markers
         {
             Engine = engine;
             Support = support;
-            DemodGroup = demodGroup;
         }
 
         public ApplicationScpiEngine Engine { get; private set; }
         public MarkerUISupport Support { get; private set; }
-        public DataElementGroup DemodGroup { get; private set; }
 
         private int Index
         {

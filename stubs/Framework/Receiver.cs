@@ -137,10 +137,7 @@ namespace Agilent.Cdf.Api
 
         public SaFiConnection(IFeatureController owner)
         {
-            Owner = owner;
         }
-
-        public IFeatureController Owner { get; }
 
         public void BeginInteraction()
         {
@@ -304,7 +301,6 @@ namespace Agilent.Cdf.Api
     {
         public SaFiInteractorCargo(object persist)
         {
-            Persist = persist;
             AnyMajorCycleTerminalCount = -1;
         }
 
@@ -312,7 +308,6 @@ namespace Agilent.Cdf.Api
                                    int anyMajorCycleTerminalCount, SaChannelPowerProcessor chanPowProc,
                                    object saRecorder, bool isDoingPlayback, SaFeatureConSimGen feaConSimGen)
         {
-            Persist = persist;
             ObjectSaResults = saResults;
             TraceProc = traceProc;
             ObjectSaSpec = saSpec;
@@ -323,7 +318,6 @@ namespace Agilent.Cdf.Api
             FeaConSimGen = feaConSimGen;
         }
 
-        public object Persist { get; }
         public object ObjectSaResults { get; }
         public SATraceProcessor TraceProc { get; }
         public object ObjectSaSpec { get; }
@@ -367,11 +361,6 @@ namespace FILiteNameSpace
         public void setFileData(int fileId, double[] data)
         {
             lock (m_files) m_files[fileId] = (double[])data.Clone();
-        }
-
-        public double[] getFileData(int fileId)
-        {
-            lock (m_files) return m_files.TryGetValue(fileId, out double[] d) ? d : null;
         }
     }
 
@@ -421,11 +410,10 @@ namespace FILiteNameSpace
         /// <summary>External frequency reference in use / locked (set by the host).</summary>
         public bool ExternalRefMode { get; set; }
         public bool ExternalRefLocked { get; set; } = true;
-        public bool HwRefMonitoringSquelched { get; private set; }
 
         public bool IsFreqRefInExternalMode() { return ExternalRefMode; }
         public bool IsFreqRefExtUnlocked() { return ExternalRefMode && !ExternalRefLocked; }
-        public void SquelchHwRefMonitoring(bool squelch) { HwRefMonitoringSquelched = squelch; }
+        public void SquelchHwRefMonitoring(bool squelch) { }
 
         /// <summary>Measures once per the spec and reports completion through MeasurementComplete.</summary>
         public void FILRun(FISpec spec, SessionId session)
@@ -442,10 +430,9 @@ namespace FILiteNameSpace
         internal void Sweep(FISpec spec, SessionId session)
         {
             m_aborted = false;
-            SaResultsFI r = spec.SaResults;
             double[] buckets;
             lock (Noise) buckets = ReceiverModel.ComputeSweep(spec, Tones, Noise);
-            r.SetSweep(buckets, spec, Tones);
+            spec.SaResults.SetSweep(buckets, spec, Tones);
         }
     }
 

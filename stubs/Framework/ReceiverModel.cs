@@ -40,7 +40,7 @@ namespace FILiteNameSpace
             return s.StartFreq + i * s.SpanFreq / (s.NumPoints - 1);
         }
 
-        /// <summary>Seconds one sweep takes: the zero-span sweep time, or the swept-filter settling time 2.5*span/RBW^2.</summary>
+        /// <summary>Seconds one sweep takes: the zero-span sweep time, or the swept-filter settling time 2.5*span/RBW^2 plus 10 µs per point.</summary>
         public static double SweepTime(FISpec s)
         {
             if (IsZeroSpan(s)) return Math.Max(s.SweepTime, 0.0);
@@ -121,7 +121,7 @@ namespace FILiteNameSpace
             return noiseMw * (logAvg ? Math.Exp(acc) : acc);
         }
 
-        /// <summary>The sweep's buckets in dBm: NumPoints over StartFreq..StopFreq, or over the sweep time at CenterFreq in zero span.</summary>
+        /// <summary>The sweep's buckets in dBm: NumPoints over StartFreq..StopFreq, or over the sweep time at the tuned frequency (CenterFreq, or SaTnLTuneFrequency for TNL) in zero span.</summary>
         public static double[] ComputeSweep(FISpec s, IList<ReceiverTone> tones, Random rnd)
         {
             int n = Math.Max(s.NumPoints, 0);

@@ -10,10 +10,8 @@ namespace Agilent.CYVOTOR.Explorer.Utility
     {
         public IncrementalResultsChangedEventArgs(int progressPercentage, object incrementalResults)
         {
-            ProgressPercentage = progressPercentage;
             IncrementalResults = incrementalResults;
         }
-        public int ProgressPercentage { get; }
         public object IncrementalResults { get; }
     }
 

@@ -446,9 +446,8 @@ namespace Agilent.CYVOTOR.Explorer.Utility
             m_limitValid = m_ctrl != null && m_ctrl.AnyLimitLineOn && ll != null;
             if (!m_limitValid) return;
             TraceVec v = m_traces[0];
-            double[] data = LineUnitData(v.Data, v.AmplUnit, ll);
             bool[] fail;
-            m_limitFail = ll.TestTrace(data, v.StartX, v.StopX, out fail);
+            m_limitFail = ll.TestTrace(LineUnitData(v.Data, v.AmplUnit, ll), v.StartX, v.StopX, out fail);
             m_limitBucketFail = fail;
         }
 

@@ -139,9 +139,7 @@ namespace Agilent.Cdf.Api.UI
 
             if (isQuery)
             {
-                ScpiQuery q = match.Node.Query;
-                string answer = q.Run(ctx, argList);
-                output.Add(answer);
+                output.Add(match.Node.Query.Run(ctx, argList));
             }
             else
             {
@@ -215,7 +213,7 @@ namespace Agilent.Cdf.Api.UI
     {
         private readonly ListDataElement m_list;
 
-        public ListParameter(ListDataElement element, ScpiNumericParameter itemParameter) : base((object)element as DataElement)
+        public ListParameter(ListDataElement element, ScpiNumericParameter itemParameter) : base(element)
         {
             m_list = element;
             ItemParameter = itemParameter;
@@ -275,7 +273,7 @@ namespace Agilent.Cdf.Api.UI
     {
         private readonly StringDataElement m_string;
 
-        public StringParameter(StringDataElement element) : base((object)element as DataElement) { m_string = element; }
+        public StringParameter(StringDataElement element) : base(element) { m_string = element; }
         public StringParameter(StringDataElement element, SessionId session) : this(element) { Session = session; }
 
         public StringDataElement DataElement { get { return m_string; } }
@@ -428,7 +426,7 @@ namespace Agilent.Cdf.Api.UI.Scpi
     {
         public ScpiParameter(DataElement element) { Element = element; }
 
-        /// <summary>The bound element (null for lists whose element type is not a DataElement).</summary>
+        /// <summary>The bound element (null when the parameter was made without one).</summary>
         public DataElement Element { get; private set; }
 
         internal virtual bool TakesRest { get { return false; } }
@@ -436,7 +434,7 @@ namespace Agilent.Cdf.Api.UI.Scpi
         internal static ScpiParameter For(DataElement element)
         {
             Type t = element == null ? typeof(object) : element.ValueType;
-            if (t == typeof(string)) return new StringParameter((object)element as StringDataElement);
+            if (t == typeof(string)) return new StringParameter(element as StringDataElement);
             if (t == typeof(double) || t == typeof(float) || t == typeof(int) || t == typeof(long) || t == typeof(decimal))
                 return new ScpiNumericParameter(element);
             return new ScpiParameter(element);
@@ -584,7 +582,7 @@ namespace Agilent.Cdf.Api.UI.Scpi
             var values = new Dictionary<DataElement, int>();
             foreach (var kv in Suffixes)
             {
-                DataElement target = (object)kv.Key.NumericSuffix as DataElement;
+                DataElement target = kv.Key.NumericSuffix;
                 if (target == null) continue;
                 if (kv.Value > 0) values[target] = kv.Value;
                 else if (!values.ContainsKey(target)) values[target] = 1;

@@ -517,14 +517,6 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
             return true;
         }
 
-        /// <summary>The knob: the new value comes from RPGAccelerator; false when the key has none.</summary>
-        public bool Turn(int ticks, double ticksPerSecond)
-        {
-            if (RPGAccelerator == null) return false;
-            SetEntry(RPGAccelerator(ticks, CurrentNumber, ticksPerSecond, AcceleratorUserObject, Session));
-            return true;
-        }
-
         protected virtual object AcceleratorUserObject { get { return RPGAcceleratorUserVal; } }
 
         private double CurrentNumber
@@ -606,7 +598,6 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
             GroupCommandUIAction op, GroupQueryUIAction query, INumericStepProvider stepProvider = null)
             : base(label, element, session, op, query)
         {
-            RelatedElements = relatedElements;
         }
         public DoubleValKeyDefinition(string label, DataElement element, int minimum, int maximum, SessionId session,
             GroupCommandUIAction op, GroupQueryUIAction query)
@@ -616,7 +607,6 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
             Maximum = maximum;
         }
 
-        public List<CdfListElementGroup> RelatedElements { get; private set; }
         public int? Minimum { get; private set; }
         public int? Maximum { get; private set; }
 
@@ -708,14 +698,12 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
             m_stateOp = stateOp;
             Values = (DoubleDataElement[])values.Clone();
             Index = index;
-            UnitLabel = unitLabel;
             int i = Convert.ToInt32(index.ObjectValue, CultureInfo.InvariantCulture) - 1;
             Element = Values[Math.Max(0, Math.Min(Values.Length - 1, i))];
         }
 
         public DoubleDataElement[] Values { get; private set; }
         public IntDataElement Index { get; private set; }
-        public string UnitLabel { get; private set; }
         public object[] RPGAcceleratorUserVals { get; set; }
 
         protected override object AcceleratorUserObject
@@ -749,14 +737,12 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
             Rows = rows;
             m_session = session;
             m_handler = handler;
-            ReadOnly = readOnly;
             m_refresh = refresh;
             NewTable = newTable;
             ItemName = itemName;
         }
 
         public List<CdfListElementGroup> Rows { get; private set; }
-        public bool ReadOnly { get; private set; }
         public bool NewTable { get; private set; }
         public string ItemName { get; private set; }
 

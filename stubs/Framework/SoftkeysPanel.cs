@@ -98,14 +98,6 @@ namespace Agilent.CYVOTOR.Explorer.Softkey
             return true;
         }
 
-        /// <summary>Turns the knob by ticks for the active entry key; false if it has no knob handler.</summary>
-        public bool TurnKnob(int ticks)
-        {
-            if (ActiveEntryKey == null || !ActiveEntryKey.Turn(ticks, Math.Abs(ticks))) return false;
-            RefreshKeys();
-            return true;
-        }
-
         /// <summary>The label and value shown on key N of the current menu ("" for an empty slot).</summary>
         public string KeyCaption(int index)
         {
@@ -274,11 +266,8 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         public bool ShowDeviceIcon { get; set; }
         public bool ShowFolderIcon { get; set; }
         public SessionId Session { get; private set; }
-        public string FullPath { get; private set; }
-        public string NoDialogFullPath { get; private set; }
         public string VetoFile { get; private set; }
         public string[] VetoList { get; private set; }
-        public string HelpText { get; private set; }
 
         /// <summary>The name entered (without extension).</summary>
         public string FileName { get { return m_text.Text.Trim(); } }
@@ -289,13 +278,10 @@ namespace Agilent.CYVOTOR.Explorer.Utility
             Text = title;
             Session = session;
             m_prompt.Text = prompt;
-            FullPath = fullPath;
-            NoDialogFullPath = noDialogFullPath;
             m_extension = extension ?? "";
             m_text.Text = initialText ?? "";
             VetoFile = vetoFile;
             VetoList = vetoList;
-            HelpText = helpText;
         }
 
         /// <summary>Accepts the name unless it is empty, vetoed or reported as taken by ConfirmationKey.</summary>
@@ -313,12 +299,6 @@ namespace Agilent.CYVOTOR.Explorer.Utility
         private void OnDone()
         {
             if (Confirm()) DialogResult = DialogResult.OK;
-        }
-
-        /// <summary>Sets the text as if typed (for the host and tests).</summary>
-        public void SetText(string text)
-        {
-            m_text.Text = text ?? "";
         }
     }
 }

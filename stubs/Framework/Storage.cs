@@ -134,7 +134,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.FileManagement
 
         public FileListControl(int fileListType)
         {
-            ListKind = (FileListType)fileListType;
             SelectedIndex = -1;
             SelectedString = "";
             Controls.Add(m_list);
@@ -143,7 +142,6 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.FileManagement
             m_list.KeyDown += List_KeyDown;
         }
 
-        public FileListType ListKind { get; private set; }
         public ListType Kind { get; private set; }
         public bool ShowDeviceIcon { get; set; }
         public bool ShowFolderIcon { get; set; }
@@ -322,10 +320,9 @@ namespace Agilent.CYVOTOR.Explorer.ApplicationComponents.FileManagement
             string currentFile, string subfolder, ref string chosenName)
         {
             string name = string.IsNullOrEmpty(currentFile) ? "Untitled" : Path.GetFileNameWithoutExtension(currentFile);
-            string dir = subfolder;
-            Directory.CreateDirectory(StoragePath.Native(dir));
+            Directory.CreateDirectory(StoragePath.Native(subfolder));
             chosenName = name + extension;
-            return dir + "\\" + chosenName;
+            return subfolder + "\\" + chosenName;
         }
     }
 }

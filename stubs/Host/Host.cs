@@ -95,8 +95,7 @@ namespace GpsaHost
                                 string line;
                                 while ((line = scpiIn.ReadLine()) != null)
                                 {
-                                    string l = line;
-                                    string common = l.Trim().ToUpperInvariant();
+                                    string common = line.Trim().ToUpperInvariant();
                                     if (common == "*WAI" || common == "*OPC?")
                                     {
                                         // Wait, off the UI thread, until the sweeps the SA started have completed.
@@ -105,7 +104,7 @@ namespace GpsaHost
                                         if (common == "*OPC?") output.WriteLine("1");
                                         continue;
                                     }
-                                    form.Invoke((Action)(() => HandleLine(l, engine, app, explorer, session, output)));
+                                    form.Invoke((Action)(() => HandleLine(line, engine, app, explorer, session, output)));
                                 }
                                 form.BeginInvoke((Action)form.Close);
                             }
@@ -140,16 +139,14 @@ namespace GpsaHost
             var form = new Form { Text = "SA", ClientSize = new Size(1024, 640) };
             saControl.Dock = DockStyle.Fill;
             form.Controls.Add(saControl);
-            Control softkeyPanel = s_softkeys;
-            softkeyPanel.Dock = DockStyle.Right;
-            softkeyPanel.Width = 150;
-            form.Controls.Add(softkeyPanel);
+            s_softkeys.Dock = DockStyle.Right;
+            s_softkeys.Width = 150;
+            form.Controls.Add(s_softkeys);
             var hardkeys = new FlowLayoutPanel { Dock = DockStyle.Bottom, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
             foreach (Hardkey key in Enum.GetValues(typeof(Hardkey)))
             {
-                Hardkey k = key;
-                var button = new Button { Text = k.ToString(), AutoSize = true };
-                button.Click += (s, e) => explorer.OnHardkeyPress(k);
+                var button = new Button { Text = key.ToString(), AutoSize = true };
+                button.Click += (s, e) => explorer.OnHardkeyPress(key);
                 hardkeys.Controls.Add(button);
             }
             form.Controls.Add(hardkeys);
