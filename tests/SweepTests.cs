@@ -26,8 +26,8 @@ namespace Gpsa.Tests
         static int Peak(double[] t) { return Array.IndexOf(t, t.Max()); }
         // The noise floor: the points more than 20 bins away from the peak.
         static double[] Noise(double[] t) { int p = Peak(t); return t.Where((v, i) => Math.Abs(i - p) > 20).ToArray(); }
-        static double Mean(double[] t) { return Noise(t).Average(); }
-        static double Spread(double[] t) { double[] n = Noise(t); double m = n.Average(); return Math.Sqrt(n.Select(x => (x - m) * (x - m)).Average()); }
+        static double NoiseMean(double[] t) { return Noise(t).Average(); }
+        static double NoiseSpread(double[] t) { double[] n = Noise(t); double m = n.Average(); return Math.Sqrt(n.Select(x => (x - m) * (x - m)).Average()); }
 
         [Fact]
         public void SweepsShowTheToneWhereTheCenterPutsIt()
@@ -44,7 +44,7 @@ namespace Gpsa.Tests
             Assert.Equal(new[] { 401, 201, 201 }, t.Select(x => x.Length));
             Assert.Equal(new[] { 200, 60, 160 }, t.Select(Peak));   // 10 MHz over the points: 1 GHz sits at 1/2, 3/10, 8/10
             Assert.All(t, x => Assert.InRange(x.Max(), -31.0, -29.0));
-            Assert.All(t, x => Assert.InRange(Mean(x), -110.0, -85.0));
+            Assert.All(t, x => Assert.InRange(NoiseMean(x), -110.0, -85.0));
             Assert.Equal("1", lines.Last());
         }
 
@@ -58,11 +58,11 @@ namespace Gpsa.Tests
                 ":TRAC:TYPE AVER", ":AVER:COUN 20", ":INIT:REST", "*OPC?", ":TRAC:DATA?",
                 ":AVER:COUN 3", ":INIT:REST", "*OPC?", ":TRAC:DATA?"));
             double[] write = t[0], max = t[1], min = t[2], avg20 = t[3], avg3 = t[4];
-            Assert.InRange(Spread(write), 4.5, 7.0);
-            Assert.True(Mean(max) > Mean(write) + 5 && Spread(max) < 2.5, "max hold over 10 sweeps");
-            Assert.True(Mean(min) < Mean(write) - 7, "min hold over 10 sweeps");
-            Assert.InRange(Spread(avg20), 0.8, 1.8);                 // 5.6 dB / sqrt(20)
-            Assert.InRange(Spread(avg3), 2.4, 4.2);                  // 5.6 dB / sqrt(3)
+            Assert.InRange(NoiseSpread(write), 4.5, 7.0);
+            Assert.True(NoiseMean(max) > NoiseMean(write) + 5 && NoiseSpread(max) < 2.5, "max hold over 10 sweeps");
+            Assert.True(NoiseMean(min) < NoiseMean(write) - 7, "min hold over 10 sweeps");
+            Assert.InRange(NoiseSpread(avg20), 0.8, 1.8);                 // 5.6 dB / sqrt(20)
+            Assert.InRange(NoiseSpread(avg3), 2.4, 4.2);                  // 5.6 dB / sqrt(3)
         }
 
         [Fact]
@@ -74,8 +74,8 @@ namespace Gpsa.Tests
                 ":FREQ:CENT 1e9", ":INIT", "*OPC?", ":TRAC:DATA?"));
             Assert.Equal(80, Peak(t[0]));
             Assert.True(t[0][200] < -70, "the held tone of the old center is gone");
-            Assert.InRange(Spread(t[1]), 0.5, 1.8);                  // a further sweep joins the running average
-            Assert.InRange(Spread(t[2]), 4.5, 7.0);                  // a new center starts it again
+            Assert.InRange(NoiseSpread(t[1]), 0.5, 1.8);                  // a further sweep joins the running average
+            Assert.InRange(NoiseSpread(t[2]), 4.5, 7.0);                  // a new center starts it again
         }
 
         [Fact]
@@ -88,11 +88,11 @@ namespace Gpsa.Tests
                 ":TRAC:TYPE WRIT", ":FREQ:SPAN 100e6", ":BAND 30e3", ":DET:FUNC POS", ":INIT:REST", "*OPC?", ":TRAC:DATA?",
                 ":DET:FUNC NEG", ":INIT:REST", "*OPC?", ":TRAC:DATA?"));
             // Averaging the power reads 2.5 dB above averaging the log; auto takes power for the average detector.
-            Assert.InRange(Mean(t[1]) - Mean(t[0]), 1.5, 3.5);
-            Assert.InRange(Mean(t[2]) - Mean(t[0]), 1.5, 3.5);
+            Assert.InRange(NoiseMean(t[1]) - NoiseMean(t[0]), 1.5, 3.5);
+            Assert.InRange(NoiseMean(t[2]) - NoiseMean(t[0]), 1.5, 3.5);
             // 16 RBW-wide samples per point: the peak detector keeps the tone and the noise maxima, the negative one neither.
             Assert.InRange(t[3].Max(), -31.0, -29.0);
-            Assert.True(Mean(t[3]) > Mean(t[4]) + 10, "positive over negative peak detection");
+            Assert.True(NoiseMean(t[3]) > NoiseMean(t[4]) + 10, "positive over negative peak detection");
             Assert.True(t[4].Max() < -80, "negative peak detection drops the narrow tone");
         }
 
