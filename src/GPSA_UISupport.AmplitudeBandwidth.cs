@@ -274,8 +274,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
     }
 
     private bool IFBWChange(GPSA_Settings s, Cdf.Api.SessionId session) {
-      BumpDirtyMeasSpecCount(s);
-      return true;
+      // The IF selection is an input of the final filter state: couple as the adjustment mode does.
+      return DiagAdjModeChange(s, session);
     }
 
 

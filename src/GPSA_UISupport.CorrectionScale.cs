@@ -873,8 +873,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 // Check auto.
                 // Limit by sweep type as well as diag mode and maybe other things.
                 // Avoid divide by zero crash
-                bool easterEggAvailable = (EasterEggSTATE.Start == m_Host.EasterEggStatus.CurrentEasterEggState || EasterEggSTATE.Completed == m_Host.EasterEggStatus.CurrentEasterEggState);
-                // In the Start or Completed easter-egg state the limits stay at 1 Hz to 2 MHz.
+                bool easterEggAvailable = (EasterEggSTATE.EasterEggOn == m_Host.EasterEggStatus.CurrentEasterEggState || EasterEggSTATE.EasterEggAlwaysOn == m_Host.EasterEggStatus.CurrentEasterEggState);
+                // In the EasterEggOn or EasterEggAlwaysOn state the limits stay at 1 Hz to 2 MHz.
                 // Otherwise they become 10 Hz, or 10 kHz in step mode, up to 2 MHz, or 200 kHz in
                 // FFT mode.
                 double lowerLimit = 1.0;
@@ -940,11 +940,11 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     // End filter step does not contraindicate FFT
                     else if (s.ResolutionBandwidth <= 200000.0)
                     {
-                        DerivedCoupling.SweepType = SASweepType.Step;
+                        DerivedCoupling.SweepType = SASweepType.FFT;
                     }
                     else
                     {
-                        DerivedCoupling.SweepType = SASweepType.FFT;
+                        DerivedCoupling.SweepType = SASweepType.Step;
                     }
                 }
                 // Just for convention's sake, set cute value if user hasn't

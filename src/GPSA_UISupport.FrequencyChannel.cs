@@ -790,6 +790,8 @@ public partial class GPSA_UISupport : ExplorerUISupport, Agilent.CYVOTOR.Interfa
 	
 	private bool ChanMeasRRCFilterChange (GPSA_Settings s, SessionId session)
 	{
+		// RRC weighting widens the ACP span's bandwidths, so move the couplings
+		ChpIntegrationBwChange (s, session);
 		return true;		
 	}
 

@@ -58,6 +58,23 @@ namespace Gpsa.Tests
         }
 
         [Fact]
+        public void SweepTypeLimitsTheResolutionBandwidthAndRrcWeightingMovesTheAcpSpan()
+        {
+            // Auto sweep type runs FFT for narrow RBW (no Step floor of 300 Hz); forced FFT caps RBW at
+            // 200 kHz (to the stand-in's nearest filter) and forced Step floors it at 10 kHz, each with a message.
+            var lines = SaRun.Lines(":FREQ:SPAN 10e6", ":BAND 100", ":BAND?", ":SWE:TYPE FFT", ":BAND 1e6", ":BAND?",
+                ":SWE:TYPE STEP", ":BAND 100", ":BAND?",
+                ":MEAS:CHAN ACPR", ":RAD:STAN WCDMA2100", ":FREQ:SPAN?", ":CME:RRCF OFF", ":FREQ:SPAN?");
+            Assert.Equal("100", lines[0]);
+            Assert.Contains("FFT ResBW limited", lines[1]);
+            Assert.Equal("300000", lines[2]);
+            Assert.Contains("Step ResBW limited", lines[3]);
+            Assert.Equal("10000", lines[4]);
+            // RRC weighting off: the span no longer widens the bandwidths by 1 + alpha.
+            Assert.Equal(new[] { "24684800", "23840000" }, lines.Skip(5));
+        }
+
+        [Fact]
         public void AmplitudeUnitAndReferenceLevelCoupleAttenuation()
         {
             var lines = SaRun.Lines(":DISP:WIND:TRAC:Y:RLEV -20dBm", ":AMPL:UNIT W", ":DISP:WIND:TRAC:Y:RLEV?", ":AMPL:UNIT?",
