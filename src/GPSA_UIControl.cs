@@ -488,6 +488,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                     SaDerivedMeasSelect.OccupiedBW == m_currentMeasSelect ||
                     SaDerivedMeasSelect.Waterfall == m_currentMeasSelect ||
                     SaDerivedMeasSelect.Spectrogram == m_currentMeasSelect ||
+                    SaDerivedMeasSelect.TuneAndListen == m_currentMeasSelect ||
                     SaDerivedMeasSelect.AdjacentChannelPower == m_currentMeasSelect)
                 {
                     MenusGPSA.OnActivateGlobalPresetMenu();

@@ -333,7 +333,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 HardkeyMenuDefs[Hardkey.Marker] = GpsaMenuDef.NONE;
                 HardkeyMenuDefs[Hardkey.MkrFunc] = GpsaMenuDef.NONE;
                 // restore input default 
-                m_currentDisplayedAcpMeasType = ACPMeasureTypeEnum.TotalPowerRef;
+                m_currentDisplayedAcpMeasType = ACPMeasureTypeEnum.TotalPower;
             }
             else
             {

@@ -368,7 +368,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 Interfaces.Hardkey.Marker,
                 GpsaMenus.GpsaMenuDef.Marker);
             HardkeyMenuDefs.Add(
-                Interfaces.Hardkey.PeakSearch,
+                Interfaces.Hardkey.MkrFunc,
                 GpsaMenus.GpsaMenuDef.MkrFunction);
 
         }

@@ -66,6 +66,21 @@ namespace Gpsa.Tests
         }
 
         [Fact]
+        public void MenusFollowTheMeasurementAndShowTheirSettings()
+        {
+            // Mkr Func opens the marker functions and is locked out in ACP; the ACP reference key matches
+            // Meas Type TotalPowerRef after leaving and re-entering ACP; the record time shows in seconds.
+            var lines = SaRun.Lines(":HOST:KEY MkrFunc", ":HOST:MENU?",
+                ":MEAS:CHAN ACPR", ":HOST:KEY Setup", ":HOST:SOFT 6", ":HOST:SOFT 1", ":HOST:SOFT 3",
+                ":MEAS:CHAN CHP", ":MEAS:CHAN ACPR", ":HOST:KEY Setup", ":HOST:SOFT 6", ":HOST:MENU?", ":HOST:KEY MkrFunc",
+                ":RECP:SESS:NEW", ":RECP:CONF:RTLS 1", ":HOST:KEY Trace_Detector", ":HOST:SOFT 5", ":HOST:SOFT 3", ":HOST:MENU?");
+            Assert.StartsWith("Noise|Band Power|Freq Count|", lines[0]);
+            Assert.StartsWith("Meas Type=TotalPowerRef|PSD Ref=", lines[1]);
+            Assert.Contains("NoMenuForHardkey", lines[2]);
+            Assert.Contains(lines, l => l.StartsWith("Record Time=On 1 s|"));
+        }
+
+        [Fact]
         public void MarkerOnTheToneMovesCenterAndReferenceLevel()
         {
             // Tone at 1 GHz, -20 dBm (receiver_tones.txt). Full span: the peak lands on the nearest bucket.

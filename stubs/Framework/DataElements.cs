@@ -553,7 +553,7 @@ namespace Agilent.Cdf.Api.UI
 
     public enum DbmUnit { dB, Db, dBm, Dbm }
     public enum ExtendedDbmUnit { dB, dBm, DbmRelative }
-    public enum TimeUnit { Hour, Min, Sec }
+    public enum TimeUnit { Sec, Min, Hour }
 
     public class GuiNameAttribute : System.Attribute
     {
