@@ -905,7 +905,7 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 // to its base. For example, "Copy12_abc" becomes "abc", so the next copy is
                 // "Copy1_abc" rather than "Copy1_Copy12_abc". A remainder of one character or less
                 // keeps the whole name.
-                if (idx >= 4 && idx <= 6)  // because numbers can have up to 3 digits...
+                if (idx >= 5 && idx <= 7)  // because numbers can have up to 3 digits...
                 {
                     string trmName = existName.Remove(0, idx + 1);
                     if (trmName.Length > 1)

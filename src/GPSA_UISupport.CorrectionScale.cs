@@ -77,9 +77,8 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
                 return false;
             }
 
-            // Success is reported through the error channel with an Error severity, carrying the
-            // path, so it shows on the same status line as a failure.
-            session.Publish(StatusSeverity.Error, GlobalError.Successfully_Read_Correction_File, GlobalError.Successfully_Read_Correction_File, fullPathName);
+            // Success is reported with an Info severity, carrying the path.
+            session.Publish(StatusSeverity.Info, GlobalError.Successfully_Read_Correction_File, GlobalError.Successfully_Read_Correction_File, fullPathName);
             PlaySounds.Message(PlaySounds.SoundCategory.CommandCompleted);
             return true;
         }

@@ -990,9 +990,10 @@ namespace Agilent.CYVOTOR.Explorer.Applications.GPSA
 		private void RecorderPauseResumeAction(GPSA_Settings s, SessionId session)
 		/*-----------------------------------------------------------------------------*/
 		{
-			// Only in playback does pause or resume mean run/hold of the sweep. In record modes
-			// the coupling already changed the state.
-			if (SaRpActionState.Playback == s.RecPlayControl.State)
+			// With a session open and not recording, pause or resume means run/hold of the sweep,
+			// as in the coupling. In record modes the coupling already changed the state.
+			if ((m_saRecPlaySession != null) && (SaRpActionState.Record != s.RecPlayControl.State)
+				&& (SaRpActionState.RecordPaused != s.RecPlayControl.State))
 			{
 				// v1.1.1.26, pass thru to extracted both sides punch
 				RunHoldAction(s.FlowControl, session);

@@ -34,6 +34,7 @@ namespace Gpsa.Tests
             string store = FreshStorage("Cables", "cab.csv", "MHz,dB,\nDescription,three points\n500,2\n1500,6\n2500,10\n");
             var lines = SaRun.Lines(Sweep.Concat(new[] { ":MMEM:LOAD:CABL \"cab.csv\"", ":AMPL:CORR ON", ":AMPL:CORR:CABL ON" })
                 .Concat(Sweep.Skip(3)).Concat(new[] { ":MMEM:STOR:CABL \"copy\"" }).ToArray());
+            Assert.Contains(lines, l => l.StartsWith("Info: ") && l.Contains("Successfully_Read_Correction_File"));
             string before = lines.First(l => l.Length > 200), after = lines.Last(l => l.Length > 200);
             // The loss is added back: 4 dB at 1 GHz, 9.6 dB at 2.4 GHz (linear between the points).
             Assert.Equal(4.0, PeakAt(after, 1.0e9) - PeakAt(before, 1.0e9), 1);

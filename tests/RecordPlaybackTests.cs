@@ -95,6 +95,16 @@ namespace Gpsa.Tests
         }
 
         [Fact]
+        public void PauseWithASessionOpenHoldsAndResumesTheSweep()
+        {
+            // Not recording, pause is run/hold: the trace holds, then sweeps again.
+            var lines = Answers(InterferenceTests.Run(":INIT:CONT ON", ":RECP:SESS:NEW", ":RECP:ACT:PAUS", "#WAIT 300",
+                ":TRAC:DATA?", "#WAIT 300", ":TRAC:DATA?", ":RECP:ACT:PAUS", "#WAIT 300", ":TRAC:DATA?", ":RECP:SESS:CLOS"));
+            Assert.Equal(lines[0], lines[1]);
+            Assert.NotEqual(lines[1], lines[2]);
+        }
+
+        [Fact]
         public void TraceRecordLimitStopsRecordingAndRefusesMore()
         {
             var lines = SaRun.Lines(":INIT:CONT OFF", ":RECP:SESS:NEW", ":RECP:SESS:TRL 0", ":RECP:SESS:TRL?",
